@@ -12,7 +12,6 @@ using GMap.NET;
 using System.Windows.Interop;
 using System.Threading;
 using WelbeVia;
-using GuideReportDocument;
 using System.Media;
 using Microsoft.Expression.Shapes;
 

@@ -7,10 +7,8 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
-using GWpfReportLibrary;
 using System.Runtime.InteropServices;
 using PelmeVik.MeasureControlLib;
-using PelmeVik.GConfirmLib;
 
 namespace WelbeVia
 {
@@ -68,8 +66,6 @@ namespace WelbeVia
         }
 
         #region 测温分析器
-        [DllImport("gdi32.dll")]  
-        public static extern bool DeleteObject(IntPtr hObject);
         /// <summary>
         /// 从当前图像文件中重新获取温度分析器，并判断是否需要重新创建新的分析器
         /// </summary>
@@ -131,22 +127,22 @@ namespace WelbeVia
                     switch (this.analyserList[i].dwFormat)
                     {
                         case 1:
-                            temp.type = AnalyserType.POINT;
+                            temp.type = AnalyserType.Spot;
                             break;
                         case 2:
-                            temp.type = AnalyserType.LINE;
+                            temp.type = AnalyserType.Rect;
                             break;
                         case 3:
-                            temp.type = AnalyserType.RECT;
+                            temp.type = AnalyserType.Circle;
                             break;
                         case 4:
-                            temp.type = AnalyserType.CIRCLE;
+                            temp.type = AnalyserType.Line;
                             break;
                         case 5:
-                            temp.type = AnalyserType.ELLIPSE;
+                            temp.type = AnalyserType.Polygon;
                             break;
                         case 6:
-                            temp.type = AnalyserType.POLYGON;
+                            temp.type = AnalyserType.DeltaTwo;
                             break;
                     }
                     List<Point> localVertextes = new List<Point>();
@@ -672,22 +668,22 @@ namespace WelbeVia
                                 switch (this.analyserList[i].dwFormat)
                                 {
                                     case 1:
-                                        temp.type = AnalyserType.POINT;
+                                        temp.type = AnalyserType.Spot;
                                         break;
                                     case 2:
-                                        temp.type = AnalyserType.LINE;
+                                        temp.type = AnalyserType.Rect;
                                         break;
                                     case 3:
-                                        temp.type = AnalyserType.RECT;
+                                        temp.type = AnalyserType.Circle;
                                         break;
                                     case 4:
-                                        temp.type = AnalyserType.CIRCLE;
+                                        temp.type = AnalyserType.Line;
                                         break;
                                     case 5:
-                                        temp.type = AnalyserType.ELLIPSE;
+                                        temp.type = AnalyserType.Polygon;
                                         break;
                                     case 6:
-                                        temp.type = AnalyserType.POLYGON;
+                                        temp.type = AnalyserType.DeltaTwo;
                                         break;
                                 }
                                 double scaleX = this.measureControl1.ActualWidth / App._PictureAnalysis.imageParam.imageWidth;

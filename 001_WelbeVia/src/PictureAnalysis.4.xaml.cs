@@ -11,6 +11,7 @@ using System.Windows.Shapes;
 using System.Windows.Controls.DataVisualization.Charting;
 using System.IO;
 using PelmeVik;
+using PelmeVik.MeasureControlLib;
 using System.Windows.Resources;
 
 
@@ -291,9 +292,9 @@ namespace WelbeVia
                             // becomes "07".
                             ModifyTimeTxt.Text = _currTime.Year + "-" + _currTime.Month.ToString().PadLeft(2, '0') + "-" + _currTime.Day.ToString().PadLeft(2, '0') + " " + _currTime.Hour.ToString().PadLeft(2, '0') + ":" + _currTime.Minute.ToString().PadLeft(2, '0');
                             //刷新显示
-                            if (w != null)
+                            if (OnFileSaved != null)
                             {
-                                w(this, _CurrImageData);
+                                OnFileSaved(this, _CurrImageData);
                             }
                         }
                         _ParametersChanged = 0;
@@ -681,6 +682,8 @@ namespace WelbeVia
                 }
             }
         }
+
+        private EventHandler aa;
 
         public event EventHandler OnReportOutput
         {

@@ -10,8 +10,6 @@ using System.IO;
 using System.Text;
 using System.Windows.Documents;
 
-using InfraRedLoggerDeluxe;
-using JalbeVik;
 
 namespace WelbeVia
 {

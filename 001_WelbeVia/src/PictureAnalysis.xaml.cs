@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Threading;
 using System.Windows;
 using System.Windows.Input;
@@ -10,30 +12,17 @@ using System.Runtime.InteropServices;
 using System.Windows.Media.Imaging;
 using System.Timers;
 using PelmeVik.PicTransitionLib;
-using PelmeVik.SettingLib.SettingItemsLib;
-using PelmeVik.SettingLib;
-using PelmeVik.MessageShowControlLib;
 using PelmeVik.MeasureControlLib;
 using PelmeVik.Pic3DShowControlLib;
 using System.Xml.Serialization;
-using PelmeVik.ToolControlLib.RoundProgressLib;
 using Microsoft.Win32;
 using System.Printing;
 using System.Windows.Xps;
 using System.Windows.Shapes;
 using System.Windows.Media.Effects;
-using ReportLib;
 using System.Windows.Controls.DataVisualization.Charting;
-using PelmeVik.ReportOperateLib;
 using System.Media;
-using PelmeFenCore.ExtensionMethod;
-using System.Windows.Input.Custom;
-using PelmeFenCore.ValuableStruct;
-using PelmeFenCore.Generic;
-using PelmeVik.ReportControlConvert;
-using PelmeVik.Pic3DShowControlLib.Pic3DShowControlResource.VerticalTrackBarResource;
 using System.Security.Policy;
-using PelmeFenCore.ExportReportData;
 
 namespace WelbeVia
 {
@@ -48,10 +37,39 @@ namespace WelbeVia
         private int MouseEnterPaletteIndex = -1;
         public event EventHandler OnHittestOn;
         public event EventHandler OnHittestOff;
+        public event EventHandler OnFileOpening;
+        public event EventHandler OnFileLoaded;
 
         //双击事件防止
         System.Timers.Timer _doubleClickTimer = new System.Timers.Timer();
         private bool _paletteOn;
+
+        // State shared by the partial files.
+        private ImageFileDataTemplate _CurrImageData = new ImageFileDataTemplate();
+        private ObservableCollection<AnalyserStruct> analyserList = new ObservableCollection<AnalyserStruct>();
+        private Isotherm _isotherm = new Isotherm();
+        private byte _ParametersChanged;
+        private int _currTempUnit;
+        private int _currDistanceUnit;
+        private int _currAnalysersRemarkShowType;
+        private int _currImageRemarkShowType;
+        private int mImageInfoEditOn;
+        private int _CurrSelectedAnalyserIndex = -1;
+        private bool _MainIRShow = true;
+        private bool _Show3DOn;
+        private bool _FusionOn;
+        private bool _MenuDown;
+        private bool _AddAnalyser;
+        private bool _outerTrigger;
+        private bool _mouseRightButtonDown;
+        private bool mAnalyserEditOn;
+        private Border _isothermType;
+        private Border _selectColor;
+        private Border _selectOtherColor;
+        private SoundPlayer player;
+        private string[] besideName = new string[0];
+        private AnalysersHistogram analysersHistogramWindow;
+        private List<AnalysersHistogramStruct> _analysersHistogram = new List<AnalysersHistogramStruct>();
 
         /// <summary>
         /// Used to release GDI object handles.

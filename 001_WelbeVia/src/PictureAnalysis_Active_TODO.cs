@@ -3,13 +3,7 @@ namespace WelbeVia
     using GMap.NET;
     using GMap.NET.WindowsPresentation;
     using PelmeVik;
-    using PelmeVik.ChartLib;
-    using PelmeVik.MeasureLib;
     using PelmeVik.PicTransitionLib;
-    using PelmeVik.PopUpWindowLib;
-    using PelmeVik.PopUpWindowLib.FeatureSettingsLib;
-    using LanroNex;
-    using Microsoft.Expression.Drawing;
     using System;
     using System.IO;
     using System.IO.Compression;
