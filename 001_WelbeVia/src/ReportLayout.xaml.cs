@@ -69,6 +69,11 @@ namespace WelbeVia
         /// Signalled by the loader thread when it stops after an abort. ClosePanel waits on it.
         /// </summary>
         private AutoResetEvent _AutoReset = new AutoResetEvent(false);
+        /// <summary>
+        /// Signalled by scrollList_OnDataLoaded when it queues files. The loader thread waits on
+        /// it when idle, since .NET does not support Thread.Suspend.
+        /// </summary>
+        private AutoResetEvent _LoadResume = new AutoResetEvent(false);
         private bool _Loaded = false;
         private bool _imagesLoaded = false;
         private bool LeftOpen = true;
@@ -551,8 +556,8 @@ namespace WelbeVia
         /// Worker loop for the file browser. It only dequeues and schedules work. Each picture is
         /// decoded on the UI thread at ApplicationIdle priority, because the brushes and the
         /// progress text belong to the dispatcher and App._PictureAnalysis is one shared decoder.
-        /// The thread suspends itself when the queue is empty, and scrollList_OnDataLoaded resumes
-        /// it.
+        /// The thread waits on _LoadResume when the queue is empty, and scrollList_OnDataLoaded
+        /// signals it.
         /// </summary>
         private void ProcessFile()
         {
@@ -680,25 +685,28 @@ namespace WelbeVia
                             };
                         }
                         // Synchronous, so the overlay is hidden before the thread decides whether
-                        // to suspend.
+                        // to wait.
                         this.Dispatcher.Invoke(Finish, System.Windows.Threading.DispatcherPriority.ApplicationIdle);
 
                         // Checked again because the UI thread may have queued more files while
-                        // Finish ran. In that case the loop keeps going instead of suspending.
-                        if (_openFileList.Count == 0)
+                        // Finish ran. In that case the loop keeps going instead of waiting. A signal
+                        // left from files the loop already took is passed over.
+                        while (_openFileList.Count == 0)
                         {
-                            openFileThread.Suspend();
+                            _LoadResume.WaitOne();
                         }
                     }
                     else
                     {
                         // Releases ClosePanel, which blocks the UI thread in WaitOne. This path
                         // makes no dispatcher call, since a dispatcher call could not complete
-                        // while that thread is blocked.
+                        // while that thread is blocked. No load can signal before that, so an old
+                        // signal is dropped first.
+                        _LoadResume.Reset();
                         _AutoReset.Set();
                         // The thread parks here. OpenPanel clears Aborted, and the next data load
                         // resumes the thread.
-                        openFileThread.Suspend();
+                        _LoadResume.WaitOne();
                     }
                 }
             }
@@ -783,14 +791,14 @@ namespace WelbeVia
                     ((Storyboard)Resources["loading"]).Begin();
                 }
                 // The thread is created unstarted in UserControl_Loaded and started on the first
-                // load. After that it is only resumed from the suspended state it puts itself in.
+                // load. After that it is only woken from the wait it puts itself in.
                 if ((openFileThread.ThreadState & ThreadState.Unstarted) == ThreadState.Unstarted)
                 {
                     openFileThread.Start();
                 }
-                else if ((openFileThread.ThreadState & ThreadState.Suspended) == ThreadState.Suspended)
+                else
                 {
-                    openFileThread.Resume();
+                    _LoadResume.Set();
                 }
             }
         }
@@ -1127,15 +1135,15 @@ namespace WelbeVia
                         {
                             if (temp[temp.Length - 1] == "pdf")
                             {
-                                pdfCreateOk = ReportControl.ExportReport(filename, ReportContainer, ReportControl.ExportType.ToPdf);
+                                pdfCreateOk = ReportControl.ExportReport(filename, ReportContainer, ReportControl.ExportType.PDF);
                             }
                             else if (temp[temp.Length - 1] == "doc")
                             {
-                                pdfCreateOk = ReportControl.ExportReport(filename, ReportContainer, ReportControl.ExportType.ToWord);
+                                pdfCreateOk = ReportControl.ExportReport(filename, ReportContainer, ReportControl.ExportType.Word);
                             }
                             else if (temp[temp.Length - 1] == "xls")
                             {
-                                pdfCreateOk = ReportControl.ExportReport(filename, ReportContainer, ReportControl.ExportType.ToExcel);
+                                pdfCreateOk = ReportControl.ExportReport(filename, ReportContainer, ReportControl.ExportType.Excel);
                             }
 
                         }
@@ -1161,7 +1169,7 @@ namespace WelbeVia
                                 {
                                     try
                                     {
-                                        System.Diagnostics.Process.Start(filename);
+                                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(filename) { UseShellExecute = true });
                                     }
                                     catch (Exception)
                                     {
@@ -1218,7 +1226,7 @@ namespace WelbeVia
                 }
                 try
                 {
-                    System.Diagnostics.Process.Start(WordReportTemplateFile.Text);
+                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(WordReportTemplateFile.Text) { UseShellExecute = true });
                 }
                 catch (Exception)
                 {
@@ -1352,7 +1360,7 @@ namespace WelbeVia
                 {
                     try
                     {
-                        System.Diagnostics.Process.Start(_wordReportFile);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(_wordReportFile) { UseShellExecute = true });
                     }
                     catch (Exception)
                     {
@@ -2472,22 +2480,22 @@ namespace WelbeVia
                         case 0:
                             break;
                         case 1:
-                            af.type = AnalyserType.spot;
+                            af.type = AnalyserType.Spot;
                             break;
                         case 2:
-                            af.type = AnalyserType.hLine;
+                            af.type = AnalyserType.Rect;
                             break;
                         case 3:
-                            af.type = AnalyserType.vLine;
+                            af.type = AnalyserType.Circle;
                             break;
                         case 4:
-                            af.type = AnalyserType.square;
+                            af.type = AnalyserType.Line;
                             break;
                         case 5:
-                            af.type = AnalyserType.circle;
+                            af.type = AnalyserType.Polygon;
                             break;
                         case 6:
-                            af.type = AnalyserType.isoline;
+                            af.type = AnalyserType.DeltaTwo;
                             break;
 
                     }
@@ -2993,7 +3001,7 @@ namespace WelbeVia
             WordReportDataTempalte wordReportData = _wordReportImagesList[index];
             if (App._PictureAnalysis.OpenPicture(wordReportData.filePath) > 0)
             {
-                wordReportData.createDate = App._PictureAnalysis.imageParam.year + "/" + App._PictureAnalysis.imageParam.month.ToString().PadLeft(2, '0') + "/" + App._PictureAnalysis.imageParam.month.ToString().PadLeft(2, '0');
+                wordReportData.createDate = App._PictureAnalysis.imageParam.year + "/" + App._PictureAnalysis.imageParam.month.ToString().PadLeft(2, '0') + "/" + App._PictureAnalysis.imageParam.day.ToString().PadLeft(2, '0');
                 wordReportData.createTime = App._PictureAnalysis.imageParam.hour.ToString().PadLeft(2, '0') + ":" + App._PictureAnalysis.imageParam.minute.ToString().PadLeft(2, '0') + ":" + App._PictureAnalysis.imageParam.second.ToString().PadLeft(2, '0');
                 wordReportData.emiss = (App._PictureAnalysis.imageParam.emiss / 100.0).ToString("F2");
                 wordReportData.humidity = App._PictureAnalysis.imageParam.Humidity + "%";
