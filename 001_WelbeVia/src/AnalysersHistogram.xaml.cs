@@ -1,5 +1,3 @@
-using SolbeBex;
-using SolbeBex.PublicClass;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -22,9 +22,9 @@ namespace WelbeVia
         public Browser()
         {
             this.InitializeComponent();
-            // Any version other than LITE hides the first FTP tab, selects the second one and
+            // Any version other than Standred hides the first FTP tab, selects the second one and
             // shows the IP address field.
-            if (App._SoftwareVersion != SoftwareVersion.LITE)
+            if (App._SoftwareVersion != VersionType.Standred)
             {
                 (this.importControl.ftp_tabControl.Items[0] as TabItem).Visibility = System.Windows.Visibility.Collapsed;
                 this.importControl.ftp_tabControl.SelectedIndex = 1;
@@ -1503,7 +1503,7 @@ namespace WelbeVia
             ((Path)grid.Children[1]).Fill = new SolidColorBrush((Color)App.Current.Resources["browser_DirControlHoverColor"]);
             if (grid.Name == "AddDir")
             {
-                if (MyMessageBox.Show(MsgWindow.WindowType.NewDir, App.Current.Resources.MergedDictionaries[2]["Browser_CreateDir_Msg"].ToString(), "") == MyMessageBox.ResultType.Ok)
+                if (MyMessageBox.Show(MsgWindow.WindowType.NewDir, App.Current.Resources.MergedDictionaries[2]["Browser_CreateDir_Msg"].ToString(), "") == MsgWindow.WindowsState.Confirm)
                 {
                     // A blank name shows the same error message as a name that already exists.
                     if (MyMessageBox.Txt.Trim() != "")
@@ -1549,7 +1549,7 @@ namespace WelbeVia
             }
             else if (grid.Name == "DelDir")
             {
-                if (MyMessageBox.Show(MsgWindow.WindowType.MsgConfirm, App.Current.Resources.MergedDictionaries[2]["MyMessage_Title"].ToString(), App.Current.Resources.MergedDictionaries[2]["Browser_DeleteDir_Msg"].ToString()) == MyMessageBox.ResultType.Ok)
+                if (MyMessageBox.Show(MsgWindow.WindowType.MsgConfirm, App.Current.Resources.MergedDictionaries[2]["MyMessage_Title"].ToString(), App.Current.Resources.MergedDictionaries[2]["Browser_DeleteDir_Msg"].ToString()) == MsgWindow.WindowsState.Confirm)
                 {
                     string newDir = "";
                     // Only level 1 and level 2 nodes have a delete button, so data.Parent is

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
-using GWpfReportLibrary;
 
 namespace WelbeVia
 {

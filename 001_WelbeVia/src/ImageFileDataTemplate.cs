@@ -1,4 +1,5 @@
 using System;
+using PelmeVik.MeasureControlLib;
 namespace WelbeVia
 {
 	/// <summary>

@@ -43,7 +43,7 @@ namespace WelbeVia
             PaletteManager.LoadPalettes();
 
             //确定图片文件夹类型
-            if (App._SoftwareVersion != AppSoftwareVersion.Standard)
+            if (App._SoftwareVersion != VersionType.Standred)
             {
                 App._ImageRootDir = AppDomain.CurrentDomain.BaseDirectory + "All Files";
             }
@@ -95,7 +95,7 @@ namespace WelbeVia
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            if (App._SoftwareVersion != AppSoftwareVersion.Standard)
+            if (App._SoftwareVersion != VersionType.Standred)
             {
                 //不显示guide logo
                 Messages.Visibility = Visibility.Hidden;
@@ -327,7 +327,7 @@ namespace WelbeVia
                 Window_SizeChanged(this, null);
                 SizeChanging = false;
 
-                if (App._SoftwareVersion == AppSoftwareVersion.Standard)
+                if (App._SoftwareVersion == VersionType.Standred)
                 {
                     //根据设置自动检测更新
                     if (AutoUpdateComb.SelectedIndex == 0)
@@ -426,11 +426,11 @@ namespace WelbeVia
                                 if (needDownload)
                                 {
                                     //更新文件
-                                    Process.Start(AppDomain.CurrentDomain.BaseDirectory + "Update.exe", myVersion.ToString() + "#" + myVer + "#" + files[i]);
+                                    Process.Start(new ProcessStartInfo(AppDomain.CurrentDomain.BaseDirectory + "Update.exe", myVersion.ToString() + "#" + myVer + "#" + files[i]) { UseShellExecute = true });
                                 }
                                 else
                                 {
-                                    Process.Start(AppDomain.CurrentDomain.BaseDirectory + "Download\\" + files[i]);
+                                    Process.Start(new ProcessStartInfo(AppDomain.CurrentDomain.BaseDirectory + "Download\\" + files[i]) { UseShellExecute = true });
                                     Action action2 = () =>
                                     {   //退出程序
                                         Close();
@@ -1052,7 +1052,7 @@ namespace WelbeVia
                         }
 
                         //判断版本，使初始位置不同
-                        if (App._SoftwareVersion != AppSoftwareVersion.Standard)
+                        if (App._SoftwareVersion != VersionType.Standred)
                         {
                             MainMap.Position = new PointLatLng(0, 0);
                         }

@@ -24,9 +24,9 @@ namespace WelbeVia
         private void website_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
            
-            // Process.Start with a web address passes it to the shell, which opens the default
+            // UseShellExecute passes the web address to the shell, which opens the default
             // browser.
-            Process.Start("http://www.vendor.example/default.aspx");
+            Process.Start(new ProcessStartInfo("http://www.vendor.example/default.aspx") { UseShellExecute = true });
 
         }
 

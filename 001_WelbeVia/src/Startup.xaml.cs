@@ -13,8 +13,8 @@ namespace WelbeVia
         public Startup()
         {            
             InitializeComponent();
-            // Every edition other than Professional swaps the standard logo for customLogo.
-            if (App._SoftwareVersion!=Register.SoftwareVersion.Professional)
+            // Every edition other than Standred swaps the standard logo for customLogo.
+            if (App._SoftwareVersion!=VersionType.Standred)
             {
                 logo.Visibility = System.Windows.Visibility.Collapsed;
                 customLogo.Visibility = System.Windows.Visibility.Visible;

@@ -134,7 +134,7 @@ namespace WelbeVia
             if (MyMessageBox.Show(MsgWindow.WindowType.MsgConfirm,
                    Application.Current.Resources.MergedDictionaries[2]["MyMessage_Title"].ToString(),
                    Application.Current.Resources.MergedDictionaries[2]["Template_Delele_Confirm"].ToString())
-                   == MsgWindow.ResultType.OK)
+                   == MsgWindow.WindowsState.Confirm)
             {
                 if (OnTemplateDel != null)
                 {

@@ -1,0 +1,72 @@
+using System;
+
+namespace WelbeVia
+{
+    /// <summary>
+    /// The emissivity tables of the emissivity panels. A standard entry is stored by its index
+    /// (one-based in Emiss_Index); a custom value by its hundredths, which is its list index.
+    /// </summary>
+    public static class Emission
+    {
+        private static readonly string[] _standradNames =
+        {
+            "Human skin", "Ice", "Water", "Asphalt", "Concrete", "Brick", "Glass", "Plaster",
+            "Wood", "Rubber", "Steel (oxidised)", "Aluminium (anodised)", "Iron (rusted)",
+            "Copper (oxidised)", "Stainless steel", "Aluminium (polished)"
+        };
+
+        private static readonly float[] _standradEmissions =
+        {
+            0.98f, 0.97f, 0.96f, 0.95f, 0.94f, 0.93f, 0.92f, 0.91f,
+            0.90f, 0.86f, 0.79f, 0.77f, 0.69f,
+            0.65f, 0.16f, 0.05f
+        };
+
+        /// <summary>
+        /// The materials with their emissivity, as the combo box shows them.
+        /// </summary>
+        public static string[] GetStandradEmissions()
+        {
+            string[] texts = new string[_standradNames.Length];
+            for (int i = 0; i < texts.Length; i++)
+            {
+                texts[i] = _standradNames[i] + " (" + _standradEmissions[i].ToString("0.00") + ")";
+            }
+            return texts;
+        }
+
+        public static float getStandradEmission(int index)
+        {
+            return _standradEmissions[index];
+        }
+
+        /// <summary>
+        /// The index of emiss in the standard table, -1 when it is not there.
+        /// </summary>
+        public static int getStandradEmissionIndex(float emiss)
+        {
+            int hundredths = (int)Math.Round(emiss * 100);
+            for (int i = 0; i < _standradEmissions.Length; i++)
+            {
+                if ((int)Math.Round(_standradEmissions[i] * 100) == hundredths)
+                {
+                    return i;
+                }
+            }
+            return -1;
+        }
+
+        /// <summary>
+        /// "0.00" to "1.00"; the index is the emissivity in hundredths.
+        /// </summary>
+        public static string[] GetCustomEmissions()
+        {
+            string[] texts = new string[101];
+            for (int i = 0; i < texts.Length; i++)
+            {
+                texts[i] = (i / 100.0).ToString("0.00");
+            }
+            return texts;
+        }
+    }
+}
