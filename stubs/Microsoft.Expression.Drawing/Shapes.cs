@@ -39,10 +39,10 @@ namespace Microsoft.Expression.Shapes
             }
         }
 
+        // The shape asks for no room of its own: it takes its Width and Height, or what it is given.
         protected override Size MeasureOverride(Size constraint)
         {
-            return new Size(double.IsInfinity(constraint.Width) ? 0 : constraint.Width,
-                            double.IsInfinity(constraint.Height) ? 0 : constraint.Height);
+            return new Size();
         }
 
         protected override Size ArrangeOverride(Size finalSize)
