@@ -300,10 +300,11 @@ namespace PrivoRo
                 if (_TextType != value)
                 {
                     _TextType = value;
-                    // 0 names the control "Description"; any other value names it "Remark".
+                    // 0 names the control "Description" and 1 "Remark"; -1 (header and footer
+                    // text) keeps the name the template gave.
                     if (_TextType == 0)
                         Name = "Description";
-                    else
+                    else if (_TextType == 1)
                         Name = "Remark";
                     RemarkLoaded = false;
                 }

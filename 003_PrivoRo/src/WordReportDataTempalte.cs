@@ -4,8 +4,6 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using GUIDE.UserControlLibrary;
-using PrivoRo.ColumnChartReport;
 
 namespace PrivoRo
 {

@@ -2,12 +2,10 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using GUIDE.UserControlLibrary;
 using Microsoft.Office.Interop.Word;
 using System.Windows.Xps;
 using System.Windows.Xps.Packaging;
 using System.Windows.Xps.Serialization;
-using PrivoRo.ColumnChartReport;
 using System.Windows.Media.Effects;
 
 namespace PrivoRo
