@@ -7,7 +7,7 @@ namespace WelbeVia
 {
     /// <summary>
     /// A plain FTP client: the cloud and camera image import, the update check and the network
-    /// messages. Paths are relative to the login folder.
+    /// messages. Paths are relative to the login folder; Uri turns a backslash into a slash.
     /// </summary>
     public class FTPImport
     {
@@ -27,7 +27,7 @@ namespace WelbeVia
 
         private FtpWebRequest CreateRequest(string path, string method)
         {
-            FtpWebRequest request = (FtpWebRequest)WebRequest.Create(new Uri("ftp://" + _hostAndPort + "/" + path.Replace('\\', '/')));
+            FtpWebRequest request = (FtpWebRequest)WebRequest.Create(new Uri("ftp://" + _hostAndPort + "/" + path));
             request.Method = method;
             request.Credentials = new NetworkCredential(_user, _password);
             request.UseBinary = true;
