@@ -11,7 +11,6 @@ using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Media.Effects;
 using System.Windows.Shapes;
-using GMap.NET;
 
 namespace WelbeVia
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;
-using RealTimeVideoC3DLL;
 using System.IO;
 
 
