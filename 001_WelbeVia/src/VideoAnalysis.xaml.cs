@@ -441,7 +441,7 @@ namespace WelbeVia
                 if (_fileVideo.FileOpen == 2)
                 {
                     _frameIndex = _fileVideo.currFrame;
-                    progressControl1.MaxValue = _fileVideo.totalFrame;
+                    progressControl1.MaxValue = Math.Max(_fileVideo.totalFrame, 1);
                     progressControl1.CurrValue = _fileVideo.currFrame;
                     SetEnvironment(_fileVideo.Ambient, _fileVideo.Emiss, _fileVideo.Distance, _fileVideo.Humidity);
                     MapFileFrame(_fileVideo.TempArray, _fileVideo.VideoWidth, _fileVideo.VideoHeight);
