@@ -39,6 +39,8 @@ namespace PelmeVik.ScrollListControlLib
             MaxLoadedCount = 400;
             // The item selects itself on the press and marks it handled; this runs after that.
             list.AddHandler(MouseLeftButtonDownEvent, new MouseButtonEventHandler(list_MouseLeftButtonDown), true);
+            // A release on an item stays in the list, so the page behind keeps the double-click candidate.
+            list.MouseLeftButtonUp += list_MouseLeftButtonUp;
         }
 
         public int MinLoadedCount { get; set; }
@@ -119,6 +121,14 @@ namespace PelmeVik.ScrollListControlLib
             if (ItemsControl.ContainerFromElement(list, e.OriginalSource as DependencyObject) != null && OnItemMouseDown != null)
             {
                 OnItemMouseDown(this, EventArgs.Empty);
+            }
+        }
+
+        private void list_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            if (ItemsControl.ContainerFromElement(list, e.OriginalSource as DependencyObject) != null)
+            {
+                e.Handled = true;
             }
         }
 
