@@ -175,6 +175,8 @@ namespace WelbeVia
             ((Border)PagesContainer.Children[0]).MouseEnter += new MouseEventHandler(ReportLayout_MouseEnter);
             ((Border)PagesContainer.Children[0]).MouseLeave += new MouseEventHandler(ReportLayout_MouseLeave);
             ((Border)PagesContainer.Children[0]).MouseLeftButtonDown += new MouseButtonEventHandler(ReportLayout_MouseLeftButtonDown);
+            // Selects that page, so the tools and a picture sent here have a current page.
+            ReportLayout_MouseLeftButtonDown(PagesContainer.Children[0], null);
 
             TemplateSelection.OnTemplateAdd += new EventHandler(TemplateSelection_OnTemplateAdd);
             TemplateSelection.OnTemplateSelected += new EventHandler(TemplateSelection_OnTemplateSelected);
@@ -1418,7 +1420,7 @@ namespace WelbeVia
 
         /// <summary>
         /// Switches the visible report page. Only one page is visible at a time; the others are
-        /// collapsed. AddOnePage also calls this directly with e null.
+        /// collapsed. AddOnePage and UserControl_Loaded also call this directly with e null.
         /// </summary>
         private void ReportLayout_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {

@@ -2732,7 +2732,9 @@ namespace PrivoRo
                     {
                         name = "NormalImage";
                     }
-                    else if (name.Contains("Description"))
+                    // Header and footer text keep their own names; only body text boxes
+                    // ("Description" and the numbered ones added later) are saved as Description.
+                    else if (name.StartsWith("Description"))
                     {
                         name = "Description";
                     }
