@@ -174,8 +174,9 @@ namespace WelbeVia
                 }
                 remarkControl1.AddStaticLabels(analysers);
                 measureControl1.AddAnalysers(analysers);
-                MeasureFrame();
             }
+            // The frame's max and min marks move to the new size too.
+            MeasureFrame();
         }
 
         public void LanguageChanged()
