@@ -98,7 +98,6 @@ namespace WelbeVia
             DeviceComb.SelectedIndex = 0;
             LoadPalette();
             SetPalette(DefaultPaletteIndex);
-            verticalPalette1.SetTemperature(_tMax, _tMin);
             LanguageChanged();
         }
 
@@ -152,9 +151,8 @@ namespace WelbeVia
             measureControl1.UpdateLayout();
             measureControl1.ClearAllAnalysers();
             remarkControl1.ClearAllStaticLabel();
-            remarkControl1.ClearAllMarks();
             _CurrSelectedAnalyserIndex = -1;
-            if (_frameWidth > 0 && analyserList.Count > 0)
+            if (analyserList.Count > 0)
             {
                 double scaleX = measureControl1.ActualWidth / _frameWidth;
                 double scaleY = measureControl1.ActualHeight / _frameHeight;
@@ -208,14 +206,12 @@ namespace WelbeVia
         public void ChangeAnalysersRemarkShowType(int type)
         {
             _currAnalysersRemarkShowType = type;
-            remarkControl1.ClearAllMarks();
             MeasureFrame();
         }
 
         public void ChangeImageRemarkShowType(int type)
         {
             _currImageRemarkShowType = type;
-            remarkControl1.ClearAllSpecialMarks();
             MeasureFrame();
         }
 
@@ -268,7 +264,7 @@ namespace WelbeVia
         public void deleteCurrentAnalyser()
         {
             int index = _CurrSelectedAnalyserIndex;
-            if (index >= 0 && index < analyserList.Count)
+            if (index >= 0)
             {
                 measureControl1.RemoveCurrentAnalyser();
                 remarkControl1.RemoveStaticLabel(index);
@@ -500,15 +496,14 @@ namespace WelbeVia
         #region 实时视频
         private void DeviceComb_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            VideoDevice device = DeviceComb.SelectedItem as VideoDevice;
             // Only a Wi-Fi camera takes an address.
-            IPTxt.IsEnabled = device != null && _realTimeVideo.isWifiDevice(device.DeviceName) > 0;
+            IPTxt.IsEnabled = _realTimeVideo.isWifiDevice(((VideoDevice)DeviceComb.SelectedItem).DeviceName) > 0;
         }
 
         private void OpenCamera()
         {
-            VideoDevice device = DeviceComb.SelectedItem as VideoDevice;
-            if (device == null || _cameraOpening)
+            VideoDevice device = (VideoDevice)DeviceComb.SelectedItem;
+            if (_cameraOpening)
             {
                 return;
             }
@@ -894,14 +889,9 @@ namespace WelbeVia
         {
             measureControl1.ClearAllAnalysers();
             remarkControl1.ClearAllStaticLabel();
-            remarkControl1.ClearAllMarks();
             analyserList.Clear();
             _analyserPixels.Clear();
             _CurrSelectedAnalyserIndex = -1;
-            if (_traceWindow != null)
-            {
-                _traceWindow.removeAllLineSeries();
-            }
         }
 
         private void measureControl1_OnAnalyserSelectionChanged(object sender, EventArgs e)
@@ -958,10 +948,6 @@ namespace WelbeVia
         /// </summary>
         private void FrameArrived(float[] temps, int width, int height)
         {
-            if (temps == null || width <= 0 || height <= 0 || temps.Length < width * height)
-            {
-                return;
-            }
             _frameTemps = temps;
             _frameWidth = width;
             _frameHeight = height;
@@ -1023,10 +1009,6 @@ namespace WelbeVia
         private void MeasureAnalyserT(int index, double scaleX, double scaleY)
         {
             Point[] region = measureControl1.GetAnalyserRegion(index, true);
-            if (region == null)
-            {
-                return;
-            }
             float maxT = float.MinValue;
             float minT = float.MaxValue;
             double sumT = 0;
@@ -1095,10 +1077,7 @@ namespace WelbeVia
             _traceWindow = new AnalysersTraceWindow();
             _traceWindow.Owner = Window.GetWindow(this);
             _traceWindow.Title = Application.Current.Resources.MergedDictionaries[2]["VideoAnalysis_Trace_Txt"].ToString();
-            if (DataContext is DeviceNameStruct)
-            {
-                _traceWindow.setBackgroundImage(((DeviceNameStruct)DataContext).res_background);
-            }
+            _traceWindow.setBackgroundImage(((DeviceNameStruct)DataContext).res_background);
             // Loading the window checks its boxes, which adds the series through ShowTChanged.
             _traceWindow.ShowTChanged += new AnalysersTraceWindow.ShowTChangedHandler(traceWindow_ShowTChanged);
             _traceWindow.Closed += new EventHandler(traceWindow_Closed);
