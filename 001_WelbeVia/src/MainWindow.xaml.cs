@@ -369,7 +369,7 @@ namespace WelbeVia
         {
             try
             {
-                FTPImport ftpImport = new FTPImport("203.0.113.10", "<ftp-user>", "<ftp-password>");
+                FTPImport ftpImport = new FTPImport(App.RemoteFTPServerIP, App.RemoteFTPUserName, App.RemoteFTPPassword);
                 string _DirectoryName = "Update/IRAnalysisSoftware";
 
                 string[] files = ftpImport.GetFileList(_DirectoryName);
@@ -499,7 +499,7 @@ namespace WelbeVia
 
         private void ThreadGetMessage()
         {
-            FTPImport ftpImport = new FTPImport("203.0.113.10", "<ftp-user>", "<ftp-password>");
+            FTPImport ftpImport = new FTPImport(App.RemoteFTPServerIP, App.RemoteFTPUserName, App.RemoteFTPPassword);
 
             try
             {
@@ -1755,7 +1755,7 @@ namespace WelbeVia
 
             else if (cb.Name == "ReportOutputComb")
             {
-                if (e.AddedItems.Count > 0 && e.RemovedItems.Count > 0)
+                if (e.AddedItems.Count > 0)
                 {
                     if (ReportOutputComb.SelectedIndex == (int)ReportLayout.OutputReportType.PDF)
                     {
@@ -1903,7 +1903,7 @@ namespace WelbeVia
 
         private void AnalyserColorSelecter_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            if (AnalyserColorPanel.Visibility == Visibility.Collapsed)
+            if (AnalyserColorPanel.Visibility != Visibility.Visible)
             {
                 AnalyserColorPanel.Visibility = Visibility.Visible;
             }
@@ -2015,7 +2015,7 @@ namespace WelbeVia
                 }
                 else if (_currMenuIndex == 1)
                 {
-                    if (Remark.Visibility == Visibility.Visible)
+                    if (showContent.Visibility == Visibility.Visible && Remark.Visibility == Visibility.Visible)
                     {
                         MsgNo_MouseLeftButtonDown(MsgYes, null);
                     }
