@@ -21,12 +21,13 @@ namespace WelbeVia
         private static readonly Regex _tag = new Regex("<[^>]*>");
 
         /// <summary>
-        /// The card's listing page.
+        /// The card's listing page: the camera keeps its pictures in DCIM\PICTURE, where the USB
+        /// disk search also reads them.
         /// </summary>
         private string _cardAddress;
         private HttpClient _client = new HttpClient() { Timeout = TimeSpan.FromSeconds(10) };
 
-        public ezShareImport(string cardAddress = "http://192.168.4.1/dir?dir=A:%5CDCIM")
+        public ezShareImport(string cardAddress = "http://192.168.4.1/dir?dir=A:%5CDCIM%5CPICTURE")
         {
             _cardAddress = cardAddress;
         }

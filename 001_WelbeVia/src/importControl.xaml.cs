@@ -368,7 +368,9 @@ namespace WelbeVia
         /// </summary>
         private void tabControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (e.RemovedItems.Count > 0 && e.AddedItems.Count > 0)
+            // The disk combo box and grid inside the tabs raise SelectionChanged too, and it
+            // bubbles up to here; only the tab control's own change counts.
+            if (e.Source == usb_tabControl && e.RemovedItems.Count > 0 && e.AddedItems.Count > 0)
             {
                 if (usb_tabControl.SelectedIndex == 0)
                 {
@@ -682,7 +684,8 @@ namespace WelbeVia
         private void WIFIDownload()
         {
             #region " Download the specified image file"
-            ObservableCollection<DataTemplate> dataList = wifi_dataGrid.ItemsSource as ObservableCollection<DataTemplate>;
+            // This runs on a worker thread, so the grid is read on the UI thread.
+            ObservableCollection<DataTemplate> dataList = Dispatcher.Invoke(() => wifi_dataGrid.ItemsSource as ObservableCollection<DataTemplate>);
             int total = 0, cur = 1;
             for (int i = 0; i < dataList.Count; i++ )
             {
@@ -903,7 +906,8 @@ namespace WelbeVia
         {
             #region ''
             // Get the pictures selected for download.
-            ObservableCollection<DataTemplate> dataList = ftp_dataGrid.ItemsSource as ObservableCollection<DataTemplate>;
+            // This runs on a worker thread, so the grid is read on the UI thread.
+            ObservableCollection<DataTemplate> dataList = Dispatcher.Invoke(() => ftp_dataGrid.ItemsSource as ObservableCollection<DataTemplate>);
             int total = 0, cur = 1;
             for (int i = 0; i < dataList.Count; i++)
             {
