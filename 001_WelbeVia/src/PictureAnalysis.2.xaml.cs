@@ -134,9 +134,9 @@ namespace WelbeVia
         /// <param name="path">文件路径</param>
         public void AsyncLoadFile(string path = null)
         {
-            if (OnFileOpening != null)
+            if (OnHittestOff != null)
             {
-                OnFileOpening(this, null);
+                OnHittestOff(this, null);
             }
 
             if (!string.IsNullOrEmpty(path))
@@ -162,9 +162,9 @@ namespace WelbeVia
         /// </summary>
         public void LoadFile()
         {
-            // Only a result above zero counts as success. Otherwise nothing else happens:
-            // OnFileOpening has already fired, but OnFileLoaded never does and FileLoaded keeps
-            // its old value.
+            // Only a result above zero counts as success. Otherwise FileLoaded keeps its old value
+            // and only OnHittestOn is raised, to give the window back the input that
+            // AsyncLoadFile took.
             if (App._PictureAnalysis.OpenPicture(FilePath) > 0)//加载成功
             {
                 _CurrImageData.ImagesDispose();
@@ -458,14 +458,18 @@ namespace WelbeVia
                     SetImageRemark();
                     ShowImageTemperature();
 
-                    if (OnFileLoaded != null)
+                    if (OnHittestOn != null)
                     {
-                        OnFileLoaded(this, null);
+                        OnHittestOn(this, null);
                     }
                 };
 
                 this.Dispatcher.BeginInvoke(actionStep_three, System.Windows.Threading.DispatcherPriority.ApplicationIdle, null);
 #endregion
+            }
+            else if (OnHittestOn != null)
+            {
+                this.Dispatcher.BeginInvoke(OnHittestOn, this, EventArgs.Empty);
             }
         }
 

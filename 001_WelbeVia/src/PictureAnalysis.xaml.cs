@@ -37,8 +37,6 @@ namespace WelbeVia
         private int MouseEnterPaletteIndex = -1;
         public event EventHandler OnHittestOn;
         public event EventHandler OnHittestOff;
-        public event EventHandler OnFileOpening;
-        public event EventHandler OnFileLoaded;
 
         //双击事件防止
         System.Timers.Timer _doubleClickTimer = new System.Timers.Timer();

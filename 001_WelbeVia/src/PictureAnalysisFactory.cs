@@ -626,12 +626,12 @@ namespace WelbeVia
                 param.fusion_ir_zoomY = fileParams.fusion_ir_zoomY / 1000.0f;
                 param.fusion_ir_offsetX = fileParams.fusion_ir_offsetX;
                 param.fusion_ir_offsetY = fileParams.fusion_ir_offsetY;
-                param.fusion_ir_opacity = fileParams.fusion_ir_opacity / 100;
+                param.fusion_ir_opacity = fileParams.fusion_ir_opacity / 100.0f;
                 param.fusion_vl_zoomX = fileParams.fusion_vl_zoomX / 1000.0f;
                 param.fusion_vl_zoomY = fileParams.fusion_vl_zoomY / 1000.0f;
                 param.fusion_vl_offsetX = fileParams.fusion_vl_offsetX;
                 param.fusion_vl_offsetY = fileParams.fusion_vl_offsetY;
-                param.fusion_vl_opacity = fileParams.fusion_vl_opacity;
+                param.fusion_vl_opacity = fileParams.fusion_vl_opacity / 100.0f;
                 param.vlFormat = 1;
                 string photo_vl_path = file.Replace("IRI", "VIS");
                 if (File.Exists(photo_vl_path))
@@ -1046,7 +1046,7 @@ namespace WelbeVia
             ad = 0;
             if (OpenPicOK > 0)
             {
-                ad = Y16Data[imageParam.imageHeight * x + y];
+                ad = Y16Data[imageParam.imageWidth * y + x];
                 return true;
             }
             return false;
