@@ -4,22 +4,20 @@ namespace WelbeVia
 {
     /// <summary>
     /// The emissivity tables of the emissivity panels. A standard entry is stored by its index
-    /// (one-based in Emiss_Index); a custom value by its hundredths, which is its list index.
+    /// (one-based in Emiss_Index, the files' emiss_type); a custom value by its hundredths, which
+    /// is its list index.
     /// </summary>
     public static class Emission
     {
+        // In the order of the files' emiss_type 1 to 6 (PictureAnalysisNewDLL).
         private static readonly string[] _standradNames =
         {
-            "Human skin", "Ice", "Water", "Asphalt", "Concrete", "Brick", "Glass", "Plaster",
-            "Wood", "Rubber", "Steel (oxidised)", "Aluminium (anodised)", "Iron (rusted)",
-            "Copper (oxidised)", "Stainless steel", "Aluminium (polished)"
+            "Polymer", "Oxide", "Textile", "Paint", "Wood", "Water"
         };
 
         private static readonly float[] _standradEmissions =
         {
-            0.98f, 0.97f, 0.96f, 0.95f, 0.94f, 0.93f, 0.92f, 0.91f,
-            0.90f, 0.86f, 0.79f, 0.77f, 0.69f,
-            0.65f, 0.16f, 0.05f
+            0.94f, 0.79f, 0.95f, 0.93f, 0.90f, 0.96f
         };
 
         /// <summary>
