@@ -299,10 +299,7 @@ namespace WelbeVia
             watcher.Start();
 
             //增加判断图片根目录是否已经存在的功能，如果存在则显示
-            if (ImageBrower.Initial())
-            {
-                ImageBrower.DirChanged();
-            }
+            bool dirReady = ImageBrower.Initial();
 
             InitialGMap();
 
@@ -320,6 +317,13 @@ namespace WelbeVia
             };
             Dispatcher.Invoke(action);
             watcher.Stop();
+
+            // The folder's pages are counted from the browser's laid-out size, so only once the
+            // window is shown.
+            if (dirReady)
+            {
+                ImageBrower.DirChanged();
+            }
 
             OnSystemLoaded = true;
             action = () =>
