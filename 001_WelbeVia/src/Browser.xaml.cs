@@ -622,7 +622,7 @@ namespace WelbeVia
                 if (fileData.GPSOn == true)
                 {
                     // The GPS text is "latitude,longitude", formatted with the current culture.
-                    fileData.GPSTxt = App._PictureAnalysis.imageParam.GPSLatitude.ToString() + "," + App._PictureAnalysis.imageParam.GPSLongitude.ToString();
+                    fileData.GPSTxt = App._PictureAnalysis.imageParam.GPSLatitude.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + App._PictureAnalysis.imageParam.GPSLongitude.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 }
                 fileData.Remark = App._PictureAnalysis.imageParam.remark;
                 if (App._PictureAnalysis.imageParam.audioTime > 0)

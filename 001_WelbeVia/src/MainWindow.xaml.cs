@@ -949,7 +949,7 @@ namespace WelbeVia
                     {
                         //非GPS型则按照图片属性里的GPS信息显示
                         gpsArr = param.GPSTxt.Split(',');
-                        MainMap.Position = new PointLatLng(double.Parse(gpsArr[0]), double.Parse(gpsArr[1]));
+                        MainMap.Position = new PointLatLng(double.Parse(gpsArr[0], CultureInfo.InvariantCulture), double.Parse(gpsArr[1], CultureInfo.InvariantCulture));
                         GMapMarker gmapMarker = new GMapMarker(MainMap.Position);
                         gmapMarker.Shape = new MapMarker(param.FileFullName);
                         gmapMarker.Offset = new Point(-7, -24);
@@ -967,7 +967,7 @@ namespace WelbeVia
                             for (int i = 0; i < ImageBrower.CurrShowImages.Count; i++)
                             {
                                 gpsArr = ImageBrower.CurrShowImages[i].GPSTxt.Split(',');
-                                GMapMarker gmapMarker = new GMapMarker(new PointLatLng(double.Parse(gpsArr[0]), double.Parse(gpsArr[1])));
+                                GMapMarker gmapMarker = new GMapMarker(new PointLatLng(double.Parse(gpsArr[0], CultureInfo.InvariantCulture), double.Parse(gpsArr[1], CultureInfo.InvariantCulture)));
                                 gmapMarker.Shape = new MapMarker(iList[i].FileFullName);
                                 gmapMarker.Offset = new Point(-7, -24);
                                 gmapMarker.ZIndex = int.MaxValue;

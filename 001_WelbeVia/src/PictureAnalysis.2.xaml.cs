@@ -222,7 +222,7 @@ namespace WelbeVia
                 _CurrImageData.GPSOn = App._PictureAnalysis.imageParam.GPSOn;
                 if (_CurrImageData.GPSOn)
                 {
-                    _CurrImageData.GPSTxt = App._PictureAnalysis.imageParam.GPSLatitude + "," + App._PictureAnalysis.imageParam.GPSLongitude;
+                    _CurrImageData.GPSTxt = App._PictureAnalysis.imageParam.GPSLatitude.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + App._PictureAnalysis.imageParam.GPSLongitude.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 }
                 _CurrImageData.Remark = App._PictureAnalysis.imageParam.remark;
                 // The voice note counts as present only when audioTime is above zero. A zero or
