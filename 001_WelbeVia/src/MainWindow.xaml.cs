@@ -318,13 +318,6 @@ namespace WelbeVia
             Dispatcher.Invoke(action);
             watcher.Stop();
 
-            // The folder's pages are counted from the browser's laid-out size, so only once the
-            // window is shown.
-            if (dirReady)
-            {
-                ImageBrower.DirChanged();
-            }
-
             OnSystemLoaded = true;
             action = () =>
             {
@@ -347,6 +340,13 @@ namespace WelbeVia
                 }
             };
             Dispatcher.Invoke(action);
+
+            // The folder's pages are counted from the browser's laid-out size, so only once the
+            // window is shown and sized; its deferred rebuild is then the only one of the first page.
+            if (dirReady)
+            {
+                ImageBrower.DirChanged();
+            }
         }
 
         private bool _GetUpdateOn = false;
