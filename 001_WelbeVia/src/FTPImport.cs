@@ -35,24 +35,36 @@ namespace WelbeVia
         }
 
         /// <summary>
-        /// The names of the files in dir.
+        /// The names of the files in dir, or null when the server reports dir unavailable.
         /// </summary>
         public string[] GetFileList(string dir)
         {
             // The trailing slash makes the server list the folder itself, so it returns bare names.
             FtpWebRequest request = CreateRequest(dir.TrimEnd('/', '\\') + "/", WebRequestMethods.Ftp.ListDirectory);
             List<string> files = new List<string>();
-            using (FtpWebResponse response = (FtpWebResponse)request.GetResponse())
-            using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+            try
             {
-                string line;
-                while ((line = reader.ReadLine()) != null)
+                using (FtpWebResponse response = (FtpWebResponse)request.GetResponse())
+                using (StreamReader reader = new StreamReader(response.GetResponseStream()))
                 {
-                    if (line.Length > 0)
+                    string line;
+                    while ((line = reader.ReadLine()) != null)
                     {
-                        files.Add(line);
+                        if (line.Length > 0)
+                        {
+                            files.Add(line);
+                        }
                     }
                 }
+            }
+            catch (WebException ex)
+            {
+                FtpWebResponse error = ex.Response as FtpWebResponse;
+                if (error != null && error.StatusCode == FtpStatusCode.ActionNotTakenFileUnavailable)
+                {
+                    return null;
+                }
+                throw;
             }
             return files.ToArray();
         }
@@ -90,7 +102,7 @@ namespace WelbeVia
             }
             catch (Exception ex)
             {
-                // Leaves no part-file behind, as callers skip files that exist.
+                // Leaves no part-file behind.
                 if (created)
                 {
                     File.Delete(path);

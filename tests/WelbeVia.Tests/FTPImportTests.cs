@@ -99,6 +99,17 @@ namespace WelbeVia.Tests
         }
 
         [Fact]
+        public void AFolderTheServerReportsMissingListsAsNullWhileOtherFailuresThrow()
+        {
+            // The Server tab goes on to the next category folder when one is absent.
+            FTPImport ftp = new FTPImport(_ftp.Address, "tester", "secret");
+            Assert.Null(ftp.GetFileList("Images/NoSuchCategory"));
+
+            FTPImport wrongLogin = new FTPImport(_ftp.Address, "tester", "wrong");
+            Assert.Throws<WebException>(() => wrongLogin.GetFileList("Images"));
+        }
+
+        [Fact]
         public void MissingFileGivesFalseWithAMessageAndLeavesNoFile()
         {
             string local = Directory.CreateTempSubdirectory("welbevia-local").FullName;
