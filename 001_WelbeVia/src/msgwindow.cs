@@ -26,8 +26,8 @@ namespace WelbeVia
         public enum WindowsState
         {
             /// <summary>
-            /// Confirm is the first member, so it is the default: State reads Confirm until a
-            /// button or Enter assigns it. Reordering the members changes that default.
+            /// The window starts at Cancel, so a dialog closed without its buttons or Enter
+            /// (the title-bar X, Alt+F4) reads Cancel.
             /// </summary>
             Confirm,
             Cancel
@@ -54,6 +54,7 @@ namespace WelbeVia
         public MsgWindow()
         {
             InitializeComponent();
+            State = WindowsState.Cancel;
         }
 
         /// <summary>
