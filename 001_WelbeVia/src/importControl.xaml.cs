@@ -795,7 +795,15 @@ namespace WelbeVia
 
         private void USBFormat()
         {
-
+            if (MyMessageBox.Show(MsgWindow.WindowType.MsgConfirm, Application.Current.Resources.MergedDictionaries[2]["MyMessage_Title"].ToString(), Application.Current.Resources.MergedDictionaries[2]["importControl_usb_format_msg"].ToString()) == MsgWindow.WindowsState.Confirm)
+            {
+                if (USBImport.OpenDriver() > 0)
+                {
+                    USBImport.DeleteAllFile();
+                    USBImport.CloseDevice();
+                }
+                TreatUSB();
+            }
         }
         #endregion "USB end"
 
