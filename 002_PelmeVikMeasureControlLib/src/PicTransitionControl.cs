@@ -87,6 +87,7 @@ namespace PelmeVik.PicTransitionLib
             StopEffect();
             _old.Fill = _new.Fill;
             _new.Fill = picture.Brush;
+            InvalidateMeasure();
             if (type == TransitionTpye.NO_TRANSITION)
             {
                 End();
@@ -128,6 +129,26 @@ namespace PelmeVik.PicTransitionLib
                 }
             };
             BeginAnimation(ProgressProperty, animation);
+        }
+
+        /// <summary>
+        /// Asks for the picture's own proportions within the space given, so a host that sets no
+        /// height does not squeeze it.
+        /// </summary>
+        protected override Size MeasureOverride(Size constraint)
+        {
+            Size size = base.MeasureOverride(constraint);
+            ImageBrush brush = _new.Fill as ImageBrush;
+            if (brush == null || brush.ImageSource == null)
+            {
+                return size;
+            }
+            double scale = Math.Min(constraint.Width / brush.ImageSource.Width, constraint.Height / brush.ImageSource.Height);
+            if (double.IsInfinity(scale))
+            {
+                scale = 1;
+            }
+            return new Size(brush.ImageSource.Width * scale, brush.ImageSource.Height * scale);
         }
 
         private static void OnProgressChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
