@@ -621,7 +621,7 @@ namespace WelbeVia
                 fileData.GPSOn = App._PictureAnalysis.imageParam.GPSOn;
                 if (fileData.GPSOn == true)
                 {
-                    // The GPS text is "latitude,longitude", formatted with the current culture.
+                    // The GPS text is "latitude,longitude", formatted with the invariant culture.
                     fileData.GPSTxt = App._PictureAnalysis.imageParam.GPSLatitude.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + App._PictureAnalysis.imageParam.GPSLongitude.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 }
                 fileData.Remark = App._PictureAnalysis.imageParam.remark;

@@ -36,7 +36,8 @@ namespace PelmeVik.MeasureControlLib
 
     public static class AnalyserGlobal
     {
-        // White is the first colour of the program's analyser colour panel, which it never sets.
+        // White is the first colour of the program's analyser colour panel; MainWindow sets the
+        // chosen one through MeasureControl.ChangeLineColor.
         public static Color lineColor = Colors.White;
     }
 }
