@@ -277,22 +277,25 @@ namespace WelbeVia
         }
 
         /// <summary>
-        /// Called each time the panel is shown. Puts the current FileName into the report, builds
-        /// the template list on the first call only, and reloads the browser list if the left panel
-        /// is open.
+        /// Called each time the panel is shown. Builds the template list on the first call only,
+        /// puts the current FileName into the report, and reloads the browser list if the left
+        /// panel is open.
         /// </summary>
         public void OpenPanel()
         {
+            if (!_Loaded)
+            {
+                _Loaded = true;
+                // The saved template's Reset clears FileName, so the picture sent here is kept.
+                string fileName = FileName;
+                InitialTemplates(defaultTemplate);
+                FileName = fileName;
+            }
             if (_OutputReportType == OutputReportType.PDF)
                 LoadPDFReportFile();
             else if (_OutputReportType == OutputReportType.Word)
                 LoadWordReportFileForImage();
             
-            if (!_Loaded)
-            {
-                _Loaded = true;
-                InitialTemplates(defaultTemplate);
-            }
             Aborted = false;
             // Clears any signal left from the previous ClosePanel so the next wait is not released
             // early.
