@@ -252,12 +252,21 @@ namespace WelbeVia
                  TemplateSelection.SetSelectIndex(defaultTemplate);
                  Reset();
              }
+             UpdateTemplatePanelHeight();
         }
 
         private void UserControl_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // The strip spans the browser area less its 10-unit margins on both sides.
             TemplatePanel.Width = BrowserPanel.ActualWidth - 20;
+            UpdateTemplatePanelHeight();
+        }
+
+        /// <summary>
+        /// Fits the strip's height to its slots. Also called after slots are added.
+        /// </summary>
+        private void UpdateTemplatePanelHeight()
+        {
             int templateSelectHeight = TemplateSelection.updateLayout();
             // Updated only when the selection control reports a size and the height actually
             // changes.
@@ -2916,6 +2925,7 @@ namespace WelbeVia
                 TemplateSelection.GetIndexOfTemplate(temp),
                 ((ReportControl)ReportContainer.Children[_CurrReportPage]).GetTemplateImage(AppDomain.CurrentDomain.BaseDirectory + "Templates//Template" + TemplateSelection.GetIndexOfTemplate(temp) + ".xml"),
                 AppDomain.CurrentDomain.BaseDirectory + "Templates//Template" + TemplateSelection.GetIndexOfTemplate(temp) + ".xml");
+            UpdateTemplatePanelHeight();
         }
 
         /// <summary>
