@@ -205,6 +205,8 @@ namespace WelbeVia
 
             // Applies the logo stored in LogoPanel.Tag, or the skin default, to the first page.
             MsgNo_MouseLeftButtonDown(defaultLogo, null);
+            // The header and footer set before this page was loaded are applied the same way.
+            ChangeReportTxt(_headerTxt, _footerTxt);
             ReportContainer.DataContext = null;
            
         }
