@@ -205,6 +205,8 @@ namespace WelbeVia
 
             // Applies the logo stored in LogoPanel.Tag, or the skin default, to the first page.
             MsgNo_MouseLeftButtonDown(defaultLogo, null);
+            // The header and footer set before this page was loaded are applied the same way.
+            ChangeReportTxt(_headerTxt, _footerTxt);
             ReportContainer.DataContext = null;
            
         }
@@ -252,12 +254,21 @@ namespace WelbeVia
                  TemplateSelection.SetSelectIndex(defaultTemplate);
                  Reset();
              }
+             UpdateTemplatePanelHeight();
         }
 
         private void UserControl_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // The strip spans the browser area less its 10-unit margins on both sides.
             TemplatePanel.Width = BrowserPanel.ActualWidth - 20;
+            UpdateTemplatePanelHeight();
+        }
+
+        /// <summary>
+        /// Fits the strip's height to its slots. Also called after slots are added.
+        /// </summary>
+        private void UpdateTemplatePanelHeight()
+        {
             int templateSelectHeight = TemplateSelection.updateLayout();
             // Updated only when the selection control reports a size and the height actually
             // changes.
@@ -277,22 +288,25 @@ namespace WelbeVia
         }
 
         /// <summary>
-        /// Called each time the panel is shown. Puts the current FileName into the report, builds
-        /// the template list on the first call only, and reloads the browser list if the left panel
-        /// is open.
+        /// Called each time the panel is shown. Builds the template list on the first call only,
+        /// puts the current FileName into the report, and reloads the browser list if the left
+        /// panel is open.
         /// </summary>
         public void OpenPanel()
         {
+            if (!_Loaded)
+            {
+                _Loaded = true;
+                // The saved template's Reset clears FileName, so the picture sent here is kept.
+                string fileName = FileName;
+                InitialTemplates(defaultTemplate);
+                FileName = fileName;
+            }
             if (_OutputReportType == OutputReportType.PDF)
                 LoadPDFReportFile();
             else if (_OutputReportType == OutputReportType.Word)
                 LoadWordReportFileForImage();
             
-            if (!_Loaded)
-            {
-                _Loaded = true;
-                InitialTemplates(defaultTemplate);
-            }
             Aborted = false;
             // Clears any signal left from the previous ClosePanel so the next wait is not released
             // early.
@@ -2913,6 +2927,7 @@ namespace WelbeVia
                 TemplateSelection.GetIndexOfTemplate(temp),
                 ((ReportControl)ReportContainer.Children[_CurrReportPage]).GetTemplateImage(AppDomain.CurrentDomain.BaseDirectory + "Templates//Template" + TemplateSelection.GetIndexOfTemplate(temp) + ".xml"),
                 AppDomain.CurrentDomain.BaseDirectory + "Templates//Template" + TemplateSelection.GetIndexOfTemplate(temp) + ".xml");
+            UpdateTemplatePanelHeight();
         }
 
         /// <summary>
