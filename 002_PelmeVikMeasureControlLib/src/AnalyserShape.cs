@@ -20,7 +20,6 @@ namespace PelmeVik.MeasureControlLib.analyserTemplate
         protected List<Point> _pointList = new List<Point>();
         // Covered pixels sorted row by row (Y, then X), as the callers read them for max/min/average
         private List<Point> _InnerPointList = new List<Point>();
-        private HashSet<Point> _InnerPointSet = new HashSet<Point>();
         private List<Path> _Paths = new List<Path>();
         private List<MovePointControl> _Handles = new List<MovePointControl>();
         private Grid Layout = new Grid();
@@ -228,9 +227,14 @@ namespace PelmeVik.MeasureControlLib.analyserTemplate
             PositionChanged = true;
         }
 
-        public bool IsPositionOnControl(Point point)
+        /// <summary>
+        /// Tests the point against the shape itself: inside the vertices' bounding box where
+        /// IsInside accepts it.
+        /// </summary>
+        public virtual bool IsPositionOnControl(Point point)
         {
-            return _InnerPointSet.Contains(point);
+            Rect bounds = GetBounds();
+            return bounds.Contains(point) && IsInside(point, bounds);
         }
 
         public Point[] GetAnalyserOrderPixels()
@@ -249,7 +253,6 @@ namespace PelmeVik.MeasureControlLib.analyserTemplate
         public void EndMoveAnalyser()
         {
             _InnerPointList = GetPixels().OrderBy(c => c.Y).ThenBy(c => c.X).ToList();
-            _InnerPointSet = new HashSet<Point>(_InnerPointList);
             if (PositionChanged)
             {
                 PositionChanged = false;

@@ -30,5 +30,11 @@ namespace PelmeVik.MeasureControlLib.analyserTemplate
         {
             return new List<Point>(_pointList);
         }
+
+        // A point counts within half a pixel of a vertex, on the vertex's own pixel.
+        public override bool IsPositionOnControl(Point point)
+        {
+            return _pointList.Exists(c => new Rect(c.X - 0.5, c.Y - 0.5, 1, 1).Contains(point));
+        }
     }
 }
