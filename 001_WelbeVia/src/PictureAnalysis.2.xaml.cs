@@ -431,7 +431,9 @@ namespace WelbeVia
                     }
                     else
                     {
-
+                        // refreshIsotherm reads the limits from these boxes, in the current unit.
+                        isothermMaxT_Tb.Text = UnitTransfer.TempTransferF(App._PictureAnalysis.imageParam.iso_tmax, _currTempUnit).ToString("F2");
+                        isothermMinT_Tb.Text = UnitTransfer.TempTransferF(App._PictureAnalysis.imageParam.iso_tmin, _currTempUnit).ToString("F2");
                         setIsotherm(App._PictureAnalysis.imageParam.iso_type,
                                     Color.FromRgb(App._PictureAnalysis.imageParam.iso_color_r, App._PictureAnalysis.imageParam.iso_color_g, App._PictureAnalysis.imageParam.iso_color_b),
                                     Color.FromRgb(App._PictureAnalysis.imageParam.iso_othercolor_r, App._PictureAnalysis.imageParam.iso_othercolor_g, App._PictureAnalysis.imageParam.iso_othercolor_b));
