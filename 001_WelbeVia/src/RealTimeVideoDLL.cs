@@ -207,8 +207,9 @@ namespace WelbeVia
 
                 _humidity = (int)callBackInfo.humidity;
                 // Native values are scaled integers: distance and ambient in tenths, emissivity in
-                // hundredths. For example, ambient 253 gives 25.3 and emiss 95 gives 0.95.
-                _distance = callBackInfo.distance / 10.0f;
+                // hundredths. For example, ambient 253 gives 25.3 and emiss 95 gives 0.95. Distance
+                // stays in tenths, as on the B1/TP9 path.
+                _distance = callBackInfo.distance;
                 _Ambient = callBackInfo.ambient / 10.0f;
                 _Emiss = callBackInfo.emiss / 100.0f;
 
@@ -265,8 +266,7 @@ namespace WelbeVia
                 }
 
                 _humidity = callBackInfo.humidity;
-                // Unlike the C3 path, distance is stored unscaled here and humidity is taken as
-                // is.
+                // As on the C3 path, distance stays in tenths; humidity is taken as is.
                 _distance = callBackInfo.distance;
                 _Ambient = callBackInfo.ambient / 10.0f;
                 _Emiss = callBackInfo.emiss / 100.0f;

@@ -419,7 +419,7 @@ namespace WelbeVia
             _frameIndex = index;
             progressControl1.CurrValue = index;
             FileVideo.FRAMEPARAMETER param = _fileVideo.frameParam;
-            SetEnvironment(param.ambient, param.emiss / 100f, param.distance / 10f, param.humidity / 10f);
+            SetEnvironment(param.ambient, param.emiss / 100f, param.distance, param.humidity / 10f);
             MapFileFrame(_tempArray, width, height);
             FrameArrived(_tempArray, width, height);
             return true;
@@ -1156,6 +1156,7 @@ namespace WelbeVia
         #endregion
 
         #region 环境参数
+        // The distance comes in tenths of a metre from every source, as DistanceTransfer takes it.
         private void SetEnvironment(float ambient, float emiss, float distance, float humidity)
         {
             _environmentKnown = true;
