@@ -82,6 +82,7 @@ namespace WelbeVia
             _fileVideo.OnTP9RealDataFrameArrived += new EventHandler(fileVideo_OnTP9RealDataFrameArrived);
             _realTimeVideo.OnRealDataFrameArrived += new RealTimeVideoDLL.RealDataFrameArrivedHandler(realTimeVideo_OnRealDataFrameArrived);
             _realTimeVideo.OnLiveVideoStreamStateChanged += new EventHandler(realTimeVideo_OnLiveVideoStreamStateChanged);
+            _realTimeVideo.setOnGettingCurrentAnalysersEvent(new RealTimeVideoC3DLL.OnGettingCurrentAnalysersEventHandler(realTimeVideo_OnGettingCurrentAnalysers));
             progressControl1.OnValueChanged += new EventHandler(progressControl1_OnValueChanged);
             progressControl1.OnArrowDown += new EventHandler(progressControl1_OnArrowDown);
             progressControl1.OnArrowUp += new EventHandler(progressControl1_OnArrowUp);
@@ -609,6 +610,34 @@ namespace WelbeVia
                 string file = System.IO.Path.Combine(App._ImageRootDir, DateTime.Now.ToString("yyyyMMddHHmmss") + ".jpg");
                 string msg = _realTimeVideo.DLLSaveImage(file) ? "VideoAnalysis_SnapshotSaved_Msg" : "VideoAnalysis_SnapshotFail_Msg";
                 MyMessageBox.Show(MsgWindow.WindowType.MsgIfo, Application.Current.Resources.MergedDictionaries[2]["MyMessage_Title"].ToString(), Application.Current.Resources.MergedDictionaries[2][msg].ToString());
+            }
+        }
+
+        /// <summary>
+        /// A C3 snapshot saves the screen's analysers: readings in °C, measured with the frame's
+        /// environment, and vertices in frame pixels.
+        /// </summary>
+        private void realTimeVideo_OnGettingCurrentAnalysers(ref RealTimeVideoC3DLL.Analyser[] analysers)
+        {
+            analysers = new RealTimeVideoC3DLL.Analyser[analyserList.Count];
+            for (int i = 0; i < analysers.Length; i++)
+            {
+                AnalyserStruct analyser = analyserList[i];
+                analysers[i].name = analyser.description;
+                analysers[i].analyser_type = analyser.dwFormat;
+                analysers[i].emiss = _emiss;
+                analysers[i].distance = _distance / 10;
+                analysers[i].humidity = (int)_humidity;
+                analysers[i].tmax = analyser.MaxT;
+                analysers[i].tmin = analyser.MinT;
+                // A delta's AvgT is a difference in the display unit.
+                analysers[i].tavg = analyser.dwFormat == (ushort)AnalyserType.DeltaTwo ? analyser.MaxT - analyser.MinT : analyser.AvgT;
+                analysers[i].points = new RealTimeVideoC3DLL.Point[_analyserPixels[i].Count];
+                for (int j = 0; j < analysers[i].points.Length; j++)
+                {
+                    analysers[i].points[j].x = (int)_analyserPixels[i][j].X;
+                    analysers[i].points[j].y = (int)_analyserPixels[i][j].Y;
+                }
             }
         }
         #endregion
