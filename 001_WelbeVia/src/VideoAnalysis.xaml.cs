@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
@@ -598,6 +599,11 @@ namespace WelbeVia
             if (callbackType != RealTimeVideoDLL.DataCallBackEnum.Video && temps != null)
             {
                 _frameIndex++;
+                // The camera colours an RGB frame itself; the scale shows the frame's range.
+                if (data != null && data.Length >= width * height * 3)
+                {
+                    verticalPalette1.SetTemperature(temps.Max(), temps.Min());
+                }
                 SetEnvironment(_realTimeVideo.Ambient, _realTimeVideo.Emiss, _realTimeVideo.Distance, _realTimeVideo.Humidity);
                 FrameArrived(temps, width, height);
             }
