@@ -984,8 +984,16 @@ namespace WelbeVia
         private void FrameArrived(float[] temps, int width, int height)
         {
             _frameTemps = temps;
-            _frameWidth = width;
-            _frameHeight = height;
+            if (width != _frameWidth || height != _frameHeight)
+            {
+                _frameWidth = width;
+                _frameHeight = height;
+                // The analysers keep their place on screen; their pixels become the new frame's.
+                for (int i = 0; i < _analyserPixels.Count; i++)
+                {
+                    _analyserPixels[i] = ToPixels(measureControl1.GetAnalyserVertex(i));
+                }
+            }
             MeasureFrame();
             AddTracePoints();
             if (_histogramCounter.Count == 1)
