@@ -185,16 +185,10 @@ namespace WelbeVia
                 Arrow.Background = new SolidColorBrush(Color.FromArgb(0x80, 0xFF, 0xFF, 0xFF));
             }
 
+            // OnArrowUp answers every OnArrowDown, so a press without a move ends as a drag does.
             if (_dragDown)
             {
                 _dragDown = false;
-            }
-
-            // OnArrowUp fires only if the arrow actually moved. A press and release without
-            // movement raises OnArrowDown but no OnArrowUp.
-            if (_MouseMove)
-            {
-                _MouseMove = false;
 
                 if (OnArrowUp != null)
                 {
@@ -241,8 +235,6 @@ namespace WelbeVia
                     // A drag updates _CurrValue without raising OnValueChanged. Listeners learn
                     // the end of the drag from OnArrowUp.
                     _CurrValue = (int)(Arrow.Margin.Left / (this.ActualWidth - Arrow.Width) * MaxValue);
-
-                    _MouseMove = true;
                 }
             }
 
@@ -263,14 +255,6 @@ namespace WelbeVia
             // reads its event args, so null is passed.
             MainWindow_MouseLeftButtonUp(sender, null);
         }
-
-        #endregion
-
-        #region ÊôÐÔ--_MouseMove
-        /// <summary>
-        /// ±ê¼ÇÊÇ·ñÒÆ¶¯¡£
-        /// </summary>
-        private bool _MouseMove = false;
 
         #endregion
 
