@@ -1188,7 +1188,8 @@ namespace WelbeVia
                         point.point = new LineSeriesDataStruct();
                         point.point.X = _frameIndex;
                         point.point.Y = type == AnalysersTraceWindow.LineSeriesType.Max ? analyserList[i].MaxT : type == AnalysersTraceWindow.LineSeriesType.Min ? analyserList[i].MinT : analyserList[i].AvgT;
-                        point.point.TempUnit = _currTempUnit;
+                        // A delta's AvgT is already a difference in the display unit; unit 0 plots it as it is.
+                        point.point.TempUnit = type == AnalysersTraceWindow.LineSeriesType.Avg && analyserList[i].dwFormat == (ushort)AnalyserType.DeltaTwo ? 0 : _currTempUnit;
                         points.Add(point);
                     }
                 }
