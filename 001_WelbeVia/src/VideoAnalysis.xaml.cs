@@ -232,6 +232,8 @@ namespace WelbeVia
                 progressControl1.MaxValue = Math.Max(_fileVideo.videoParam.totalFrames - 1, 1);
                 // nRate is the recorded frames per second.
                 _playTimer.Interval = TimeSpan.FromMilliseconds(1000.0 / Math.Max(_fileVideo.videoParam.nRate, 1));
+                // Reading frame 0's header first gives FileEmiss this file's emissivity.
+                _fileVideo.DLL_GetPointedADAndTemperature(0, _adArray, _tempArray, FileEmiss, _fileVideo.VideoHeight, _fileVideo.VideoWidth);
                 ReadFileFrame(0);
                 _playTimer.Start();
             }
