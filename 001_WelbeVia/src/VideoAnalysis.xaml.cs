@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
@@ -82,6 +83,7 @@ namespace WelbeVia
             _fileVideo.OnTP9RealDataFrameArrived += new EventHandler(fileVideo_OnTP9RealDataFrameArrived);
             _realTimeVideo.OnRealDataFrameArrived += new RealTimeVideoDLL.RealDataFrameArrivedHandler(realTimeVideo_OnRealDataFrameArrived);
             _realTimeVideo.OnLiveVideoStreamStateChanged += new EventHandler(realTimeVideo_OnLiveVideoStreamStateChanged);
+            _realTimeVideo.setOnGettingCurrentAnalysersEvent(new RealTimeVideoC3DLL.OnGettingCurrentAnalysersEventHandler(realTimeVideo_OnGettingCurrentAnalysers));
             progressControl1.OnValueChanged += new EventHandler(progressControl1_OnValueChanged);
             progressControl1.OnArrowDown += new EventHandler(progressControl1_OnArrowDown);
             progressControl1.OnArrowUp += new EventHandler(progressControl1_OnArrowUp);
@@ -230,6 +232,8 @@ namespace WelbeVia
                 progressControl1.MaxValue = Math.Max(_fileVideo.videoParam.totalFrames - 1, 1);
                 // nRate is the recorded frames per second.
                 _playTimer.Interval = TimeSpan.FromMilliseconds(1000.0 / Math.Max(_fileVideo.videoParam.nRate, 1));
+                // Reading frame 0's header first gives FileEmiss this file's emissivity.
+                _fileVideo.DLL_GetPointedADAndTemperature(0, _adArray, _tempArray, FileEmiss, _fileVideo.VideoHeight, _fileVideo.VideoWidth);
                 ReadFileFrame(0);
                 _playTimer.Start();
             }
@@ -419,7 +423,7 @@ namespace WelbeVia
             _frameIndex = index;
             progressControl1.CurrValue = index;
             FileVideo.FRAMEPARAMETER param = _fileVideo.frameParam;
-            SetEnvironment(param.ambient, param.emiss / 100f, param.distance / 10f, param.humidity / 10f);
+            SetEnvironment(param.ambient, param.emiss / 100f, param.distance, param.humidity / 10f);
             MapFileFrame(_tempArray, width, height);
             FrameArrived(_tempArray, width, height);
             return true;
@@ -597,6 +601,11 @@ namespace WelbeVia
             if (callbackType != RealTimeVideoDLL.DataCallBackEnum.Video && temps != null)
             {
                 _frameIndex++;
+                // The camera colours an RGB frame itself; the scale shows the frame's range.
+                if (data != null && data.Length >= width * height * 3)
+                {
+                    verticalPalette1.SetTemperature(temps.Max(), temps.Min());
+                }
                 SetEnvironment(_realTimeVideo.Ambient, _realTimeVideo.Emiss, _realTimeVideo.Distance, _realTimeVideo.Humidity);
                 FrameArrived(temps, width, height);
             }
@@ -609,6 +618,34 @@ namespace WelbeVia
                 string file = System.IO.Path.Combine(App._ImageRootDir, DateTime.Now.ToString("yyyyMMddHHmmss") + ".jpg");
                 string msg = _realTimeVideo.DLLSaveImage(file) ? "VideoAnalysis_SnapshotSaved_Msg" : "VideoAnalysis_SnapshotFail_Msg";
                 MyMessageBox.Show(MsgWindow.WindowType.MsgIfo, Application.Current.Resources.MergedDictionaries[2]["MyMessage_Title"].ToString(), Application.Current.Resources.MergedDictionaries[2][msg].ToString());
+            }
+        }
+
+        /// <summary>
+        /// A C3 snapshot saves the screen's analysers: readings in °C, measured with the frame's
+        /// environment, and vertices in frame pixels.
+        /// </summary>
+        private void realTimeVideo_OnGettingCurrentAnalysers(ref RealTimeVideoC3DLL.Analyser[] analysers)
+        {
+            analysers = new RealTimeVideoC3DLL.Analyser[analyserList.Count];
+            for (int i = 0; i < analysers.Length; i++)
+            {
+                AnalyserStruct analyser = analyserList[i];
+                analysers[i].name = analyser.description;
+                analysers[i].analyser_type = analyser.dwFormat;
+                analysers[i].emiss = _emiss;
+                analysers[i].distance = _distance / 10;
+                analysers[i].humidity = (int)_humidity;
+                analysers[i].tmax = analyser.MaxT;
+                analysers[i].tmin = analyser.MinT;
+                // A delta's AvgT is a difference in the display unit.
+                analysers[i].tavg = analyser.dwFormat == (ushort)AnalyserType.DeltaTwo ? analyser.MaxT - analyser.MinT : analyser.AvgT;
+                analysers[i].points = new RealTimeVideoC3DLL.Point[_analyserPixels[i].Count];
+                for (int j = 0; j < analysers[i].points.Length; j++)
+                {
+                    analysers[i].points[j].x = (int)_analyserPixels[i][j].X;
+                    analysers[i].points[j].y = (int)_analyserPixels[i][j].Y;
+                }
             }
         }
         #endregion
@@ -949,8 +986,16 @@ namespace WelbeVia
         private void FrameArrived(float[] temps, int width, int height)
         {
             _frameTemps = temps;
-            _frameWidth = width;
-            _frameHeight = height;
+            if (width != _frameWidth || height != _frameHeight)
+            {
+                _frameWidth = width;
+                _frameHeight = height;
+                // The analysers keep their place on screen; their pixels become the new frame's.
+                for (int i = 0; i < _analyserPixels.Count; i++)
+                {
+                    _analyserPixels[i] = ToPixels(measureControl1.GetAnalyserVertex(i));
+                }
+            }
             MeasureFrame();
             AddTracePoints();
             if (_histogramCounter.Count == 1)
@@ -1145,7 +1190,8 @@ namespace WelbeVia
                         point.point = new LineSeriesDataStruct();
                         point.point.X = _frameIndex;
                         point.point.Y = type == AnalysersTraceWindow.LineSeriesType.Max ? analyserList[i].MaxT : type == AnalysersTraceWindow.LineSeriesType.Min ? analyserList[i].MinT : analyserList[i].AvgT;
-                        point.point.TempUnit = _currTempUnit;
+                        // A delta's AvgT is already a difference in the display unit; unit 0 plots it as it is.
+                        point.point.TempUnit = type == AnalysersTraceWindow.LineSeriesType.Avg && analyserList[i].dwFormat == (ushort)AnalyserType.DeltaTwo ? 0 : _currTempUnit;
                         points.Add(point);
                     }
                 }
@@ -1156,6 +1202,7 @@ namespace WelbeVia
         #endregion
 
         #region 环境参数
+        // The distance comes in tenths of a metre from every source, as DistanceTransfer takes it.
         private void SetEnvironment(float ambient, float emiss, float distance, float humidity)
         {
             _environmentKnown = true;
