@@ -524,7 +524,7 @@ namespace WelbeVia
                         {
                             enc = new JpegBitmapEncoder();
                         }
-                        else if (ext == "png")
+                        else
                         {
                             enc = new PngBitmapEncoder();
                         }
