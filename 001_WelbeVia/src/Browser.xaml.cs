@@ -83,6 +83,11 @@ namespace WelbeVia
         /// every pagination.
         /// </summary>
         private int _CurrPageImagesCount = 0;
+        /// <summary>
+        /// Raised on every thumbnail rebuild, so callbacks queued for an earlier page can tell
+        /// they are out of date.
+        /// </summary>
+        private int _showImagesVersion = 0;
         private bool LeftOpen = true;
         private bool RightOpen = true;
         private SortType _SortIndex = SortType.Name;
@@ -282,8 +287,8 @@ namespace WelbeVia
             int CurrPage = this.listPageControl.CurrPage;
             this.listPageControl.PagesCount = CalcListPagesCount(_CurrPageImagesCount);
             // If the current page no longer exists under the new page size, the page is derived
-            // from the first item still shown, rounding up. For example, first item 20 at 10 per
-            // page gives page 2, and 25 gives page 3. With nothing shown, the view goes back to
+            // from the first item still shown, rounding down. For example, first item 20 at 10 per
+            // page gives page 2, and 25 gives page 2 as well. With nothing shown, the view goes back to
             // page 0.
             if (CurrPage >= this.listPageControl.PagesCount)
             {
@@ -294,14 +299,7 @@ namespace WelbeVia
                 else
                 {
                     int index = _CurrShowImages.IndexOf((this.ShowList.ItemsSource as System.Collections.ObjectModel.ObservableCollection<ImageFileDataTemplate>)[0]);
-                    if (index % _CurrPageImagesCount == 0)
-                    {
-                        this.listPageControl.CurrPage = index / _CurrPageImagesCount;
-                    }
-                    else
-                    {
-                        this.listPageControl.CurrPage = index / _CurrPageImagesCount + 1;
-                    }
+                    this.listPageControl.CurrPage = index / _CurrPageImagesCount;
                 }
             }
             else
@@ -342,6 +340,7 @@ namespace WelbeVia
         {
             int CurrPage = this.imagePageControl.CurrPage;
             ClearShowImages();
+            int version = ++_showImagesVersion;
             int start = _CurrPageImagesCount * CurrPage;
             int count = 0;
             if (start + _CurrPageImagesCount < _CurrShowImages.Count)
@@ -372,7 +371,8 @@ namespace WelbeVia
                             // vlData, and ClosePicture must all happen inside the same callback.
                             // They do not interleave, because dispatcher callbacks run one after
                             // another on the UI thread.
-                            int ret = App._PictureAnalysis.OpenPictureForImage(fileData.FileFullName);
+                            // A callback from an earlier rebuild builds nothing.
+                            int ret = version == _showImagesVersion ? App._PictureAnalysis.OpenPictureForImage(fileData.FileFullName) : 0;
                             if (ret > 0)
                             {
                                 // The IR image is 8-bit indexed, one byte per pixel, so the stride
@@ -580,18 +580,24 @@ namespace WelbeVia
                 fileData.FileName = info.Name.Split(new Char[] { '.' })[0];
                 fileData.FileFullName = filename;
                 // The size is in MiB with two decimals: 3,145,728 bytes becomes "3.00MB". Sorting
-                // by FileSize compares this text.
+                // by FileSize compares the number in this text.
                 fileData.FileSize = (info.Length / 1024.0 / 1024.0).ToString("F2") + "MB";
                 fileData.irDeviceSize = App._PictureAnalysis.imageParam.imageWidth + "*" + App._PictureAnalysis.imageParam.imageHeight;
                 fileData.ModifyTime = info.LastWriteTime;
                 // The header fields go straight into DateTime. A field out of range, such as month
-                // 0, throws ArgumentOutOfRangeException.
-                fileData.CreateTime = new System.DateTime(App._PictureAnalysis.imageParam.year,
+                // 0, throws ArgumentOutOfRangeException, and the capture time keeps its default.
+                try
+                {
+                    fileData.CreateTime = new System.DateTime(App._PictureAnalysis.imageParam.year,
                                                              App._PictureAnalysis.imageParam.month,
                                                              App._PictureAnalysis.imageParam.day,
                                                              App._PictureAnalysis.imageParam.hour,
                                                              App._PictureAnalysis.imageParam.minute,
                                                              App._PictureAnalysis.imageParam.second);
+                }
+                catch (ArgumentOutOfRangeException)
+                {
+                }
                 fileData.Device = App._PictureAnalysis.Device;
                 fileData.ImportantLevel = App._PictureAnalysis.imageParam.ImportantLevel;
                 fileData.vlDeviceSize = App._PictureAnalysis.imageParam.vlWidth + "*" + App._PictureAnalysis.imageParam.vlHeight;
@@ -1091,7 +1097,7 @@ namespace WelbeVia
             int CurrPage = this.imagePageControl.CurrPage;
             this.imagePageControl.PagesCount = CalcImagePagesCount(_CurrPageImagesCount);
             // Same rule as in ListPageChanged: an out-of-range page is replaced by the page of the
-            // first visible thumbnail, rounded up, or by 0 when none is shown.
+            // first visible thumbnail, rounded down, or by 0 when none is shown.
             if (CurrPage >= this.imagePageControl.PagesCount)
             {
                 if (ImagesContainer.Children.Count == 0)
@@ -1101,14 +1107,7 @@ namespace WelbeVia
                 else
                 {
                     int index = _CurrShowImages.IndexOf(((ImagesContainer.Children[0] as Abbrev_Image).DataContext as ImageFileDataTemplate));
-                    if (index % this._CurrPageImagesCount == 0)
-                    {
-                        this.imagePageControl.CurrPage = index / _CurrPageImagesCount;
-                    }
-                    else
-                    {
-                        this.imagePageControl.CurrPage = index / _CurrPageImagesCount + 1;
-                    }
+                    this.imagePageControl.CurrPage = index / _CurrPageImagesCount;
                 }
             }
             else
@@ -1140,7 +1139,7 @@ namespace WelbeVia
                 {
                     IOrderedEnumerable<ImageFileDataTemplate> query = _CurrShowImages.OrderBy(delegate(ImageFileDataTemplate data)
                     {
-                        return data.FileSize;
+                        return FileSizeValue(data.FileSize);
                     });
                     _CurrShowImages = query.ToList<ImageFileDataTemplate>();
                 }
@@ -1177,6 +1176,16 @@ namespace WelbeVia
                     _CurrShowImages = query.ToList<ImageFileDataTemplate>();
                 }
             }
+        }
+
+        internal static double FileSizeValue(string fileSize)
+        {
+            double value;
+            if (fileSize != null && double.TryParse(fileSize.Replace("MB", ""), out value))
+            {
+                return value;
+            }
+            return 0;
         }
 
         private void SortShow_SelectionChanged(object sender, SelectionChangedEventArgs e)
