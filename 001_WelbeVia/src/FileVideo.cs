@@ -142,8 +142,8 @@ namespace WelbeVia
 
         /// <summary>
         /// Coordinates are clamped into the frame, so with a width of 384 an x of -5 reads column 0
-        /// and an x of 400 reads column 383. Returns float.MinValue when no file is open, which
-        /// callers must treat as no reading.
+        /// and an x of 400 reads column 383. Returns float.MinValue when no file is open or an .avi
+        /// has no frame yet, which callers must treat as no reading.
         /// </summary>
         public float DLL_GetSinglePointTemperature(int x, int y, int emiss)
         {
@@ -172,6 +172,10 @@ namespace WelbeVia
                 }
                 else if (FileOpen == 2)
                 {
+                    if (_VideoWidth == -1 || _tempArray == null)
+                    {
+                        return float.MinValue;
+                    }
                     // emiss is not used here; the value comes from the last frame the callback
                     // copied, stored row by row, so x 10, y 2 in a 384-wide frame reads index 778.
                     return _tempArray[y * VideoWidth + x];
