@@ -107,10 +107,12 @@ namespace WelbeVia
             }
             if (_selectedImage == IRImage)
             {
+                IROpacity = opacity;
                 IRImage.Opacity = opacity;
             }
             else
             {
+                VLOpacity = opacity;
                 VLImage.Opacity = opacity;
             }
             OpacityTxt.Text = opacity.ToString();
@@ -632,6 +634,7 @@ namespace WelbeVia
                         encoder = new JpegBitmapEncoder();
                         break;
                     case "png":
+                    default:
                         encoder = new PngBitmapEncoder();
                         break;
                 }
