@@ -28,7 +28,7 @@ namespace WelbeVia
             // initial params
             minT = 0;
             // This default range is replaced by the data's minimum and maximum on the first
-            // LoadData that draws.
+            // LoadData that has data.
             maxT = 90;
         }
 
@@ -82,14 +82,16 @@ namespace WelbeVia
                 // Retrieve the results from the query as an array.
                 orderedData = orderedThemes.ToArray();
             }
-            // minT and maxT are refreshed from the data only inside this branch, so the guard uses
-            // the range from before this call.
-            if (orderedData != null && maxT != minT)
+            // minT and maxT are refreshed from the data before the guard, so the guard uses the
+            // range of the current data.
+            if (orderedData != null && orderedData.Length > 0)
             {
                 // update min max
                 minT = orderedData[0];
                 maxT = orderedData[orderedData.Length - 1];
-
+            }
+            if (orderedData != null && orderedData.Length > 0 && maxT != minT)
+            {
                 // the default lenth of interval
                 double interval = 0.1;
                 int part = (int)((maxT - minT) / interval);
