@@ -51,11 +51,14 @@ namespace WelbeVia
         public static void RedrawImage(string imgPath, float maxT, Point maxTPos, float minT, Point minTPos, int tempUnit)
         {
             Image img = null;
-            // The stream is closed before drawing starts, and the edited image is later saved back
-            // to imgPath.
+            // The file is copied into memory and closed before drawing starts, so the edited image
+            // can be saved back to imgPath.
             using (FileStream fileStream = new FileStream(imgPath, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
             {
-                img = Image.FromStream(fileStream);
+                MemoryStream memoryStream = new MemoryStream();
+                fileStream.CopyTo(memoryStream);
+                memoryStream.Position = 0;
+                img = Image.FromStream(memoryStream);
             }
 
             Graphics g = Graphics.FromImage(img);
@@ -98,7 +101,10 @@ namespace WelbeVia
             Image img = null;
             using (FileStream fileStream = new FileStream(imgPath, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
             {
-                img = Image.FromStream(fileStream);
+                MemoryStream memoryStream = new MemoryStream();
+                fileStream.CopyTo(memoryStream);
+                memoryStream.Position = 0;
+                img = Image.FromStream(memoryStream);
             }
             Graphics g = Graphics.FromImage(img);
             g.SmoothingMode = SmoothingMode.HighQuality;
