@@ -12,6 +12,8 @@ namespace WelbeVia
         private static Boolean IsConnectionSuccessful = false;
         private static ManualResetEvent TimeoutObject = new ManualResetEvent(false);
         private static Exception socketexception;
+        private static readonly object ConnectLock = new object();
+        private static Socket CurrentSocket;
 
         /// <summary>
         /// Blocks up to timeout ms. Returns true when connected, otherwise rethrows the callback's
@@ -21,6 +23,10 @@ namespace WelbeVia
         {
             // Cleared first so a signal left by an earlier call cannot end this wait.
             TimeoutObject.Reset();
+            lock (ConnectLock)
+            {
+                CurrentSocket = Controller;
+            }
             Controller.BeginConnect(host, port, ConnectCallBack, Controller);
             if (TimeoutObject.WaitOne(timeout, false))
             {
@@ -34,17 +40,29 @@ namespace WelbeVia
             }
             else
             {
-                Controller.Disconnect(false);
+                lock (ConnectLock)
+                {
+                    CurrentSocket = null;
+                }
+                // Closing cancels the pending connect; its callback is then ignored.
+                Controller.Close();
                 throw new TimeoutException("TimeOut Exception");
             }
         }
 
         private static void ConnectCallBack(IAsyncResult asyncresult)
         {
+            Socket socket = asyncresult.AsyncState as Socket;
+            Monitor.Enter(ConnectLock);
+            if (socket != CurrentSocket)
+            {
+                Monitor.Exit(ConnectLock);
+                try { socket.EndConnect(asyncresult); } catch (Exception) { }
+                return;
+            }
             try
             {
                 IsConnectionSuccessful = false;
-                Socket socket = asyncresult.AsyncState as Socket;
                 socket.EndConnect(asyncresult);
 
                 if (socket.Connected)
@@ -59,6 +77,7 @@ namespace WelbeVia
             {
                 // Set in finally so the waiter wakes on failure too.
                 TimeoutObject.Set();
+                Monitor.Exit(ConnectLock);
             }
         }
     }
