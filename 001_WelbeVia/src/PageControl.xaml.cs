@@ -33,9 +33,15 @@ namespace WelbeVia
         {
             //加载页码完成，注册页码转换完成事件
             Storyboard PageChanged = (Storyboard)this.Resources["PageChanged"] as Storyboard;
+            PageChanged.Completed -= new EventHandler(PageControl_Completed);
             PageChanged.Completed += new EventHandler(PageControl_Completed);
+            // The dots are rebuilt for the count already set, so a count set before loading is kept.
+            int pagesCount = _PagesCount;
             PagesContainer.Children.Clear();
+            _PagesCount = 1;
+            _CurrPage = 0;
             PagesContainer.Visibility = Visibility.Collapsed;
+            PagesCount = pagesCount;
         }
 
         public int PagesCount
