@@ -473,7 +473,7 @@ namespace WelbeVia
 						{
 							encoder = new JpegBitmapEncoder();
 						}
-						else if (filePostfix == "png")
+						else
 						{
 							encoder = new PngBitmapEncoder();
 						}
