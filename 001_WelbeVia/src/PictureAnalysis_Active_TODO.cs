@@ -763,8 +763,8 @@ namespace WelbeVia
             {
                 int index = dlg.FileName.LastIndexOf('.');
                 BitmapEncoder encoder = null;
-                // The extension is taken after the last dot and lower-cased. Only bmp, jpg and png
-                // are mapped to an encoder.
+                // The extension is taken after the last dot and lower-cased. bmp and jpg get their
+                // own encoders; any other extension is saved as PNG.
                 string ext = dlg.FileName.Substring(index + 1).ToLower();
                 if (ext == "bmp")
                 {
@@ -774,7 +774,7 @@ namespace WelbeVia
                 {
                     encoder = new JpegBitmapEncoder();
                 }
-                else if (ext == "png")
+                else
                 {
                     encoder = new PngBitmapEncoder();
                 }
