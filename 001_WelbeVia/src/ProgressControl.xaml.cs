@@ -278,12 +278,10 @@ namespace WelbeVia
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            // Loading resets the maximum to 100 and the value to 0, which overwrites anything set
-            // before the control was loaded.
-            _MaxValue = 100;
-            _CurrValue = 0;
-            FillControl.Width = 0;
-            Arrow.Margin = new Thickness(0, 0, 0, 0);
+            // Loading places the arrow from the current value and maximum, so anything set
+            // before the control was loaded is kept.
+            Arrow.Margin = new Thickness((this.ActualWidth - Arrow.Width) * (double)_CurrValue / (double)MaxValue, 0, 0, 0);
+            FillControl.Width = Arrow.Margin.Left;
         }
 
         private void UserControl_SizeChanged(object sender, SizeChangedEventArgs e)
