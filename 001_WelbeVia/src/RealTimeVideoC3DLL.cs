@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Runtime.InteropServices;
@@ -406,6 +407,24 @@ namespace WelbeVia
         private SlapFrameCallBack mSlapFrameCallBack;
         private ScopeFrameCallBack mScopeFrameCallBack;
 
+        // Point arrays handed to the native side stay pinned until the next callback of the same kind.
+        private readonly List<GCHandle> mSlapPinnedPoints = new List<GCHandle>();
+        private readonly List<GCHandle> mScopePinnedPoints = new List<GCHandle>();
+
+        private static IntPtr PinPoints(List<GCHandle> pinned, Point[] points)
+        {
+            GCHandle handle = GCHandle.Alloc(points, GCHandleType.Pinned);
+            pinned.Add(handle);
+            return handle.AddrOfPinnedObject();
+        }
+
+        private static void ReleasePinned(List<GCHandle> pinned)
+        {
+            foreach (GCHandle handle in pinned)
+                handle.Free();
+            pinned.Clear();
+        }
+
         public RealTimeVideoC3DLL()
         {
             // The delegates are created once, so every slap and scopeStart call passes the same
@@ -498,6 +517,7 @@ namespace WelbeVia
         private void OnSlapCallBack(int slapOK, String slapFile,
             ref Analyser_DLL[] analysers, ref int analysersCount, ref ExifParameter[] exifData)
         {
+            ReleasePinned(mSlapPinnedPoints);
             // Only result codes 1 and 2 produce a file notice, analysers and EXIF data; any other
             // value leaves every ref argument exactly as the native side passed it.
             if (slapOK == 1 || slapOK == 2)
@@ -559,7 +579,7 @@ namespace WelbeVia
                             // The native side receives only a raw address and point_num, so points
                             // must be non-null; the address is read when the callback returns, not
                             // when it is taken.
-                            analysers[i].points = Marshal.UnsafeAddrOfPinnedArrayElement(analysersData[i].points, 0);
+                            analysers[i].points = PinPoints(mSlapPinnedPoints, analysersData[i].points);
                         }
                     }
                 }
@@ -584,6 +604,7 @@ namespace WelbeVia
         private void OnScopeFrameCallBack(int scopeFrameOK,
             ref Analyser_DLL[] analysers, ref int analysersCount)
         {
+            ReleasePinned(mScopePinnedPoints);
             // Unlike the slap callback, any positive frame result is accepted, and no image
             // handler or EXIF data is involved.
             if (scopeFrameOK > 0)
@@ -625,7 +646,7 @@ namespace WelbeVia
                             analysers[i].alarm_avgt = (int)Math.Round(analysersData[i].alarm_avgt * 10);
                             analysers[i].alarm_mint = (int)Math.Round(analysersData[i].alarm_mint * 10);
                             analysers[i].point_num = analysersData[i].points.Length;
-                            analysers[i].points = Marshal.UnsafeAddrOfPinnedArrayElement(analysersData[i].points, 0);
+                            analysers[i].points = PinPoints(mScopePinnedPoints, analysersData[i].points);
                         }
                     }
                 }
