@@ -683,8 +683,8 @@ namespace WelbeVia
         /// </summary>
         public void CloseDevice()
         {
-            // Does nothing unless fully open, so a C3 still at state 0 is not closed here.
-            if (RealTimeVideoOpen > 0)
+            // Does nothing unless fully open, except that a C3 is always closed, since its streams may still be opening.
+            if (RealTimeVideoOpen > 0 || DeviceType == DeviceTypeEnum.C3Device)
             {
                 // Marked closed before the library close, so callbacks arriving during shutdown
                 // fail their > 0 checks.
@@ -701,6 +701,7 @@ namespace WelbeVia
                 }
                 else if (DeviceType == DeviceTypeEnum.C3Device)
                 {
+                    this.mCameraCallBackStateCount = 4;
                     mC3RealTimeVideo.closeCamera();
                 }
                 //清空数据重置为默认参数
@@ -728,7 +729,7 @@ namespace WelbeVia
             // Coordinates are clamped to the edges: x = -5 reads column 0, and x = width reads
             // width-1. Storage is row-major, so point (10,2) in a 320-wide frame is index 2*320+10
             // = 650.
-            if (RealTimeVideoOpen > 0)
+            if (RealTimeVideoOpen > 0 && _tempArray != null)
             {
                 //超出边缘则返回边缘处的值
                 if (offsetX < 0)
