@@ -44,6 +44,10 @@ namespace WelbeVia
                     {
                         Reduce.Visibility = System.Windows.Visibility.Visible;
                     }
+                    else
+                    {
+                        Reduce.Visibility = System.Windows.Visibility.Hidden;
+                    }
                     
                 }
                 else
