@@ -463,7 +463,7 @@ namespace PelmeVik.MeasureControlLib
                             result.Add(new Point(beginX, j));
                         }
                     }
-                    len = 0;
+                    len = 1;
                 }
                 else
                 {
@@ -563,8 +563,8 @@ namespace PelmeVik.MeasureControlLib
                                 result.Add(new Point(j, beginY));
                             }
                         }
+                        len = 1;
                     }
-                    len = 0;
                 }
                 tempBegin = tempEnd;
             }
@@ -621,7 +621,8 @@ namespace PelmeVik.MeasureControlLib
                             _InnerPointList.Add(new Point(beginX, j));
                         }
                     }
-                    len = 0;
+                    // A vertical segment ends on a single pixel too.
+                    len = 1;
                 }
                 else
                 {
@@ -730,10 +731,10 @@ namespace PelmeVik.MeasureControlLib
                                 _InnerPointList.Add(new Point(j, beginY));
                             }
                         }
+                        // A flat segment ends on a single pixel, so the next segment's first row
+                        // fills from it.
+                        len = 1;
                     }
-                    // Resetting len here keeps the first row of the next segment from filling back
-                    // toward this one.
-                    len = 0;
                 }
                 tempBegin = tempEnd;
             }
