@@ -244,6 +244,10 @@ namespace PelmeVik.MeasureControlLib
                             line.Stroke = Brushes.Purple;
                             canvas.Children.Add(line);
                         }
+                        if (line == null)
+                        {
+                            break;
+                        }
 
                         // Index Count - 2 is the fixed start point. This runs only after the
                         // branch above has added the second point and created the line; if the
@@ -310,6 +314,10 @@ namespace PelmeVik.MeasureControlLib
                             rect.Stroke = Brushes.Purple;
                             canvas.Children.Add(rect);
                         }
+                        if (rect == null)
+                        {
+                            break;
+                        }
                         // Width and height are absolute values and the top-left corner is the
                         // smaller coordinate, so the shape draws correctly in any drag direction.
                         // Example: start (50,40), cursor (20,70) gives left 20, top 40, width 30,
@@ -334,6 +342,10 @@ namespace PelmeVik.MeasureControlLib
                             circle = new Ellipse();
                             circle.Stroke = Brushes.Purple;
                             canvas.Children.Add(circle);
+                        }
+                        if (circle == null)
+                        {
+                            break;
                         }
                         // The ellipse fills the dragged bounding box, so it is a circle only when
                         // the drag is square; the two corner points are what get reported.
@@ -424,6 +436,7 @@ namespace PelmeVik.MeasureControlLib
                 }
                 // Leaving the canvas always ends the drawing, whether or not anything was
                 // reported, so a shape can't keep drawing from outside the control.
+                plistcount = 0;
                 canvas.Children.Clear();
                 canvas.Cursor = Cursors.Arrow;
                 IsWrawing = false;
@@ -515,6 +528,7 @@ namespace PelmeVik.MeasureControlLib
                         }
                         else
                         {
+                            plistcount = 0;
                             canvas.Children.Clear();
                             canvas.Cursor = Cursors.Arrow;
                             IsWrawing = false;
@@ -537,6 +551,7 @@ namespace PelmeVik.MeasureControlLib
                             AddDrawFinishedEvent(this, AnalyserType.Polygon, plist);
                             plistcount = 0;
                         }
+                        plistcount = 0;
                         canvas.Children.Clear();
                         canvas.Cursor = Cursors.Arrow;
                         IsWrawing = false;
