@@ -414,7 +414,8 @@ namespace PelmeVik.MeasureControlLib
 
         /// <summary>
         /// The analyser's inner-operation change is passed on as a position change with that
-        /// analyser's index, not as OnInnerOperationStatusChanged.
+        /// analyser's index, since adding or deleting a point moves it, then as this control's
+        /// OnInnerOperationStatusChanged.
         /// </summary>
         void analyser_OnInnerOperationStatusChanged(object sender, EventArgs e)
         {
@@ -422,6 +423,10 @@ namespace PelmeVik.MeasureControlLib
             {
                 baseAnalyser analyser = sender as baseAnalyser;
                 OnAnalyserPositionChanged(this, _AnalyserControlList.IndexOf(analyser));
+            }
+            if (OnInnerOperationStatusChanged != null)
+            {
+                OnInnerOperationStatusChanged(this, null);
             }
         }
         void analyser_OnAnalyserPositionChanged(object sender, EventArgs e)
