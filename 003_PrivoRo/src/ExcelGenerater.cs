@@ -14,7 +14,7 @@ namespace PrivoRo
 
         /// <summary>
         /// Returns 1 on success, -1 if Excel could not be started, otherwise the code from writing
-        /// the data.
+        /// the data, or the save code if writing succeeded but saving failed.
         /// </summary>
         public int GenerateExcel(string filename, int width, int height, float[] tempArray)
         {
@@ -25,10 +25,10 @@ namespace PrivoRo
             {
                 result = WriteDataToExcel(width, height, tempArray);
                 // Runs even when writing returned a failure code, so the workbook is still saved
-                // and Excel is shut down; the code from writing is what the caller gets, and the
-                // save result is discarded.
-                SaveAndCloseExcel(filename);
-                return result;
+                // and Excel is shut down; the code from writing is what the caller gets, unless
+                // writing succeeded and the save failed.
+                int saveResult = SaveAndCloseExcel(filename);
+                return result > 0 ? saveResult : result;
             }
             else
             {
@@ -83,6 +83,20 @@ namespace PrivoRo
                 }
                 catch
                 {
+                    try
+                    {
+                        workBook.Close(false, Missing.Value, Missing.Value);
+                    }
+                    catch
+                    {
+                    }
+                    try
+                    {
+                        excelApplic.Quit();
+                    }
+                    catch
+                    {
+                    }
                     return -3;
                 }
             }
