@@ -859,9 +859,11 @@ namespace PrivoRo
 
                 ReportViewer reportViewer = new ReportViewer();
                 reportViewer.ProcessingMode = ProcessingMode.Local;
-                // The full permission set is granted to the report's sandbox so the
-                // Convert.FromBase64String expression in the image Value can run.
-                reportViewer.LocalReport.SetBasePermissionsForSandboxAppDomain(new PermissionSet(PermissionState.Unrestricted));
+                // The report's sandbox is granted only execution rights, which is enough for the
+                // Convert.FromBase64String expression in the image Value to run.
+                PermissionSet sandboxPermissions = new PermissionSet(PermissionState.None);
+                sandboxPermissions.AddPermission(new SecurityPermission(SecurityPermissionFlag.Execution));
+                reportViewer.LocalReport.SetBasePermissionsForSandboxAppDomain(sandboxPermissions);
                 reportViewer.LocalReport.ReportPath = AppDomain.CurrentDomain.BaseDirectory + "temp.rdlc";
                 reportViewer.LocalReport.DataSources.Clear();
                 byte[] imageContent = null;
@@ -991,7 +993,10 @@ namespace PrivoRo
             XmlNode txtRun = doc.CreateNode(XmlNodeType.Element, "TextRun", null);
             txtRuns.AppendChild(txtRun);
             XmlNode canvalue = doc.CreateNode(XmlNodeType.Element, "Value", null);
-            canvalue.InnerText = txt;
+            if (txt != null && txt.TrimStart().StartsWith("="))
+                canvalue.InnerText = "=\"" + txt.Replace("\"", "\"\"").Replace("\r\n", "\n").Replace("\r", "\n").Replace("\n", "\" & vbCrLf & \"") + "\"";
+            else
+                canvalue.InnerText = txt;
             txtRun.AppendChild(canvalue);
             XmlNode style2 = doc.CreateNode(XmlNodeType.Element, "Style", null);
             txtRun.AppendChild(style2);
@@ -1289,6 +1294,7 @@ namespace PrivoRo
                     for (int j = 0; j < aNode.ChildNodes.Count; j++)
                     {
                         XmlNode bNode = aNode.ChildNodes[j];
+                        newElement = null;
                         // The checks use Contains and run in order. HeaderDescription and
                         // FooterDescription must stay before the plain Description check, which
                         // would otherwise also match them.
@@ -2056,6 +2062,21 @@ namespace PrivoRo
             if (_objType != ObjType.None)
             {
                 _objType = ObjType.None;
+                Grid g = Layout.Children[0] as Grid;
+                for (int g_i = 0; g_i < g.Children.Count; g_i++)
+                {
+                    Grid pg = g.Children[g_i] as Grid;
+                    if (pg.Name.Contains("Body"))
+                    {
+                        if (_DragDown && pg.Children.Count > 0 && pg.Children[pg.Children.Count - 1] is Rectangle)
+                            pg.Children.RemoveAt(pg.Children.Count - 1);
+                        for (int i = 0; i < pg.Children.Count; i++)
+                        {
+                            pg.Children[i].IsHitTestVisible = true;
+                        }
+                        break;
+                    }
+                }
                 _DragDown = false;
                 Layout.Focus();
             }
