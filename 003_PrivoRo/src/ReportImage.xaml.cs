@@ -413,6 +413,7 @@ namespace PrivoRo
                         // The path must form an absolute URI, or the Uri constructor throws.
                         ImageBrush brush = new ImageBrush(new BitmapImage(new Uri(mImagePath.ToString(), UriKind.Absolute)));
                         setImage(brush, false);
+                        mImagePath = value;
                     }
 
                 }
@@ -425,7 +426,7 @@ namespace PrivoRo
         }
         /// <summary>
         /// Sets the background and clears ImagePath. When called from the ImagePath setter, the
-        /// stored path is already updated, so clearing it here sets it back to "". A null image
+        /// setter stores its path again once this returns. A null image
         /// shows the placeholder text again; a non-null one hides it.
         /// </summary>
         public void setImage(ImageBrush image, bool specialImage)
