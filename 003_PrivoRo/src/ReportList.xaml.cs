@@ -99,6 +99,9 @@ namespace PrivoRo {
                 if (ItemsPanel.Children.Count > menuIndex * 2) {
                     StackPanel s = ItemsPanel.Children[menuIndex * 2] as StackPanel;
                     ((TextBox)s.Children[1]).Text = data;
+                    DataFormat df = _ItemsChild[menuIndex];
+                    df.value = data;
+                    _ItemsChild[menuIndex] = df;
                     success = true;
                 }
             }
