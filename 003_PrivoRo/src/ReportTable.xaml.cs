@@ -116,7 +116,7 @@ namespace PrivoRo
 					{
 						TextBox tbKey = ((ItemsPanel.Children[i] as StackPanel).Children[0] as TextBox);
 						TextBox tbValue = ((ItemsPanel.Children[i] as StackPanel).Children[1] as TextBox);
-						if (tbKey.Text != "" || tbValue.Text != "")
+						if ((tbKey.FontStyle == FontStyles.Normal && tbKey.Text != "") || (tbValue.FontStyle == FontStyles.Normal && tbValue.Text != ""))
 						{
 							return true;
 						}
@@ -131,7 +131,7 @@ namespace PrivoRo
 			int nColumn = Column;
 			int nMax = Row * nColumn;
 			// The index is 1-based and is filled row by row. Only the value cell is written, and
-			// its placeholder styling stays unchanged.
+			// it is shown as entered text.
 			index -= 1;
 			if (index >= 0 && index < nMax)
 			{
@@ -142,6 +142,8 @@ namespace PrivoRo
 				StackPanel sp = ItemsPanel.Children[2 * line] as StackPanel;
 				TextBox tbValue = sp.Children[2 * col + 1] as TextBox;
 				tbValue.Text = data;
+				tbValue.Foreground = new SolidColorBrush(Colors.Black);
+				tbValue.FontStyle = FontStyles.Normal;
 				return true;
 			}
 			return false;
