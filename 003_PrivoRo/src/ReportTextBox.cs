@@ -52,7 +52,8 @@ namespace PrivoRo
 
         static void Text_PropertyChanged(DependencyObject source, DependencyPropertyChangedEventArgs e)
         {
-            ((ReportTextBox)source).Txt.Text = e.NewValue.ToString();
+            ((ReportTextBox)source).Txt.Text = (string)e.NewValue ?? "";
+            ((ReportTextBox)source).Txt.FontStyle = ((ReportTextBox)source).Txt.Text == "" ? FontStyles.Italic : FontStyles.Normal;
             ((ReportTextBox)source).Txt_LostFocus(((ReportTextBox)source).Txt, null);
         }
         public static readonly DependencyProperty DefaultTextProperty =
