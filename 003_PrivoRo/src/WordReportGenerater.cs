@@ -173,7 +173,7 @@ namespace PrivoRo
                 // threw.
                 if (appClass != null)
                 {
-                    object Option = missing;
+                    object Option = Microsoft.Office.Interop.Word.WdSaveOptions.wdDoNotSaveChanges;
                     object format = missing;
                     object routeDoc = missing;
                     appClass.Application.Quit(ref Option, ref format, ref routeDoc);
@@ -247,16 +247,16 @@ namespace PrivoRo
                 {                    
                     shape.TextFrame.TextRange.Text = "";
                     // Photos are placed only for slots that received an IR image. The counter
-                    // advances only when a photo path exists, so a missing photo moves the next
-                    // photo into this box.
+                    // advances even when a photo path is missing, so photo boxes stay aligned
+                    // with their item.
                     if (hasFilledVLImages < hasFilledIRImages)
                     {
                         int dataIndex = PageIndex * IRImagesPerPage + hasFilledVLImages;
                         if (dataIndex >= 0 && dataIndex < data.Count && !String.IsNullOrEmpty(data[dataIndex].vlImagePath))
                         {
                             shape.Fill.UserPicture(data[dataIndex].vlImagePath);
-                            ++hasFilledVLImages;
                         }
+                        ++hasFilledVLImages;
                     }                    
                 }
             }
@@ -311,7 +311,7 @@ namespace PrivoRo
                             Object oleStorage = Type.Missing; 
                             doc.ActiveWindow.Selection.InlineShapes.AddOLEObject(ref missing, ref filename, ref linkToFile, ref displayAsIcon, ref iconFileName, ref iconIndex, ref iconLabel, ref oleStorage);
                         }
-                        // Unlike the photo loop, this counter advances even when an item has no
+                        // Like the photo loop, this counter advances even when an item has no
                         // audio file. Voice slots therefore stay aligned with their item even when
                         // some items have none.
                         ++hasFilledVLImages;
@@ -365,8 +365,8 @@ namespace PrivoRo
                             {
                                 for (int i = 0; i<  uiDiff; i++)
                                 {
-                                    // Rows.Delete is called on the whole collection.
-                                    analysesolTable.Rows.Delete();
+                                    // The last row is deleted on each pass.
+                                    analysesolTable.Rows[analysesolTable.Rows.Count].Delete();
                                 }                                
                             }
                             else

@@ -33,6 +33,11 @@ namespace Microsoft.Office.Interop.Word
         wdReplaceAll = 2
     }
 
+    public enum WdSaveOptions
+    {
+        wdDoNotSaveChanges = 0
+    }
+
     public class ApplicationClass
     {
         public Documents Documents { get; } = new Documents();
@@ -242,13 +247,21 @@ namespace Microsoft.Office.Interop.Word
             get { return 0; }
         }
 
-        public void Delete()
+        public Row this[int Index]
         {
+            get { return new Row(); }
         }
 
         public object Add(ref object BeforeRow)
         {
             return null;
+        }
+    }
+
+    public class Row
+    {
+        public void Delete()
+        {
         }
     }
 
