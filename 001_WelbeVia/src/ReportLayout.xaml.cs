@@ -514,7 +514,7 @@ namespace WelbeVia
                 else if (sortType == SortType.FileSize)
                 {
                     var op = from data in App._CurrDIRImages
-                             orderby data.FileSize
+                             orderby Browser.FileSizeValue(data.FileSize)
                              select data;
                     _sortList = op.ToList();
                 }
