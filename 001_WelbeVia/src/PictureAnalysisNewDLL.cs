@@ -867,6 +867,7 @@ namespace WelbeVia
             if (null != data)
             {
                 Analyser_DLL[] analysers_dll = new Analyser_DLL[data.Length];
+                GCHandle[] pins = new GCHandle[data.Length];
                 for (int i = 0; i < data.Length; ++i)
                 {
                     // The name must not be null, or GetBytes throws. It is cut to 60 UTF-8 bytes,
@@ -897,11 +898,22 @@ namespace WelbeVia
                     // empty array instead.
                     analysers_dll[i].point_num = data[i].points.Length;
                     // The native struct holds only a count and an address. The Point array is
-                    // handed over as the address of its first element, so Point must stay two ints
-                    // in x, y order.
-                    analysers_dll[i].points = Marshal.UnsafeAddrOfPinnedArrayElement(data[i].points, 0);
+                    // pinned for the call and handed over as the address of its first element, so
+                    // Point must stay two ints in x, y order.
+                    pins[i] = GCHandle.Alloc(data[i].points, GCHandleType.Pinned);
+                    analysers_dll[i].points = pins[i].AddrOfPinnedObject();
                 }
-                return setFileAnalysersInfo_DLL(analysers_dll, data.Length);
+                try
+                {
+                    return setFileAnalysersInfo_DLL(analysers_dll, data.Length);
+                }
+                finally
+                {
+                    foreach (GCHandle pin in pins)
+                    {
+                        pin.Free();
+                    }
+                }
             }
             return setFileAnalysersInfo_DLL(null, 0);
         }
