@@ -31,37 +31,37 @@ namespace WelbeVia
                 Border border2 = (Border) sender;
                 if (border2.Name == "MsgYes")
                 {
-                    AnalyserStruct struct2;
-                    AnalyserStruct struct4;
+                    AnalyserStruct analyser;
+                    AnalyserStruct distanceAnalyser;
                     if (this.ImageEmissEditPanel.Visibility == Visibility.Visible)
                     {
-                        int num = 0;
-                        int num2 = 0;
+                        int emiss = 0;
+                        int emissIndex = 0;
                         if (this.EmissType_Selection1.IsChecked.Value)
                         {
                             // Emissivity is kept in hundredths, so a table value of 0.95 is stored
                             // as 95.
-                            num = (int) Math.Round((double) (Emission.getStandradEmission(this.EmissValue.SelectedIndex) * 100f));
+                            emiss = (int) Math.Round((double) (Emission.getStandradEmission(this.EmissValue.SelectedIndex) * 100f));
                             // The stored index is one-based, so 0 means a custom value typed by
                             // the user.
-                            num2 = this.EmissValue.SelectedIndex + 1;
+                            emissIndex = this.EmissValue.SelectedIndex + 1;
                         }
                         else
                         {
-                            num = (int) Math.Round((double) (double.Parse(this.EmissValue.Text) * 100.0));
-                            num2 = 0;
+                            emiss = (int) Math.Round((double) (double.Parse(this.EmissValue.Text) * 100.0));
+                            emissIndex = 0;
                         }
                         // A change of index alone also counts, for example switching from a table
                         // entry to the same value typed by hand.
-                        if ((this._CurrImageData.Emiss != num) || (num2 != App._PictureAnalysis.imageParam.emiss_index))
+                        if ((this._CurrImageData.Emiss != emiss) || (emissIndex != App._PictureAnalysis.imageParam.emiss_index))
                         {
                             // Shown with two decimals: 95 is shown as 0.95.
-                            this.EmissTxt.Text = Math.Round((double) (((float) num) / 100f), 2).ToString();
+                            this.EmissTxt.Text = Math.Round((double) (((float) emiss) / 100f), 2).ToString();
                             // Order matters: the new emissivity is stored before
                             // ChangeTemperatureParams, so the temperatures and grey data are
                             // recomputed with it before anything is redrawn.
-                            App._PictureAnalysis.SetEmissAndIndex(num, num2);
-                            this._CurrImageData.Emiss = num;
+                            App._PictureAnalysis.SetEmissAndIndex(emiss, emissIndex);
+                            this._CurrImageData.Emiss = emiss;
                             App._PictureAnalysis.ChangeTemperatureParams();
                             this.ShowImageTemperature();
                             // Without an isotherm, the new grey data is written straight into the
@@ -96,22 +96,22 @@ namespace WelbeVia
                         }
                         if (this.ApplyEmissToAllAnalysers.IsChecked.Value)
                         {
-                            bool flag = false;
+                            bool analysersChanged = false;
                             // analyserList and App._PictureAnalysis.Analysers are indexed together
                             // and must have the same length and order.
                             for (int i = 0; i < this.analyserList.Count; i++)
                             {
-                                struct2 = this.analyserList[i];
-                                PictureAnalysisFactory.AnalyserStruct_External _ExternalAnalyser;
-                                if (struct2.Emiss != num)
+                                analyser = this.analyserList[i];
+                                PictureAnalysisFactory.AnalyserStruct_External externalAnalyser;
+                                if (analyser.Emiss != emiss)
                                 {
-                                    struct2.Emiss = (ushort)num;
+                                    analyser.Emiss = (ushort)emiss;
                                     // Read, modify and store back, so the change reaches the list
                                     // entry even if the element is a value type.
-                                    _ExternalAnalyser = App._PictureAnalysis.Analysers[i];
-                                    _ExternalAnalyser.Emiss = (ushort)num;
-                                    App._PictureAnalysis.Analysers[i] = _ExternalAnalyser;
-                                    flag = true;
+                                    externalAnalyser = App._PictureAnalysis.Analysers[i];
+                                    externalAnalyser.Emiss = (ushort)emiss;
+                                    App._PictureAnalysis.Analysers[i] = externalAnalyser;
+                                    analysersChanged = true;
                                     // The analyser is re-measured only after its new emissivity is
                                     // stored. A change of index alone updates the stored index and
                                     // is not re-measured.
@@ -119,16 +119,16 @@ namespace WelbeVia
                                     this.SetStaticLabelTxt(i);
                                     this.remarkControl1.SetStaticLabelPos(i, this.measureControl1.GetAnalyserVertex(i));
                                 }
-                                if (struct2.Emiss_Index != num2)
+                                if (analyser.Emiss_Index != emissIndex)
                                 {
-                                    struct2.Emiss_Index = (ushort)num2;
-                                    _ExternalAnalyser = App._PictureAnalysis.Analysers[i];
-                                    _ExternalAnalyser.Emiss_Index = (ushort)num2;
-                                    App._PictureAnalysis.Analysers[i] = _ExternalAnalyser;
-                                    flag = true;
+                                    analyser.Emiss_Index = (ushort)emissIndex;
+                                    externalAnalyser = App._PictureAnalysis.Analysers[i];
+                                    externalAnalyser.Emiss_Index = (ushort)emissIndex;
+                                    App._PictureAnalysis.Analysers[i] = externalAnalyser;
+                                    analysersChanged = true;
                                 }
                             }
-                            if (flag)
+                            if (analysersChanged)
                             {
                                 this._ParametersChanged |= 4;
                             }
@@ -136,42 +136,42 @@ namespace WelbeVia
                     }
                     else
                     {
-                        float num4 = 0f;
-                        if (float.TryParse(this.DistanceValue.Text, out num4))
+                        float distanceWithUnit = 0f;
+                        if (float.TryParse(this.DistanceValue.Text, out distanceWithUnit))
                         {
                             int i;
-                            int num5;
-                            PictureAnalysisFactory.AnalyserStruct_External _ExternalAnalyser;
+                            int distanceTenths;
+                            PictureAnalysisFactory.AnalyserStruct_External externalAnalyser;
                             if (this.ApplyDistanceToAllAnalysers.IsChecked.Value)
                             {
                                 for (i = 0; i < this.analyserList.Count; i++)
                                 {
-                                    struct2 = this.analyserList[i];
-                                    struct2.DistanceWithUnit = num4;
+                                    analyser = this.analyserList[i];
+                                    analyser.DistanceWithUnit = distanceWithUnit;
                                 }
                                 // Distance is converted to the base unit and kept in tenths. For
                                 // example, 3.46 becomes 34.6 and then 35. Math.Round rounds halves
                                 // to even, so 5.25 becomes 52.
-                                num5 = (int) Math.Round((double) (UnitTransfer.DistanceReverseTransferF(num4, this._currDistanceUnit) * 10.0));
-                                bool flag2 = false;
+                                distanceTenths = (int) Math.Round((double) (UnitTransfer.DistanceReverseTransferF(distanceWithUnit, this._currDistanceUnit) * 10.0));
+                                bool analysersChanged = false;
                                 for (i = 0; i < this.analyserList.Count; i++)
                                 {
-                                    struct4 = this.analyserList[i];
-                                    if (struct4.Distance != num5)
+                                    distanceAnalyser = this.analyserList[i];
+                                    if (distanceAnalyser.Distance != distanceTenths)
                                     {
                                         // Stored as ushort tenths. The range is therefore 0 to
                                         // 6553.5 in the base unit; larger values wrap.
-                                        struct4.Distance = (ushort)num5;
-                                        _ExternalAnalyser = App._PictureAnalysis.Analysers[i];
-                                        _ExternalAnalyser.Distance = (ushort)num5;
-                                        App._PictureAnalysis.Analysers[i] = _ExternalAnalyser;
-                                        flag2 = true;
+                                        distanceAnalyser.Distance = (ushort)distanceTenths;
+                                        externalAnalyser = App._PictureAnalysis.Analysers[i];
+                                        externalAnalyser.Distance = (ushort)distanceTenths;
+                                        App._PictureAnalysis.Analysers[i] = externalAnalyser;
+                                        analysersChanged = true;
                                         this.MeasureAnalyserT(i);
                                         this.SetStaticLabelTxt(i);
                                         this.remarkControl1.SetStaticLabelPos(i, this.measureControl1.GetAnalyserVertex(i));
                                     }
                                 }
-                                if (flag2)
+                                if (analysersChanged)
                                 {
                                     this._ParametersChanged |= 4;
                                 }
@@ -181,15 +181,15 @@ namespace WelbeVia
                             // First compared in display units, then in base-unit tenths. An edit
                             // that rounds to the same tenth, such as 5.01 to 5.04, only updates
                             // the text and does not recompute temperatures.
-                            if (num4 != this._CurrImageData.DistanceWithUnit)
+                            if (distanceWithUnit != this._CurrImageData.DistanceWithUnit)
                             {
-                                this._CurrImageData.DistanceWithUnit = num4;
-                                this.DistanceTxt.Text = num4.ToString("F1") + UnitTransfer.GetDistanceUnit(this._currDistanceUnit);
-                                num5 = (int) Math.Round((double) (UnitTransfer.DistanceReverseTransferF(num4, this._currDistanceUnit) * 10.0));
-                                if (this._CurrImageData.Distance != num5)
+                                this._CurrImageData.DistanceWithUnit = distanceWithUnit;
+                                this.DistanceTxt.Text = distanceWithUnit.ToString("F1") + UnitTransfer.GetDistanceUnit(this._currDistanceUnit);
+                                distanceTenths = (int) Math.Round((double) (UnitTransfer.DistanceReverseTransferF(distanceWithUnit, this._currDistanceUnit) * 10.0));
+                                if (this._CurrImageData.Distance != distanceTenths)
                                 {
-                                    App._PictureAnalysis.SetDistance(num5);
-                                    this._CurrImageData.Distance = num5;
+                                    App._PictureAnalysis.SetDistance(distanceTenths);
+                                    this._CurrImageData.Distance = distanceTenths;
                                     App._PictureAnalysis.ChangeTemperatureParams();
                                     this.ShowImageTemperature();
                                     if (!this._isotherm.hasIsotherm())
@@ -298,80 +298,80 @@ namespace WelbeVia
         /// </summary>
         private bool getMaxMinGray(float maxT, float minT, int type, ref byte maxGray, ref byte minGray)
         {
-            byte num = 0;
-            byte num2 = 0xff;
+            byte highestGray = 0;
+            byte lowestGray = 0xff;
             if (type == 1)
             {
-                bool flag = false;
+                bool found = false;
                 for (int i = 0; i < App._PictureAnalysis.TempData.Length; i++)
                 {
-                    float num4 = App._PictureAnalysis.TempData[i];
-                    if ((num4 <= maxT) && (App._PictureAnalysis.Y8Data[i] >= num))
+                    float temperature = App._PictureAnalysis.TempData[i];
+                    if ((temperature <= maxT) && (App._PictureAnalysis.Y8Data[i] >= highestGray))
                     {
-                        num = App._PictureAnalysis.Y8Data[i];
-                        flag = true;
+                        highestGray = App._PictureAnalysis.Y8Data[i];
+                        found = true;
                     }
                 }
                 maxGray = 0xff;
-                minGray = num;
-                return flag;
+                minGray = highestGray;
+                return found;
             }
             if (type == 2)
             {
-                bool flag2 = false;
+                bool found = false;
                 for (int i = 0; i < App._PictureAnalysis.TempData.Length; i++)
                 {
-                    float num4 = App._PictureAnalysis.TempData[i];
-                    if ((num4 >= minT) && (App._PictureAnalysis.Y8Data[i] <= num2))
+                    float temperature = App._PictureAnalysis.TempData[i];
+                    if ((temperature >= minT) && (App._PictureAnalysis.Y8Data[i] <= lowestGray))
                     {
-                        num2 = App._PictureAnalysis.Y8Data[i];
-                        flag2 = true;
+                        lowestGray = App._PictureAnalysis.Y8Data[i];
+                        found = true;
                     }
                 }
-                maxGray = num2;
+                maxGray = lowestGray;
                 minGray = 0;
-                return flag2;
+                return found;
             }
             if (type == 3)
             {
-                bool flag3 = false;
-                bool flag4 = false;
+                bool foundMax = false;
+                bool foundMin = false;
                 for (int i = 0; i < App._PictureAnalysis.TempData.Length; i++)
                 {
-                    float num4 = App._PictureAnalysis.TempData[i];
+                    float temperature = App._PictureAnalysis.TempData[i];
                     // Any pixel inside the band sets both flags, because every byte is >= 0 and <=
                     // 255. The two flags are therefore always equal.
-                    if ((num4 <= maxT) && (num4 >= minT))
+                    if ((temperature <= maxT) && (temperature >= minT))
                     {
-                        if (App._PictureAnalysis.Y8Data[i] >= num)
+                        if (App._PictureAnalysis.Y8Data[i] >= highestGray)
                         {
-                            num = App._PictureAnalysis.Y8Data[i];
-                            flag3 = true;
+                            highestGray = App._PictureAnalysis.Y8Data[i];
+                            foundMax = true;
                         }
-                        if (App._PictureAnalysis.Y8Data[i] <= num2)
+                        if (App._PictureAnalysis.Y8Data[i] <= lowestGray)
                         {
-                            num2 = App._PictureAnalysis.Y8Data[i];
-                            flag4 = true;
+                            lowestGray = App._PictureAnalysis.Y8Data[i];
+                            foundMin = true;
                         }
                     }
                 }
-                if (flag3)
+                if (foundMax)
                 {
-                    maxGray = num;
+                    maxGray = highestGray;
                 }
                 else
                 {
                     maxGray = 0xff;
                 }
-                if (flag4)
+                if (foundMin)
                 {
-                    minGray = num2;
+                    minGray = lowestGray;
                 }
                 else
                 {
                     minGray = 0;
                 }
-                if (flag3 || flag4)
+                if (foundMax || foundMin)
                 {
                     return true;
                 }
@@ -400,13 +400,13 @@ namespace WelbeVia
             // for type 1.
             float maxT = -1f;
             float minT = -1f;
-            byte num3 = 0;
-            byte num4 = 0;
-            bool flag = true;
+            byte maxGray = 0;
+            byte minGray = 0;
+            bool bandsFound = true;
             if (this._isothermType.Tag.ToString() == "0")
             {
                 this._isotherm.reset();
-                flag = false;
+                bandsFound = false;
             }
             else
             {
@@ -427,13 +427,13 @@ namespace WelbeVia
                     // The box holds the display unit, and TempData is compared in Celsius, so the
                     // value is converted before the search.
                     maxT = UnitTransfer.TempTransferToC(maxT, this._currTempUnit);
-                    if (!this.getMaxMinGray(maxT, minT, int.Parse(this._isothermType.Tag.ToString()), ref num3, ref num4))
+                    if (!this.getMaxMinGray(maxT, minT, int.Parse(this._isothermType.Tag.ToString()), ref maxGray, ref minGray))
                     {
-                        flag = false;
+                        bandsFound = false;
                     }
                     else
                     {
-                        this._isotherm.addIsotherm(num4, num3, ((SolidColorBrush) this.isothermColor.Background).Color);
+                        this._isotherm.addIsotherm(minGray, maxGray, ((SolidColorBrush) this.isothermColor.Background).Color);
                     }
                 }
                 else if (this._isothermType.Tag.ToString() == "2")
@@ -449,13 +449,13 @@ namespace WelbeVia
                         return false;
                     }
                     minT = UnitTransfer.TempTransferToC(minT, this._currTempUnit);
-                    if (!this.getMaxMinGray(maxT, minT, int.Parse(this._isothermType.Tag.ToString()), ref num3, ref num4))
+                    if (!this.getMaxMinGray(maxT, minT, int.Parse(this._isothermType.Tag.ToString()), ref maxGray, ref minGray))
                     {
-                        flag = false;
+                        bandsFound = false;
                     }
                     else
                     {
-                        this._isotherm.addIsotherm(num4, num3, ((SolidColorBrush) this.isothermColor.Background).Color);
+                        this._isotherm.addIsotherm(minGray, maxGray, ((SolidColorBrush) this.isothermColor.Background).Color);
                     }
                 }
                 else if (this._isothermType.Tag.ToString() == "3")
@@ -482,13 +482,13 @@ namespace WelbeVia
                     }
                     maxT = UnitTransfer.TempTransferToC(maxT, this._currTempUnit);
                     minT = UnitTransfer.TempTransferToC(minT, this._currTempUnit);
-                    if (!this.getMaxMinGray(maxT, minT, int.Parse(this._isothermType.Tag.ToString()), ref num3, ref num4))
+                    if (!this.getMaxMinGray(maxT, minT, int.Parse(this._isothermType.Tag.ToString()), ref maxGray, ref minGray))
                     {
-                        flag = false;
+                        bandsFound = false;
                     }
                     else
                     {
-                        this._isotherm.addIsotherm(num4, num3, ((SolidColorBrush) this.isothermColor.Background).Color);
+                        this._isotherm.addIsotherm(minGray, maxGray, ((SolidColorBrush) this.isothermColor.Background).Color);
                     }
                 }
                 else if (this._isothermType.Tag.ToString() == "4")
@@ -504,13 +504,13 @@ namespace WelbeVia
                         return false;
                     }
                     maxT = UnitTransfer.TempTransferToC(maxT, this._currTempUnit);
-                    if (!this.getMaxMinGray(maxT, minT, 1, ref num3, ref num4))
+                    if (!this.getMaxMinGray(maxT, minT, 1, ref maxGray, ref minGray))
                     {
-                        flag = false;
+                        bandsFound = false;
                     }
                     else
                     {
-                        this._isotherm.addIsotherm(num4, num3, ((SolidColorBrush) this.isothermColor.Background).Color);
+                        this._isotherm.addIsotherm(minGray, maxGray, ((SolidColorBrush) this.isothermColor.Background).Color);
                     }
                     try
                     {
@@ -523,19 +523,19 @@ namespace WelbeVia
                         return false;
                     }
                     minT = UnitTransfer.TempTransferToC(minT, this._currTempUnit);
-                    if (!this.getMaxMinGray(maxT, minT, 2, ref num3, ref num4))
+                    if (!this.getMaxMinGray(maxT, minT, 2, ref maxGray, ref minGray))
                     {
-                        flag = false;
+                        bandsFound = false;
                     }
                     else
                     {
-                        this._isotherm.addIsotherm(num4, num3, ((SolidColorBrush) this.isothermOtherColor.Background).Color);
+                        this._isotherm.addIsotherm(minGray, maxGray, ((SolidColorBrush) this.isothermOtherColor.Background).Color);
                     }
                 }
             }
             // Bands are grey ranges of the current Y8Data, so the mapping controls are locked
             // while any band is set and unlocked when none is.
-            if (flag)
+            if (bandsFound)
             {
                 this.horiPalette1.IsEnabled = false;
                 this.AutoMapping.IsEnabled = false;
@@ -546,8 +546,8 @@ namespace WelbeVia
                 this.AutoMapping.IsEnabled = true;
             }
             // The stride equals the image width because Indexed8 uses one byte per pixel.
-            WriteableBitmap iamge = new WriteableBitmap(BitmapSource.Create(App._PictureAnalysis.imageParam.imageWidth, App._PictureAnalysis.imageParam.imageHeight, 96.0, 96.0, PixelFormats.Indexed8, this._isotherm.generatePalette(PaletteManager.GetPalette(this._CurrImageData.paletteIndex, (PaletteManager.PaletteType) App._PictureAnalysis.OpenPicOK)), App._PictureAnalysis.Y8Data, App._PictureAnalysis.imageParam.imageWidth));
-            this._CurrImageData.irImage = new ImageBrush(iamge);
+            WriteableBitmap image = new WriteableBitmap(BitmapSource.Create(App._PictureAnalysis.imageParam.imageWidth, App._PictureAnalysis.imageParam.imageHeight, 96.0, 96.0, PixelFormats.Indexed8, this._isotherm.generatePalette(PaletteManager.GetPalette(this._CurrImageData.paletteIndex, (PaletteManager.PaletteType) App._PictureAnalysis.OpenPicOK)), App._PictureAnalysis.Y8Data, App._PictureAnalysis.imageParam.imageWidth));
+            this._CurrImageData.irImage = new ImageBrush(image);
             this._CurrImageData.irImage.Stretch = Stretch.Fill;
             // Fade applies to this redraw only. Afterwards the main control's transition is set to
             // a value that depends on which view currently shows the IR image.
@@ -575,15 +575,15 @@ namespace WelbeVia
                 {
                     // A box that is empty or fails to parse yields 0, which is then converted from
                     // the display unit like any other value.
-                    float tem1 = 0f;
-                    float.TryParse(this.isothermMaxT_Tb.Text, out tem1);
-                    float tem2 = 0f;
-                    float.TryParse(this.isothermMinT_Tb.Text, out tem2);
+                    float maxT = 0f;
+                    float.TryParse(this.isothermMaxT_Tb.Text, out maxT);
+                    float minT = 0f;
+                    float.TryParse(this.isothermMinT_Tb.Text, out minT);
                     Color color = ((SolidColorBrush) this.isothermColor.Background).Color;
-                    Color color2 = ((SolidColorBrush) this.isothermOtherColor.Background).Color;
+                    Color otherColor = ((SolidColorBrush) this.isothermOtherColor.Background).Color;
                     // Thresholds are stored in Celsius and colours as RGB components only; alpha
                     // is not stored.
-                    App._PictureAnalysis.SetIsoData(int.Parse(this._isothermType.Tag.ToString()), UnitTransfer.TempTransferToC(tem1, this._currTempUnit), UnitTransfer.TempTransferToC(tem2, this._currTempUnit), color.R, color.G, color.B, color2.R, color2.G, color2.B);
+                    App._PictureAnalysis.SetIsoData(int.Parse(this._isothermType.Tag.ToString()), UnitTransfer.TempTransferToC(maxT, this._currTempUnit), UnitTransfer.TempTransferToC(minT, this._currTempUnit), color.R, color.G, color.B, otherColor.R, otherColor.G, otherColor.B);
                     this._ParametersChanged |= 1;
                     ((Storyboard) this.Resources["IsothermPanelOff"]).Begin();
                 }
@@ -734,8 +734,8 @@ namespace WelbeVia
             if (this._selectOtherColor != ((Border)this.Palette.Children[1]))
             {
                 this._selectOtherColor = (Border) this.Palette.Children[1];
-                Color color2 = ((SolidColorBrush) ((Border) this.Palette.Children[1]).Background).Color;
-                this.isothermOtherColor.Background = new SolidColorBrush(color2);
+                Color otherColor = ((SolidColorBrush) ((Border) this.Palette.Children[1]).Background).Color;
+                this.isothermOtherColor.Background = new SolidColorBrush(otherColor);
             }
             if ((this._isothermType != ((Border)this.isothermType.Children[1])))
             {
