@@ -16,7 +16,7 @@ namespace WelbeVia
     using System.Windows.Media.Animation;
     using System.Windows.Media.Imaging;
     using Forms = System.Windows.Forms;
-    public partial class PictureAnalysis : UserControl, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector
+    public partial class PictureAnalysis : UserControl
     {
         /// <summary>
         /// Handles both the Yes and No buttons of the emissivity and distance panel. Only "MsgYes"
@@ -28,8 +28,7 @@ namespace WelbeVia
             Border b = sender as Border;
             if ((sender is Border) && (b.Name == "MsgYes"))
             {
-                Border border2 = (Border) sender;
-                if (border2.Name == "MsgYes")
+                if (b.Name == "MsgYes")
                 {
                     AnalyserStruct analyser;
                     AnalyserStruct distanceAnalyser;
@@ -48,7 +47,7 @@ namespace WelbeVia
                         }
                         else
                         {
-                            emiss = (int) Math.Round((double) (double.Parse(this.EmissValue.Text) * 100.0));
+                            emiss = (int) Math.Round(double.Parse(this.EmissValue.Text) * 100.0);
                             emissIndex = 0;
                         }
                         // A change of index alone also counts, for example switching from a table
@@ -152,7 +151,7 @@ namespace WelbeVia
                                 // Distance is converted to the base unit and kept in tenths. For
                                 // example, 3.46 becomes 34.6 and then 35. Math.Round rounds halves
                                 // to even, so 5.25 becomes 52.
-                                distanceTenths = (int) Math.Round((double) (UnitTransfer.DistanceReverseTransferF(distanceWithUnit, this._currDistanceUnit) * 10.0));
+                                distanceTenths = (int) Math.Round(UnitTransfer.DistanceReverseTransferF(distanceWithUnit, this._currDistanceUnit) * 10.0);
                                 bool analysersChanged = false;
                                 for (i = 0; i < this.analyserList.Count; i++)
                                 {
@@ -185,7 +184,7 @@ namespace WelbeVia
                             {
                                 this._CurrImageData.DistanceWithUnit = distanceWithUnit;
                                 this.DistanceTxt.Text = distanceWithUnit.ToString("F1") + UnitTransfer.GetDistanceUnit(this._currDistanceUnit);
-                                distanceTenths = (int) Math.Round((double) (UnitTransfer.DistanceReverseTransferF(distanceWithUnit, this._currDistanceUnit) * 10.0));
+                                distanceTenths = (int) Math.Round(UnitTransfer.DistanceReverseTransferF(distanceWithUnit, this._currDistanceUnit) * 10.0);
                                 if (this._CurrImageData.Distance != distanceTenths)
                                 {
                                     App._PictureAnalysis.SetDistance(distanceTenths);
@@ -758,7 +757,7 @@ namespace WelbeVia
             System.Windows.Forms.SaveFileDialog dlg = new System.Windows.Forms.SaveFileDialog();
             // The file filter comes from the third merged resource dictionary, so this depends on
             // the order of the merged dictionaries.
-            dlg.Filter = ((ResourceDictionary)(Application.Current.Resources.MergedDictionaries[2]))["MainWindow_ImageopenFile_Filter"].ToString();
+            dlg.Filter = Application.Current.Resources.MergedDictionaries[2]["MainWindow_ImageopenFile_Filter"].ToString();
             if (dlg.ShowDialog() == Forms.DialogResult.OK)
             {
                 int index = dlg.FileName.LastIndexOf('.');
