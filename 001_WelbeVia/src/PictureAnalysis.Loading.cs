@@ -235,9 +235,9 @@ namespace WelbeVia
                 {
                     _CurrImageData.audioOn = false;
                 }
-#region StepOne 显示图像
+#region CreateImages 显示图像
 
-                Action actionStep_one = () =>
+                Action createImagesAction = () =>
                 {
                     LoadPalette(true);
                     measureControl1.Visibility = Visibility.Visible;
@@ -290,15 +290,16 @@ namespace WelbeVia
                         _CurrImageData.vlImage = null;
                     }
                 };
-                // Invoke blocks the loader thread until this step has run on the UI thread. Step
-                // two and step three read irImage and vlImage, so both brushes must exist before
-                // those steps are queued. The WriteableBitmap is built here rather than on the
-                // loader thread because it belongs to the thread that creates it.
-                this.Dispatcher.Invoke(actionStep_one, System.Windows.Threading.DispatcherPriority.ApplicationIdle, null);
+                // Invoke blocks the loader thread until this action has run on the UI thread.
+                // showParametersAction and paletteCurveAction read irImage and vlImage, so both
+                // brushes must exist before those actions are queued. The WriteableBitmap is built
+                // here rather than on the loader thread because it belongs to the thread that
+                // creates it.
+                this.Dispatcher.Invoke(createImagesAction, System.Windows.Threading.DispatcherPriority.ApplicationIdle, null);
 #endregion
-#region StepTwo 读取参数
+#region ShowParameters 读取参数
 
-                Action actionStep_two = () =>
+                Action showParametersAction = () =>
                 {
                     // Only the part after the last backslash is shown, so "C:\x\a.jpg" shows as
                     // "a.jpg".
@@ -403,8 +404,8 @@ namespace WelbeVia
                         FusionVLZoomXTxt.Text = "";
                         FusionVLZoomYTxt.Text = "";
                     }
-                    // The palette type comes from OpenPicOK, just as in step one, so the scale
-                    // bars use the same colours as the image.
+                    // The palette type comes from OpenPicOK, just as in createImagesAction, so the
+                    // scale bars use the same colours as the image.
                     BitmapPalette bp = PaletteManager.GetPalette(_CurrImageData.paletteIndex, (PaletteManager.PaletteType)App._PictureAnalysis.OpenPicOK);
                     Color startColor = PaletteManager.GetStartColor(_CurrImageData.paletteIndex, (PaletteManager.PaletteType)App._PictureAnalysis.OpenPicOK);
                     Color endColor = PaletteManager.GetEndColor(_CurrImageData.paletteIndex, (PaletteManager.PaletteType)App._PictureAnalysis.OpenPicOK);
@@ -439,15 +440,16 @@ namespace WelbeVia
                                     Color.FromRgb(App._PictureAnalysis.imageParam.iso_othercolor_r, App._PictureAnalysis.imageParam.iso_othercolor_g, App._PictureAnalysis.imageParam.iso_othercolor_b));
                     }
                 };
-                this.Dispatcher.BeginInvoke(actionStep_two, System.Windows.Threading.DispatcherPriority.ApplicationIdle, null);
+                this.Dispatcher.BeginInvoke(showParametersAction, System.Windows.Threading.DispatcherPriority.ApplicationIdle, null);
 
 #endregion
-                // Step three is queued 400 ms after step two. Both steps use ApplicationIdle
-                // priority, so the dispatcher runs them in the order they were queued.
+                // paletteCurveAction is queued 400 ms after showParametersAction. Both use
+                // ApplicationIdle priority, so the dispatcher runs them in the order they were
+                // queued.
                 Thread.Sleep(400);
 
-#region StepThree 调色板曲线
-                Action actionStep_three = () =>
+#region PaletteCurve 调色板曲线
+                Action paletteCurveAction = () =>
                 {
                     horiPalette1.LoadData(App._PictureAnalysis.TempData);
                     horiPalette1.UpdateArrowPos(true, App._PictureAnalysis.imageParam.tmax_mapping,
@@ -466,7 +468,7 @@ namespace WelbeVia
                     }
                 };
 
-                this.Dispatcher.BeginInvoke(actionStep_three, System.Windows.Threading.DispatcherPriority.ApplicationIdle, null);
+                this.Dispatcher.BeginInvoke(paletteCurveAction, System.Windows.Threading.DispatcherPriority.ApplicationIdle, null);
 #endregion
             }
             else if (OnHittestOn != null)
@@ -491,8 +493,8 @@ namespace WelbeVia
         {
             if (FileLoaded)
             {
-                // Step one always stores a WriteableBitmap in irImage, so WritePixels can update
-                // the shown image in place.
+                // createImagesAction always stores a WriteableBitmap in irImage, so WritePixels
+                // can update the shown image in place.
                 WriteableBitmap writeBitmap = _CurrImageData.irImage.ImageSource as WriteableBitmap;
                 float minT = horiPalette1.currMinT;
                 float maxT = horiPalette1.currMaxT;
@@ -665,10 +667,10 @@ namespace WelbeVia
             {
                 this.Cursor = Cursors.Hand;//定义鼠标状态
                 RegularPolygon rp = sender as RegularPolygon;
-                ColorAnimationUsingKeyFrames caukf = ((Storyboard)Resources["pentacleMouseEnter"]).Children[0] as ColorAnimationUsingKeyFrames;
+                ColorAnimationUsingKeyFrames colorAnimation = ((Storyboard)Resources["pentacleMouseEnter"]).Children[0] as ColorAnimationUsingKeyFrames;
                 // One shared storyboard is retargeted by name to the star under the mouse, so only
                 // one star animates at a time.
-                caukf.SetValue(Storyboard.TargetNameProperty, rp.Name);
+                colorAnimation.SetValue(Storyboard.TargetNameProperty, rp.Name);
                 ((Storyboard)Resources["pentacleMouseEnter"]).Begin();
             }
         }
