@@ -18,11 +18,11 @@ namespace WelbeVia
         {
             if (FileLoaded)
             {
-                Microsoft.Expression.Shapes.RegularPolygon pent = sender as Microsoft.Expression.Shapes.RegularPolygon;
+                Microsoft.Expression.Shapes.RegularPolygon star = sender as Microsoft.Expression.Shapes.RegularPolygon;
 
                 // The importance level is the clicked star's position plus one. Stars up to the
                 // clicked one become opaque yellow, and the rest become fully transparent.
-                int currLevel = ImportantLevelContainer.Children.IndexOf(pent);
+                int currLevel = ImportantLevelContainer.Children.IndexOf(star);
 
                 for (int i = 0; i < ImportantLevelContainer.Children.Count; i++)
                 {
@@ -208,7 +208,7 @@ namespace WelbeVia
 
                 short xTemp, yTemp;
                 double sumT = 0;
-                int Tcount = 0;
+                int pointCount = 0;
                 float tempT;
 
                 int localEmiss=analyser.Emiss; 
@@ -266,7 +266,7 @@ namespace WelbeVia
                                     analyser.MinTPos = new Point(rowPoints[j], currRow);
                                 }
                                 sumT += tempT;
-                                Tcount++;
+                                pointCount++;
                             }
                             currRow = yTemp;
                             rowPoints.Clear();
@@ -296,7 +296,7 @@ namespace WelbeVia
                                 analyser.MinTPos = new Point(rowPoints[j], currRow);
                             }
                             sumT += tempT;
-                            Tcount++;
+                            pointCount++;
                         }
                         rowPoints.Clear();
                         rowIndex.Clear();
@@ -314,7 +314,7 @@ namespace WelbeVia
                 }
                 else
                 {
-                    analyser.AvgT = (float)(sumT / Tcount);
+                    analyser.AvgT = (float)(sumT / pointCount);
                 }
                 // AnalyserStruct is copied into a local, so the results reach the list only
                 // through this write-back.
@@ -506,8 +506,8 @@ namespace WelbeVia
 
                             // 从当前原始数据提取灰度数据设置放大镜显示效果
                             Color colorTemp = palette.Colors[App._PictureAnalysis.Y8Data[py * App._PictureAnalysis.imageParam.imageWidth + px]];
-                            System.Drawing.Color color_open = System.Drawing.Color.FromArgb(colorTemp.R, colorTemp.G, colorTemp.B);
-                            bitmap.SetPixel(indexW, indexH, color_open);
+                            System.Drawing.Color pixelColor = System.Drawing.Color.FromArgb(colorTemp.R, colorTemp.G, colorTemp.B);
+                            bitmap.SetPixel(indexW, indexH, pixelColor);
                         }
                     }
 
