@@ -485,7 +485,6 @@ namespace WelbeVia
                     // 图像放大处理
                     BitmapPalette palette = PaletteManager.GetPalette(_CurrImageData.paletteIndex,(PaletteManager.PaletteType)App._PictureAnalysis.OpenPicOK);
                     remarkControl1.SetMoveableLabelVisible(false);
-                    BitmapSource bs = _CurrImageData.irImage.ImageSource as BitmapSource;
 
                     // 获取放大镜像素范围（数据为24位彩色图像素用于屏显）
                     int w = (int)(magnifierContainer.Width / 4);    // 放大倍数=控件宽度/放大镜像素宽度
@@ -878,14 +877,14 @@ namespace WelbeVia
         private void Menu_MouseEnter(object sender, MouseEventArgs e)
         {
             Grid current = sender as Grid;
-            (((Storyboard)(Storyboard)this.Resources["MenuOn"]).Children[0] as System.Windows.Media.Animation.ColorAnimationUsingKeyFrames).SetValue(Storyboard.TargetNameProperty, current.Name);
-            ((Storyboard)(Storyboard)this.Resources["MenuOn"]).Begin();
+            (((Storyboard)this.Resources["MenuOn"]).Children[0] as System.Windows.Media.Animation.ColorAnimationUsingKeyFrames).SetValue(Storyboard.TargetNameProperty, current.Name);
+            ((Storyboard)this.Resources["MenuOn"]).Begin();
             this.Cursor = System.Windows.Input.Cursors.Hand;//设置光标
         }
         private void Menu_MouseLeave(object sender, MouseEventArgs e)
         {
             Grid current = sender as Grid;
-            ((Storyboard)(Storyboard)this.Resources["MenuOn"]).Stop();
+            ((Storyboard)this.Resources["MenuOn"]).Stop();
             Color bkC = (current.Background as SolidColorBrush).Color;
             // Keeps the colour the animation left but sets its alpha to 0, which hides the
             // highlight.
