@@ -487,8 +487,8 @@ namespace WelbeVia
                     remarkControl1.SetMoveableLabelVisible(false);
 
                     // 获取放大镜像素范围（数据为24位彩色图像素用于屏显）
-                    int w = (int)(magnifierContainer.Width / 4);    // 放大倍数=控件宽度/放大镜像素宽度
-                    int h = (int)(magnifierContainer.Height / 4);   // 放大倍数=控件高度/放大镜像素高度
+                    int w = (int)(magnifierContainer.Width / MagnifierZoom);    // 放大倍数=控件宽度/放大镜像素宽度
+                    int h = (int)(magnifierContainer.Height / MagnifierZoom);   // 放大倍数=控件高度/放大镜像素高度
                     System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(w, h, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
 
                     for (int indexH = 0; indexH < h; indexH++)
