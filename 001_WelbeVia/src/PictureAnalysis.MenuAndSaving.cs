@@ -359,10 +359,10 @@ namespace WelbeVia
                 {
                     if (FileLoaded)
                     {
-                        if (aa != null)
+                        if (_reportOutput != null)
                         {
                             // The file name is passed as the sender and the event args are null.
-                            aa(_CurrImageData.FileFullName, null);
+                            _reportOutput(_CurrImageData.FileFullName, null);
                         }
                     }
                 }
@@ -683,12 +683,12 @@ namespace WelbeVia
             }
         }
 
-        private EventHandler aa;
+        private EventHandler _reportOutput;
 
         public event EventHandler OnReportOutput
         {
-            add { aa += value; }
-            remove { aa -= value; }
+            add { _reportOutput += value; }
+            remove { _reportOutput -= value; }
         }
 
         public void SetRemarkChanged()
