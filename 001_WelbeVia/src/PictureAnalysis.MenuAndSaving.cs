@@ -45,8 +45,8 @@ namespace WelbeVia
         {
             // _ParametersChanged is a bit set: 1 for palette and temperature parameters, 2 for the
             // remark, 4 for analysers. The prompt appears only when a bit is set, and saving goes
-            // ahead only when the dialog returns 0.
-            if ((_ParametersChanged >0) && (MyMessageBox.Show(MsgWindow.WindowType.MsgConfirm, Application.Current.Resources.MergedDictionaries[2]["MyMessage_Title"].ToString(), Application.Current.Resources.MergedDictionaries[2]["PictureAnalysis_Save_Msg"].ToString()) == 0))
+            // ahead only when the dialog returns Confirm.
+            if ((_ParametersChanged >0) && (MyMessageBox.Show(MsgWindow.WindowType.MsgConfirm, Application.Current.Resources.MergedDictionaries[2]["MyMessage_Title"].ToString(), Application.Current.Resources.MergedDictionaries[2]["PictureAnalysis_Save_Msg"].ToString()) == MsgWindow.WindowsState.Confirm))
             {
                 // Menu_MouseLeftButtonUp does nothing unless _MenuDown is set, so it is raised
                 // here to replay the Save menu click without a mouse press.
@@ -568,7 +568,7 @@ namespace WelbeVia
                                                         }
                                                     }
                                                 }
-                                                String _imageSource = AppDomain.CurrentDomain.BaseDirectory + "TempThumbnailFile.jpg";
+                                                String _imageSource = AppDomain.CurrentDomain.BaseDirectory + App._TempThumbnailFile;
 
                                                 if (myImageCodecInfo != null)
                                                 {
