@@ -106,8 +106,8 @@ namespace WelbeVia
 			// These factors convert control pixels to image pixels. For example, a 640-wide
 			// control over a 320-wide image gives scalex 2.0, so a vertex at X 320 is stored as
 			// 160.
-			double scalex = (double)measureControl1.ActualWidth / (double)App._PictureAnalysis.imageParam.imageWidth;
-			double scaley = (double)measureControl1.ActualHeight / (double)App._PictureAnalysis.imageParam.imageHeight;
+			double scalex = measureControl1.ActualWidth / (double)App._PictureAnalysis.imageParam.imageWidth;
+			double scaley = measureControl1.ActualHeight / (double)App._PictureAnalysis.imageParam.imageHeight;
 			
 			// The vertices are read back from measureControl1 rather than taken from
 			// newAnalyser.points. analyserList.Count is read before the Add below, so it equals

@@ -296,7 +296,7 @@ namespace WelbeVia
                 // The palette index is read back from imageParam.palette_idx after SetPalette, so
                 // the picture follows the index SetPalette stored.
                 WriteableBitmap wf = new WriteableBitmap(BitmapSource.Create(App._PictureAnalysis.imageParam.imageWidth, App._PictureAnalysis.imageParam.imageHeight,
-                                                96, 96, PixelFormats.Indexed8, _isotherm.generatePalette(PaletteManager.GetPalette((Int32)App._PictureAnalysis.imageParam.palette_idx, (PaletteManager.PaletteType)App._PictureAnalysis.OpenPicOK)),
+                                                96, 96, PixelFormats.Indexed8, _isotherm.generatePalette(PaletteManager.GetPalette(App._PictureAnalysis.imageParam.palette_idx, (PaletteManager.PaletteType)App._PictureAnalysis.OpenPicOK)),
                                                 (App._PictureAnalysis.Y8Data), App._PictureAnalysis.imageParam.imageWidth));
                 _CurrImageData.irImage = new ImageBrush(wf);
                 _CurrImageData.irImage.Stretch = Stretch.Fill;
