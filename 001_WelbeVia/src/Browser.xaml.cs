@@ -652,13 +652,13 @@ namespace WelbeVia
         /// </summary>
         private List<ImageFileDataTemplate> LoadImagesXML()
         {
-            if (File.Exists(AppDomain.CurrentDomain.BaseDirectory + "GImageFiles.xml"))
+            if (File.Exists(AppDomain.CurrentDomain.BaseDirectory + App._ImagesName))
             {
                 List<ImageFileDataTemplate> list = new List<ImageFileDataTemplate>();
                 XmlDocument xDoc = new XmlDocument();
                 // With no resolver, external DTDs and entities named in the file are not fetched.
                 xDoc.XmlResolver = null;
-                xDoc.Load(AppDomain.CurrentDomain.BaseDirectory + "GImageFiles.xml");
+                xDoc.Load(AppDomain.CurrentDomain.BaseDirectory + App._ImagesName);
                 XmlElement xRoot = xDoc.DocumentElement;
                 for (int i = 0; i < xRoot.ChildNodes.Count; i++)
                 {
@@ -773,9 +773,9 @@ namespace WelbeVia
         /// </summary>
         public void WriteImagesXML()
         {
-            if (File.Exists(AppDomain.CurrentDomain.BaseDirectory + "GImageFiles.xml"))
+            if (File.Exists(AppDomain.CurrentDomain.BaseDirectory + App._ImagesName))
             {
-                File.Delete(AppDomain.CurrentDomain.BaseDirectory + "GImageFiles.xml");
+                File.Delete(AppDomain.CurrentDomain.BaseDirectory + App._ImagesName);
             }
             if (App._ALLImages != null && App._ALLImages.Count > 0)
             {
@@ -862,7 +862,7 @@ namespace WelbeVia
                     // restored from the catalogue keep their defaults for them.
                     xRoot.AppendChild(node);
                 }
-                xDoc.Save(AppDomain.CurrentDomain.BaseDirectory + "GImageFiles.xml");
+                xDoc.Save(AppDomain.CurrentDomain.BaseDirectory + App._ImagesName);
             }
         }
         /// <summary>

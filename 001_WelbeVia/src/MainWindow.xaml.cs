@@ -192,7 +192,7 @@ namespace WelbeVia
             LanguageHelper.InitLanguage(LanguageHelper.LanguageType.en_US);
             ImageBrower.WriteImagesXML();
             SaveSystemSetting();
-            string strTempFile = AppDomain.CurrentDomain.BaseDirectory + "TempThumbnailFile.jpg";
+            string strTempFile = AppDomain.CurrentDomain.BaseDirectory + App._TempThumbnailFile;
             if (File.Exists(strTempFile))
             {
                 File.Delete(strTempFile);
@@ -374,7 +374,7 @@ namespace WelbeVia
             try
             {
                 FTPImport ftpImport = new FTPImport(App.RemoteFTPServerIP, App.RemoteFTPUserName, App.RemoteFTPPassword);
-                string _DirectoryName = "Update/IRAnalysisSoftware";
+                string _DirectoryName = App.RemoteFTPUpdateBaseDIR + "/" + App.RemoteFTPUpdateSubDIR;
 
                 string[] files = ftpImport.GetFileList(_DirectoryName);
 
@@ -507,7 +507,7 @@ namespace WelbeVia
 
             try
             {
-                string _DirectoryName = "Messages/Windows";
+                string _DirectoryName = App.RemoteFTPMessagesBaseDIR + "/" + App.RemoteFTPMessagesSubDIR;
 
                 string[] files = ftpImport.GetFileList(_DirectoryName);
 
@@ -1119,11 +1119,11 @@ namespace WelbeVia
         private int LoadLanguage()
         {
             int num = 0;
-            if (File.Exists(AppDomain.CurrentDomain.BaseDirectory + "SerSysIfo.xml"))
+            if (File.Exists(AppDomain.CurrentDomain.BaseDirectory + App._SystemInfoName))
             {
                 XmlDocument xmlDoc = new XmlDocument();
                 xmlDoc.XmlResolver = null;
-                xmlDoc.Load(AppDomain.CurrentDomain.BaseDirectory + "SerSysIfo.xml");
+                xmlDoc.Load(AppDomain.CurrentDomain.BaseDirectory + App._SystemInfoName);
                 XmlElement root = xmlDoc.DocumentElement;
                 XmlNode xn = root.GetElementsByTagName("Language")[0];
 
@@ -1250,7 +1250,7 @@ namespace WelbeVia
                 xn.InnerText = "";
                 root.AppendChild(xn);
 
-                xmlDoc.Save(AppDomain.CurrentDomain.BaseDirectory + "SerSysIfo.xml");
+                xmlDoc.Save(AppDomain.CurrentDomain.BaseDirectory + App._SystemInfoName);
             }
 
             return num;
@@ -1261,7 +1261,7 @@ namespace WelbeVia
             bool modifiUserCfg = false;
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.XmlResolver = null;
-            xmlDoc.Load(AppDomain.CurrentDomain.BaseDirectory + "SerSysIfo.xml");
+            xmlDoc.Load(AppDomain.CurrentDomain.BaseDirectory + App._SystemInfoName);
             XmlElement root = xmlDoc.DocumentElement;
             XmlNode xn = root.GetElementsByTagName("Language")[0];
 
@@ -1549,7 +1549,7 @@ namespace WelbeVia
 
             if (modifiUserCfg)
             {
-                xmlDoc.Save(AppDomain.CurrentDomain.BaseDirectory + "SerSysIfo.xml");
+                xmlDoc.Save(AppDomain.CurrentDomain.BaseDirectory + App._SystemInfoName);
             }
         }
 
@@ -1557,7 +1557,7 @@ namespace WelbeVia
         {
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.XmlResolver = null;
-            xmlDoc.Load(AppDomain.CurrentDomain.BaseDirectory + "SerSysIfo.xml");
+            xmlDoc.Load(AppDomain.CurrentDomain.BaseDirectory + App._SystemInfoName);
             XmlElement root = xmlDoc.DocumentElement;
             XmlNode xn = root.GetElementsByTagName("Language")[0];
             xn.InnerText = LanguageComb.SelectedIndex.ToString();
@@ -1632,7 +1632,7 @@ namespace WelbeVia
                 xn.InnerText = "";
             }
 
-            xmlDoc.Save(AppDomain.CurrentDomain.BaseDirectory + "SerSysIfo.xml");
+            xmlDoc.Save(AppDomain.CurrentDomain.BaseDirectory + App._SystemInfoName);
         }
 
         private bool _SettingOn = false;

@@ -959,7 +959,7 @@ namespace WelbeVia
                 else
                 {
                     mExifJpgFile.stopMeasure();
-                    string tempThumbnailFile = AppDomain.CurrentDomain.BaseDirectory + "TempThumbnailFile.jpg";
+                    string tempThumbnailFile = AppDomain.CurrentDomain.BaseDirectory + App._TempThumbnailFile;
                     if (FilePath != null && File.Exists(tempThumbnailFile))
                     {
                         //综合分析文件时不打开图像，很快地关闭文件。但可能缩略图还没生成。所以此时只在临时文件中生成缩略图，再处理生成。

@@ -170,7 +170,7 @@ namespace WelbeVia
         /// </summary>
         private void onMeasureParamCallBack(int state,int remark,ref string filepath)
         {
-             string currentFilePath = AppDomain.CurrentDomain.BaseDirectory + "DeviceParams";
+             string currentFilePath = AppDomain.CurrentDomain.BaseDirectory + App._DeviceParamDir;
              if (state == 0)
                 { //能够获取到当前版本的校正文件
                     if (!Directory.Exists(currentFilePath))

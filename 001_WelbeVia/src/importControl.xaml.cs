@@ -835,14 +835,14 @@ namespace WelbeVia
                     ftp_select_index = ftp_tabControl.SelectedIndex;
                     if (ftp_select_index == 0)
                     {// FTP
-                        _ftpImport = new FTPImport("203.0.113.10", "<FTP_USER>", "<FTP_PASSWORD>");
+                        _ftpImport = new FTPImport(App.RemoteFTPServerIP, App.RemoteFTPUserName, App.RemoteFTPPassword);
                     }
                     else
                     {// Device FTP
                         if (string.IsNullOrEmpty(ftp_ipaddress_txt.Text))
-                            _ftpImport = new FTPImport("192.168.42.1:21210", "ftp", "ftp");
+                            _ftpImport = new FTPImport(App.C3FTPServerIP + ":" + App.C3FTPServerPort, App.C3FTPUserName, App.C3FTPPassword);
                         else
-                            _ftpImport = new FTPImport(ftp_ipaddress_txt.Text + ":21210", "ftp", "ftp");
+                            _ftpImport = new FTPImport(ftp_ipaddress_txt.Text + ":" + App.C3FTPServerPort, App.C3FTPUserName, App.C3FTPPassword);
                     }
                 });
                 Dispatcher.Invoke(act, DispatcherPriority.Normal);
@@ -850,7 +850,7 @@ namespace WelbeVia
                 {
                     for (int i = 0; i < App.RemoteFTPImageFileType.Length; i++)
                     {
-                        string sPath = "Images/" + App.RemoteFTPImageFileType[i];
+                        string sPath = App.RemoteFTPImageBaseDIR + "/" + App.RemoteFTPImageFileType[i];
                         string[] file = _ftpImport.GetFileList(sPath);
                         if (file != null)
                         {
@@ -867,7 +867,7 @@ namespace WelbeVia
                 }
                 else // Device FTP
                 {
-                    string sPath = "SourceImage";
+                    string sPath = App.C3FTPImageBaseDIR;
                     string[] file = _ftpImport.GetFileList(sPath);
                     if (file != null)
                     {
