@@ -395,7 +395,7 @@ namespace WelbeVia
                                 bool confirmUpdate = false;
                                 Action action = () =>
                                 {
-                                    if (MyMessageBox.Show(MsgWindow.WindowType.MsgConfirm, Application.Current.Resources.MergedDictionaries[2]["MyMessage_Title"].ToString(), Application.Current.Resources.MergedDictionaries[2]["MainWindow_UpdateConfirm_Msg"].ToString()) == 0)
+                                    if (MyMessageBox.Show(MsgWindow.WindowType.MsgConfirm, Application.Current.Resources.MergedDictionaries[2]["MyMessage_Title"].ToString(), Application.Current.Resources.MergedDictionaries[2]["MainWindow_UpdateConfirm_Msg"].ToString()) == MsgWindow.WindowsState.Confirm)
                                     {
                                         confirmUpdate = true;
                                     }

@@ -1633,7 +1633,7 @@ namespace WelbeVia
                 // MyMessageBox returns 0 when the user confirms.
                 if (MyMessageBox.Show(MsgWindow.WindowType.MsgConfirm,
                                  Application.Current.Resources.MergedDictionaries[2]["MyMessage_Title"].ToString(),
-                                 Application.Current.Resources.MergedDictionaries[2]["ReportLayout_DelReport_Msg"].ToString()) == 0)
+                                 Application.Current.Resources.MergedDictionaries[2]["ReportLayout_DelReport_Msg"].ToString()) == MsgWindow.WindowsState.Confirm)
                 {
                     ClearStatus();
 
