@@ -398,7 +398,7 @@ namespace WelbeVia
                                     // source the scale is 4 on both axes, so target pixel (x=10,
                                     // y=5) reads source pixel 4*5*640 + 40 = 12840, which is byte
                                     // 38520.
-                                    if (App._PictureAnalysis.imageParam.vlFormat == 0)
+                                    if (App._PictureAnalysis.imageParam.vlFormat == PictureAnalysisFactory.vlRGBDataFormat)
                                     {
                                         byte[] data = new byte[width * height * 3];
                                         float ScaleX = (float)App._PictureAnalysis.imageParam.vlWidth / width;

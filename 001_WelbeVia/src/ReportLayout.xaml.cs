@@ -617,7 +617,7 @@ namespace WelbeVia
                                         int height = 120;
                                         // vlFormat 0 is raw 24-bit BGR pixels. Any other value is
                                         // an encoded image that System.Drawing decodes.
-                                        if (App._PictureAnalysis.imageParam.vlFormat == 0)
+                                        if (App._PictureAnalysis.imageParam.vlFormat == PictureAnalysisFactory.vlRGBDataFormat)
                                         {
                                             byte[] srcData = new byte[width * height * 3];
                                             float stepX = (float)App._PictureAnalysis.imageParam.vlWidth / width;
@@ -2173,7 +2173,7 @@ namespace WelbeVia
                     {
                         // The visible image is kept at full size here. Only the browser list
                         // shrinks it.
-                        if (App._PictureAnalysis.imageParam.vlFormat == 0)
+                        if (App._PictureAnalysis.imageParam.vlFormat == PictureAnalysisFactory.vlRGBDataFormat)
                         {
                             byte[] srcData = App._PictureAnalysis.vlData;
                             vlImage = new ImageBrush(new WriteableBitmap(BitmapSource.Create(App._PictureAnalysis.imageParam.vlWidth,
@@ -3097,7 +3097,7 @@ namespace WelbeVia
                     ImageBrush vlImage = null;
                     if (App._PictureAnalysis.imageParam.vlBuffer > 0)
                     {
-                        if (App._PictureAnalysis.imageParam.vlFormat == 0)
+                        if (App._PictureAnalysis.imageParam.vlFormat == PictureAnalysisFactory.vlRGBDataFormat)
                         {
                             byte[] srcData = App._PictureAnalysis.vlData;
                             vlImage = new ImageBrush(new WriteableBitmap(BitmapSource.Create(App._PictureAnalysis.imageParam.vlWidth,
