@@ -249,17 +249,17 @@ namespace WelbeVia
         /// 23 images at 10 per page gives 3 pages, and 20 gives 2. The page size must be positive
         /// whenever there are images; 0 throws DivideByZeroException.
         /// </summary>
-        private int CalcListPagesCount(int _CurrPageImagesCount)
+        private int CalcListPagesCount(int imagesPerPage)
         {
             if (_CurrShowImages.Count == 0)
             {
                 return 1;
             }
-            else if (_CurrShowImages.Count % _CurrPageImagesCount == 0)
+            else if (_CurrShowImages.Count % imagesPerPage == 0)
             {
-                return _CurrShowImages.Count / _CurrPageImagesCount;
+                return _CurrShowImages.Count / imagesPerPage;
             }
-            return _CurrShowImages.Count / _CurrPageImagesCount + 1;
+            return _CurrShowImages.Count / imagesPerPage + 1;
         }
         /// <summary>
         /// 35 is the DataGrid ColumnHeaderHeight and 25 its RowHeight. A grid 535 high holds (535 -
@@ -1065,17 +1065,17 @@ namespace WelbeVia
         /// This is the same ceiling rule as CalcListPagesCount. 17 thumbnails at 16 per page gives
         /// 2 pages, and none gives 1.
         /// </summary>
-        private int CalcImagePagesCount(int _CurrPageImagesCount)
+        private int CalcImagePagesCount(int imagesPerPage)
         {
             if (_CurrShowImages.Count == 0)
             {
                 return 1;
             }
-            else if (_CurrShowImages.Count % _CurrPageImagesCount == 0)
+            else if (_CurrShowImages.Count % imagesPerPage == 0)
             {
-                return _CurrShowImages.Count / _CurrPageImagesCount;
+                return _CurrShowImages.Count / imagesPerPage;
             }
-            return _CurrShowImages.Count / _CurrPageImagesCount + 1;
+            return _CurrShowImages.Count / imagesPerPage + 1;
         }
         /// <summary>
         /// Each thumbnail cell takes 214 by 103. A panel 856 wide and 500 high, minus the two
@@ -1235,8 +1235,8 @@ namespace WelbeVia
         {
             if (this.OnSelectionChanged != null && e.AddedItems.Count > 0)
             {
-                ImageFileDataTemplate IFDT = e.AddedItems[0] as ImageFileDataTemplate;
-                OnSelectionChanged(IFDT, null);
+                ImageFileDataTemplate selectedImage = e.AddedItems[0] as ImageFileDataTemplate;
+                OnSelectionChanged(selectedImage, null);
                 // Selecting a row also opens the double-click window, so a following click on the
                 // row counts as the second click.
                 if (_doubleClickTimer.Enabled == false)

@@ -142,11 +142,11 @@ namespace WelbeVia
 
         private void ImageBrower_OnSelectionChanged(object sender, EventArgs e)
         {
-            ImageFileDataTemplate ifdt = sender as ImageFileDataTemplate;
+            ImageFileDataTemplate imageFile = sender as ImageFileDataTemplate;
 
             for (int i = 0; i < ImportantLevelContainer.Children.Count; i++)
             {
-                if (i <= ifdt.ImportantLevel - 1)
+                if (i <= imageFile.ImportantLevel - 1)
                 {
                     ImportantLevelContainer.Children[ImportantLevelContainer.Children.Count - 1 - i].Visibility = Visibility.Visible;
                 }
@@ -156,12 +156,12 @@ namespace WelbeVia
                 }
             }
 
-            IRImageSizeTxt.Text = ifdt.irDeviceSize;
-            VLImageSizeTxt.Text = ifdt.vlDeviceSize;
+            IRImageSizeTxt.Text = imageFile.irDeviceSize;
+            VLImageSizeTxt.Text = imageFile.vlDeviceSize;
 
-            CreateTimeTxt.Text = (ifdt.CreateTime.Year + "-" + ifdt.CreateTime.Month.ToString().PadLeft(2, '0') + "-" + ifdt.CreateTime.Day.ToString().PadLeft(2, '0') + " " + ifdt.CreateTime.Hour.ToString().PadLeft(2, '0') + ":" + ifdt.CreateTime.Minute.ToString().PadLeft(2, '0'));
-            ModifyTimeTxt.Text = (ifdt.ModifyTime.Year + "-" + ifdt.ModifyTime.Month.ToString().PadLeft(2, '0') + "-" + ifdt.ModifyTime.Day.ToString().PadLeft(2, '0') + " " + ifdt.ModifyTime.Hour.ToString().PadLeft(2, '0') + ":" + ifdt.ModifyTime.Minute.ToString().PadLeft(2, '0'));
-            FileSizeTxt.Text = ifdt.FileSize;
+            CreateTimeTxt.Text = (imageFile.CreateTime.Year + "-" + imageFile.CreateTime.Month.ToString().PadLeft(2, '0') + "-" + imageFile.CreateTime.Day.ToString().PadLeft(2, '0') + " " + imageFile.CreateTime.Hour.ToString().PadLeft(2, '0') + ":" + imageFile.CreateTime.Minute.ToString().PadLeft(2, '0'));
+            ModifyTimeTxt.Text = (imageFile.ModifyTime.Year + "-" + imageFile.ModifyTime.Month.ToString().PadLeft(2, '0') + "-" + imageFile.ModifyTime.Day.ToString().PadLeft(2, '0') + " " + imageFile.ModifyTime.Hour.ToString().PadLeft(2, '0') + ":" + imageFile.ModifyTime.Minute.ToString().PadLeft(2, '0'));
+            FileSizeTxt.Text = imageFile.FileSize;
         }
 
         private void ImageBrower_OnSelectionAnalysis(object sender, EventArgs e)
@@ -721,9 +721,9 @@ namespace WelbeVia
                 ((Storyboard)Resources["SettingOn"]).Stop();
 
                 _TransitionAnimation = true;
-                EasingDoubleKeyFrame edkf = ((DoubleAnimationUsingKeyFrames)((Storyboard)Resources["MenuChanging"]).Children[0]).KeyFrames[0] as EasingDoubleKeyFrame;
-                edkf.KeyTime = KeyTime.FromTimeSpan(new TimeSpan(0, 0, 0, 0, 150 + (Math.Abs(int.Parse(menuText.Tag.ToString()) - _currMenuIndex)) * 150));
-                edkf.Value = (int.Parse(menuText.Tag.ToString()) - _currMenuIndex) * 140;
+                EasingDoubleKeyFrame underlineKeyFrame = ((DoubleAnimationUsingKeyFrames)((Storyboard)Resources["MenuChanging"]).Children[0]).KeyFrames[0] as EasingDoubleKeyFrame;
+                underlineKeyFrame.KeyTime = KeyTime.FromTimeSpan(new TimeSpan(0, 0, 0, 0, 150 + (Math.Abs(int.Parse(menuText.Tag.ToString()) - _currMenuIndex)) * 150));
+                underlineKeyFrame.Value = (int.Parse(menuText.Tag.ToString()) - _currMenuIndex) * 140;
 
                 Grid gridPage = null;
                 if (int.Parse(menuText.Tag.ToString()) == 0)
@@ -752,19 +752,19 @@ namespace WelbeVia
                 }
 
                 gridPage.Visibility = Visibility.Visible;
-                EasingThicknessKeyFrame etkf = ((ThicknessAnimationUsingKeyFrames)((Storyboard)Resources["MenuChanging"]).Children[1]).KeyFrames[0] as EasingThicknessKeyFrame;
-                etkf.KeyTime = edkf.KeyTime;
+                EasingThicknessKeyFrame pagesMarginKeyFrame = ((ThicknessAnimationUsingKeyFrames)((Storyboard)Resources["MenuChanging"]).Children[1]).KeyFrames[0] as EasingThicknessKeyFrame;
+                pagesMarginKeyFrame.KeyTime = underlineKeyFrame.KeyTime;
                 if (_currMenuIndex > int.Parse(menuText.Tag.ToString()))
                 {
                     //自左往右
                     gridPage.Margin = new Thickness(0, 0, 0, gridPage.Margin.Bottom);
-                    etkf.Value = new Thickness(0, etkf.Value.Top, 0, 0);
+                    pagesMarginKeyFrame.Value = new Thickness(0, pagesMarginKeyFrame.Value.Top, 0, 0);
                 }
                 else
                 {
                     //自右往左
                     gridPage.Margin = new Thickness(2 * gridPage.Width, 0, 0, gridPage.Margin.Bottom);
-                    etkf.Value = new Thickness(-2 * gridPage.Width, etkf.Value.Top, 0, 0);
+                    pagesMarginKeyFrame.Value = new Thickness(-2 * gridPage.Width, pagesMarginKeyFrame.Value.Top, 0, 0);
                 }
                 _newPage = gridPage;
                 if (_currMenuIndex == 0)
@@ -905,10 +905,10 @@ namespace WelbeVia
                 }
                 if (sender is Border && (sender as Border).Name == "MsgYes")
                 {
-                    ImageFileDataTemplate ifdt = RemarkShow.DataContext as ImageFileDataTemplate;
-                    if (ifdt.Remark != RemarkShow.Text)
+                    ImageFileDataTemplate imageFile = RemarkShow.DataContext as ImageFileDataTemplate;
+                    if (imageFile.Remark != RemarkShow.Text)
                     {
-                        ifdt.Remark = RemarkShow.Text;
+                        imageFile.Remark = RemarkShow.Text;
                         pictureAnalysis.SetRemarkChanged();
                     }
                 }
@@ -1118,7 +1118,7 @@ namespace WelbeVia
         //多国语言设置，在配置文件中写入当前设置的语言，保持加载
         private int LoadLanguage()
         {
-            int num = 0;
+            int languageIndex = 0;
             if (File.Exists(AppDomain.CurrentDomain.BaseDirectory + App._SystemInfoName))
             {
                 XmlDocument xmlDoc = new XmlDocument();
@@ -1127,7 +1127,7 @@ namespace WelbeVia
                 XmlElement root = xmlDoc.DocumentElement;
                 XmlNode xn = root.GetElementsByTagName("Language")[0];
 
-                num = int.Parse(xn.InnerText);
+                languageIndex = int.Parse(xn.InnerText);
             }
             else
             {
@@ -1142,37 +1142,37 @@ namespace WelbeVia
 
                 if (currCulture.Name.Contains("it"))
                 {
-                    num = 5;
+                    languageIndex = 5;
                     xn.InnerText = "5";
                 }
                 else if (currCulture.Name.Contains("es"))
                 {
-                    num = 4;
+                    languageIndex = 4;
                     xn.InnerText = "4";
                 }
                 else if (currCulture.Name.Contains("pl"))
                 {
-                    num = 3;
+                    languageIndex = 3;
                     xn.InnerText = "3";
                 }
                 else if (currCulture.Name.Contains("de"))
                 {
-                    num = 2;
+                    languageIndex = 2;
                     xn.InnerText = "2";
                 }
                 else if (currCulture.Name == "zh-CN" || currCulture.Name == "zh-Hans" || currCulture.Name == "zh-SG")
                 {
-                    num = 1;
+                    languageIndex = 1;
                     xn.InnerText = "1";
                 }
                 else if (currCulture.Name == "zh-HK" || currCulture.Name == "zh-TW" || currCulture.Name == "zh-Hant")
                 {
-                    num = 6;
+                    languageIndex = 6;
                     xn.InnerText = "6";
                 }
                 else
                 {
-                    num = 0;
+                    languageIndex = 0;
                     xn.InnerText = "0";
                 }
 
@@ -1253,7 +1253,7 @@ namespace WelbeVia
                 xmlDoc.Save(AppDomain.CurrentDomain.BaseDirectory + App._SystemInfoName);
             }
 
-            return num;
+            return languageIndex;
         }
 
         private void LoadSystemSetting()

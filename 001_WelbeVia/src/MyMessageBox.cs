@@ -17,16 +17,16 @@ namespace WelbeVia
             }
             else
             {
-                int num = System.Windows.Forms.Screen.AllScreens.Length;
-                double W=0;
+                int screenCount = System.Windows.Forms.Screen.AllScreens.Length;
+                double rightEdge=0;
                 // Adds screen widths in AllScreens order until the total reaches the window's left
                 // edge, then centres on that screen.
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < screenCount; i++)
                 {
-                    W += System.Windows.Forms.Screen.AllScreens[i].Bounds.Width;
-                    if (W >= window.Left)
+                    rightEdge += System.Windows.Forms.Screen.AllScreens[i].Bounds.Width;
+                    if (rightEdge >= window.Left)
                     {
-                        win.Left = W - System.Windows.Forms.Screen.AllScreens[i].Bounds.Width
+                        win.Left = rightEdge - System.Windows.Forms.Screen.AllScreens[i].Bounds.Width
                             + (System.Windows.Forms.Screen.AllScreens[i].Bounds.Width - win.Width) / 2;
                         win.Top = (System.Windows.Forms.Screen.AllScreens[i].Bounds.Height - win.Height) / 2;
                         break;

@@ -21,9 +21,9 @@ namespace WelbeVia
             // Fills the one static edition record for the chosen edition and returns it.
             // getShowDeviceName, getDefaultLogo and getIconPath all read whatever the last call
             // stored. A VersionType value with no case below leaves the record as it was.
-            System.Reflection.Assembly ll = System.Reflection.Assembly.GetExecutingAssembly();
-            System.Version version1 = ll.GetName().Version;
-            string ll1 = "V" + version1.Major + "." + version1.Minor + "." + version1.Build + "." + version1.Revision;
+            System.Reflection.Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
+            System.Version version1 = assembly.GetName().Version;
+            string versionText = "V" + version1.Major + "." + version1.Minor + "." + version1.Build + "." + version1.Revision;
             switch (version)
             {
                 case VersionType.Standred:
@@ -42,7 +42,7 @@ namespace WelbeVia
                     // run on the UI thread once the WPF Application exists.
                     Application.Current.Resources.MergedDictionaries[3] = new ResourceDictionary() { Source = new System.Uri("/SolbeBex;component/Skin/guide_skin.xaml", UriKind.RelativeOrAbsolute) };
                     mDeviceNameS.version_info = mDeviceNameS.res_title
-                        + "   " + ll1
+                        + "   " + versionText
                         + NextLine
                         + string.Format("Copyright by 1999-{0} Thermoview Imaging. All Rights Reserved.", System.DateTime.Now.Year);
                     break;
@@ -59,7 +59,7 @@ namespace WelbeVia
                     mDeviceNameS.icon_path = "pack://application:,,,/SolbeBex;component/ico.ico";
                     Application.Current.Resources.MergedDictionaries[3] = new ResourceDictionary() { Source = new System.Uri("/SolbeBex;component/Skin/guide_skin.xaml", UriKind.RelativeOrAbsolute) };
                     mDeviceNameS.version_info = mDeviceNameS.res_title
-                        + "   " + ll1
+                        + "   " + versionText
                         + NextLine
                         + string.Format("Copyright by 1999-{0} Thermoview Imaging. All Rights Reserved.", System.DateTime.Now.Year);
                     break;
@@ -77,7 +77,7 @@ namespace WelbeVia
                     mDeviceNameS.icon_path = "pack://application:,,,/SolbeBex;component/ico.ico";
                     Application.Current.Resources.MergedDictionaries[3] = new ResourceDictionary() { Source = new System.Uri("/SolbeBex;component/Skin/guide_skin.xaml", UriKind.RelativeOrAbsolute) };
                     mDeviceNameS.version_info = mDeviceNameS.res_title
-                        +"   "+ ll1
+                        +"   "+ versionText
                         + NextLine
                         + string.Format("Copyright by 1999-{0} 星河光电科技有限公司. All Rights Reserved.", System.DateTime.Now.Year);
                     break;
@@ -95,7 +95,7 @@ namespace WelbeVia
                     mDeviceNameS.res_title = "Infrared Report Express";
                     mDeviceNameS.icon_path = "pack://application:,,,/SolbeBex;component/ico.ico";
                     Application.Current.Resources.MergedDictionaries[3] = new ResourceDictionary() { Source = new System.Uri("/SolbeBex;component/Skin/guide_skin.xaml", UriKind.RelativeOrAbsolute) };
-                    mDeviceNameS.version_info = mDeviceNameS.res_title + "   " + ll1;
+                    mDeviceNameS.version_info = mDeviceNameS.res_title + "   " + versionText;
                     break;
                 case VersionType.Telbetor:
                     // No Stretch is set for this edition, so the brush keeps ImageBrush's default
@@ -120,7 +120,7 @@ namespace WelbeVia
                     mDeviceNameS.res_title = "Telbetor ThermoAnalyze2";
                     mDeviceNameS.icon_path = "pack://application:,,,/SolbeBex;component/Telbetor.ico";
                     Application.Current.Resources.MergedDictionaries[3] = new ResourceDictionary() { Source = new System.Uri("/SolbeBex;component/Skin/telbetor_skin.xaml", UriKind.RelativeOrAbsolute) };
-                    mDeviceNameS.version_info = mDeviceNameS.res_title + "   " + ll1;
+                    mDeviceNameS.version_info = mDeviceNameS.res_title + "   " + versionText;
                     break;
                 case VersionType.CA:
                     mDeviceNameS.res_background = new ImageBrush(new BitmapImage(new System.Uri("pack://application:,,,/SolbeBex;component/Resources/background.png")));
@@ -137,7 +137,7 @@ namespace WelbeVia
                     mDeviceNameS.res_title = "Meridian红外热像仪数据管理软件";
                     mDeviceNameS.icon_path = "pack://application:,,,/SolbeBex;component/CA.ico";
                     Application.Current.Resources.MergedDictionaries[3] = new ResourceDictionary() { Source = new System.Uri("/SolbeBex;component/Skin/guide_skin.xaml", UriKind.RelativeOrAbsolute) };
-                    mDeviceNameS.version_info = mDeviceNameS.res_title + "   " + ll1 + NextLine + "MERIDIAN INSTRUMENTS GROUP" + NextLine+ "Tel: 00 00 00-00000000" + NextLine + "Email: info@meridian.example" + NextLine + "Website: www.meridian.example";
+                    mDeviceNameS.version_info = mDeviceNameS.res_title + "   " + versionText + NextLine + "MERIDIAN INSTRUMENTS GROUP" + NextLine+ "Tel: 00 00 00-00000000" + NextLine + "Email: info@meridian.example" + NextLine + "Website: www.meridian.example";
                     break;
             }
 
