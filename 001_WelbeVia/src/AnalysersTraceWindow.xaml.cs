@@ -337,12 +337,12 @@ namespace WelbeVia
                             else
                             {
                                 //搜索最小值
-                                Double fMix = Double.MaxValue;
+                                Double fMin = Double.MaxValue;
                                 for (Int32 j = 0; j < values.Count; j++)
                                 {
-                                    if (values[j].Y < fMix)
+                                    if (values[j].Y < fMin)
                                     {
-                                        fMix = values[j].Y;
+                                        fMin = values[j].Y;
                                         infoStruct.min_index = j;
                                     }
                                 }

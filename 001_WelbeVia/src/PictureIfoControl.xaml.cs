@@ -26,11 +26,11 @@ namespace WelbeVia
             IrOnly = 1,         //只显示红外图
             VlOnly=2            //只显示可见光图
         }
-        ControlChangedHandler ce;
+        ControlChangedHandler onControlChanged;
         public event ControlChangedHandler OnControlChanged
         {
-            add { ce += value; }
-            remove { ce -= value; }
+            add { onControlChanged += value; }
+            remove { onControlChanged -= value; }
         }
         public ControlType Controller { get;private set;}
         #region Construct
@@ -386,12 +386,12 @@ namespace WelbeVia
                         // Remark and Position are not handled here; they are reported to
                         // subscribers with the current Data.
                         Controller = ControlType.Remark;
-                        ce(this, Controller,Data);
+                        onControlChanged(this, Controller,Data);
                     } break;
                 case "Position":
                     {
                         Controller = ControlType.Position;
-                        ce(this, Controller,Data);
+                        onControlChanged(this, Controller,Data);
                     } break;
                 default: break;
             }

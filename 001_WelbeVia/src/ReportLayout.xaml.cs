@@ -619,10 +619,10 @@ namespace WelbeVia
                                         // an encoded image that System.Drawing decodes.
                                         if (App._PictureAnalysis.imageParam.vlFormat == PictureAnalysisFactory.vlRGBDataFormat)
                                         {
-                                            byte[] srcData = new byte[width * height * 3];
+                                            byte[] thumbData = new byte[width * height * 3];
                                             float stepX = (float)App._PictureAnalysis.imageParam.vlWidth / width;
                                             float stepY = (float)App._PictureAnalysis.imageParam.vlHeight / height;
-                                            byte[] post = App._PictureAnalysis.vlData;
+                                            byte[] sourceData = App._PictureAnalysis.vlData;
                                             int index, index0;
                                             for (int y = 0; y < height; y++)
                                             {
@@ -634,20 +634,20 @@ namespace WelbeVia
                                                     // source pixel (40,20) at offset (20×640 + 40)×3 =
                                                     // 38520.
                                                     index0 = ((int)(stepY * y * App._PictureAnalysis.imageParam.vlWidth) + (int)(x * stepX)) * 3;
-                                                    srcData[index] = post[index0];
-                                                    srcData[index + 1] = post[index0 + 1];
-                                                    srcData[index + 2] = post[index0 + 2];
+                                                    thumbData[index] = sourceData[index0];
+                                                    thumbData[index + 1] = sourceData[index0 + 1];
+                                                    thumbData[index + 2] = sourceData[index0 + 2];
                                                 }
                                             }
                                             WriteableBitmap wbm = new WriteableBitmap(BitmapSource.Create(width,
                                                         height,
                                                         96, 96, PixelFormats.Bgr24,
                                                         null,
-                                                        srcData,
+                                                        thumbData,
                                                         width * 3));
                                             data.vlImage = new ImageBrush(wbm);
                                             data.vlImage.Stretch = Stretch.Fill;
-                                            srcData = null;
+                                            thumbData = null;
                                         }
                                         else
                                         {
@@ -2486,32 +2486,32 @@ namespace WelbeVia
                     analyserList.Add(analyser);
                 }
 
-                List<AnalyserFormat> analyers = new List<AnalyserFormat>();
+                List<AnalyserFormat> analyserFormats = new List<AnalyserFormat>();
                 for (int i = 0; i < analyserList.Count; i++)
                 {
-                    AnalyserFormat af = new AnalyserFormat();
+                    AnalyserFormat analyserFormat = new AnalyserFormat();
                     switch (analyserList[i].dwFormat)
                     {
-                        // Format 0 leaves af.type at its default value.
+                        // Format 0 leaves analyserFormat.type at its default value.
                         case 0:
                             break;
                         case 1:
-                            af.type = AnalyserType.Spot;
+                            analyserFormat.type = AnalyserType.Spot;
                             break;
                         case 2:
-                            af.type = AnalyserType.Rect;
+                            analyserFormat.type = AnalyserType.Rect;
                             break;
                         case 3:
-                            af.type = AnalyserType.Circle;
+                            analyserFormat.type = AnalyserType.Circle;
                             break;
                         case 4:
-                            af.type = AnalyserType.Line;
+                            analyserFormat.type = AnalyserType.Line;
                             break;
                         case 5:
-                            af.type = AnalyserType.Polygon;
+                            analyserFormat.type = AnalyserType.Polygon;
                             break;
                         case 6:
-                            af.type = AnalyserType.DeltaTwo;
+                            analyserFormat.type = AnalyserType.DeltaTwo;
                             break;
 
                     }
@@ -2522,13 +2522,13 @@ namespace WelbeVia
                         // control's coordinates.
                         ptList.Add(new Point(ratio * App._PictureAnalysis.Analysers[i].pointList[j].x, ratio * App._PictureAnalysis.Analysers[i].pointList[j].y));
                     }
-                    af.points = ptList;
-                    af.remark_direction = analyserList[i].RemarkDirection;
-                    af.description = analyserList[i].description;
-                    analyers.Add(af);
+                    analyserFormat.points = ptList;
+                    analyserFormat.remark_direction = analyserList[i].RemarkDirection;
+                    analyserFormat.description = analyserList[i].description;
+                    analyserFormats.Add(analyserFormat);
                 }
-                this.measureControl1.AddAnalysers(analyers);
-                this.remarkControl1.AddStaticLabels(analyers);
+                this.measureControl1.AddAnalysers(analyserFormats);
+                this.remarkControl1.AddStaticLabels(analyserFormats);
                 // Every analyser is measured before its label is written, since the label shows
                 // MaxT or, for isolines, the span.
                 for (int i = 0; i < analyserList.Count; i++)

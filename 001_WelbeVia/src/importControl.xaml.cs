@@ -470,11 +470,11 @@ namespace WelbeVia
                 FileInfo fi = new FileInfo(file);
                 if (fi.Extension.ToLower() == ".jpg")
                 {
-                    DataTemplate DT = new DataTemplate();
-                    DT.Data = fi.FullName;
-                    DT.FileName = fi.Name; ;
-                    DT.Selected = false;
-                    _dataList.Add(DT);
+                    DataTemplate row = new DataTemplate();
+                    row.Data = fi.FullName;
+                    row.FileName = fi.Name; ;
+                    row.Selected = false;
+                    _dataList.Add(row);
                 }
 
             }
@@ -497,11 +497,11 @@ namespace WelbeVia
                         FileInfo fi = new FileInfo(file[i]);
                         if (fi.Extension.ToLower() == ".jpg")
                         {
-                            DataTemplate DT = new DataTemplate();
-                            DT.Data = fi.FullName;
-                            DT.FileName = fi.Name;
-                            DT.Selected = false;
-                            tempDataList.Add(DT);
+                            DataTemplate row = new DataTemplate();
+                            row.Data = fi.FullName;
+                            row.FileName = fi.Name;
+                            row.Selected = false;
+                            tempDataList.Add(row);
                         }
                     }
                 }
@@ -516,11 +516,11 @@ namespace WelbeVia
                     FileInfo fi = new FileInfo(file);
                     if (fi.Extension.ToLower() == ".jpg")
                     {
-                        DataTemplate DT = new DataTemplate();
-                        DT.Data = fi.FullName;
-                        DT.FileName = fi.Name; ;
-                        DT.Selected = false;
-                        tempDataList.Add(DT);
+                        DataTemplate row = new DataTemplate();
+                        row.Data = fi.FullName;
+                        row.FileName = fi.Name; ;
+                        row.Selected = false;
+                        tempDataList.Add(row);
                     }
                 }
             }
@@ -583,10 +583,10 @@ namespace WelbeVia
         private void DGR_Border_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             Border item = sender as Border;
-            DataTemplate DT = item.DataContext as DataTemplate;
-            if (DT != null)
+            DataTemplate row = item.DataContext as DataTemplate;
+            if (row != null)
             {
-                DT.Selected = !DT.Selected;
+                row.Selected = !row.Selected;
             }
         }
 
@@ -599,10 +599,10 @@ namespace WelbeVia
         {
             if (e.AddedItems.Count > 0)
             {
-                DataTemplate DT = e.AddedItems[0] as DataTemplate;
-                if (DT != null)
+                DataTemplate row = e.AddedItems[0] as DataTemplate;
+                if (row != null)
                 {
-                    DT.Selected = !DT.Selected;
+                    row.Selected = !row.Selected;
                 }
             }
         }
@@ -653,11 +653,11 @@ namespace WelbeVia
                     ObservableCollection<DataTemplate> dataList = new ObservableCollection<DataTemplate>();
                     for (int i = 0; i < fileList.Count; i++)
                     {
-                        DataTemplate DT = new DataTemplate();
-                        DT.FileName = fileList[i].FileName;
-                        DT.Data = fileList[i];
-                        DT.Selected = false;
-                        dataList.Add(DT);
+                        DataTemplate row = new DataTemplate();
+                        row.FileName = fileList[i].FileName;
+                        row.Data = fileList[i];
+                        row.Selected = false;
+                        dataList.Add(row);
                     }
 
                     Action act = new Action(()=>
@@ -856,11 +856,11 @@ namespace WelbeVia
                         {
                             for (int j = 0; j < file.Length; j++)
                             {
-                                DataTemplate DT = new DataTemplate();
-                                DT.FileName = file[j];
-                                DT.Data = sPath;
-                                DT.Selected = false;
-                                dataList.Add(DT);
+                                DataTemplate row = new DataTemplate();
+                                row.FileName = file[j];
+                                row.Data = sPath;
+                                row.Selected = false;
+                                dataList.Add(row);
                             }
                         }
                     }
@@ -873,11 +873,11 @@ namespace WelbeVia
                     {
                         for (int j = 0; j < file.Length; j++)
                         {
-                            DataTemplate DT = new DataTemplate();
-                            DT.FileName = file[j];
-                            DT.Data = sPath;
-                            DT.Selected = false;
-                            dataList.Add(DT);
+                            DataTemplate row = new DataTemplate();
+                            row.FileName = file[j];
+                            row.Data = sPath;
+                            row.Selected = false;
+                            dataList.Add(row);
                         }
                     }
                 }
