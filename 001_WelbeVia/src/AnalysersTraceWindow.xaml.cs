@@ -293,7 +293,7 @@ namespace WelbeVia
                     if (iSeries >= 0)
                     {
                         LineSeries series = this.seriesLines.Series[iSeries] as LineSeries;
-                        ObservableCollection<LineSeriesDataStruct> values = (ObservableCollection<LineSeriesDataStruct>)(object)series.ItemsSource;
+                        ObservableCollection<LineSeriesDataStruct> values = (ObservableCollection<LineSeriesDataStruct>)series.ItemsSource;
 
                         LineSeriesInformationStruct infoStruct = (LineSeriesInformationStruct)series.Tag;
                         // Trimming happens before the append, so a series shows at most

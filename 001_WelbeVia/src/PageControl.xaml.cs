@@ -32,7 +32,7 @@ namespace WelbeVia
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             //加载页码完成，注册页码转换完成事件
-            Storyboard PageChanged = (Storyboard)this.Resources["PageChanged"] as Storyboard;
+            Storyboard PageChanged = (Storyboard)this.Resources["PageChanged"];
             PageChanged.Completed -= new EventHandler(PageControl_Completed);
             PageChanged.Completed += new EventHandler(PageControl_Completed);
             // The dots are rebuilt for the count already set, so a count set before loading is kept.
@@ -127,7 +127,7 @@ namespace WelbeVia
                 //把之前的border置为unsel编辑
                 (PagesContainer.Children[_CurrPage] as Border).Background = new SolidColorBrush((Color)Application.Current.Resources["pageControl_PageUnselectionColor"]);
                 //获取页面转换动画
-                Storyboard PageChanged = (Storyboard)this.Resources["PageChanged"] as Storyboard;
+                Storyboard PageChanged = (Storyboard)this.Resources["PageChanged"];
                 (PageChanged.Children[0] as DoubleAnimationUsingKeyFrames).SetValue(Storyboard.TargetProperty, (Border)PagesContainer.Children[_CurrPage]);
                 (PageChanged.Children[1] as DoubleAnimationUsingKeyFrames).SetValue(Storyboard.TargetProperty, (Border)PagesContainer.Children[_CurrPage]);
                 //设置动画结束属性状态
@@ -181,7 +181,7 @@ namespace WelbeVia
                         //把之前的border置为unsel编辑
                         (PagesContainer.Children[_CurrPage] as Border).Background = new SolidColorBrush((Color)Application.Current.Resources["pageControl_PageUnselectionColor"]);
                         //获取页面转换动画
-                        Storyboard PageChanged = (Storyboard)this.Resources["PageChanged"] as Storyboard;
+                        Storyboard PageChanged = (Storyboard)this.Resources["PageChanged"];
                         (PageChanged.Children[0] as DoubleAnimationUsingKeyFrames).SetValue(Storyboard.TargetProperty, (Border)PagesContainer.Children[_CurrPage]);
                         (PageChanged.Children[1] as DoubleAnimationUsingKeyFrames).SetValue(Storyboard.TargetProperty, (Border)PagesContainer.Children[_CurrPage]);
                         //设置动画结束属性状态

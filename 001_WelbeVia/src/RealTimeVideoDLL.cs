@@ -205,7 +205,7 @@ namespace WelbeVia
                 // floats.
                 mC3RealTimeVideo.getImageTemperature(_tempArray);
 
-                _humidity = (int)callBackInfo.humidity;
+                _humidity = callBackInfo.humidity;
                 // Native values are scaled integers: distance and ambient in tenths, emissivity in
                 // hundredths. For example, ambient 253 gives 25.3 and emiss 95 gives 0.95. Distance
                 // stays in tenths, as on the B1/TP9 path.

@@ -2114,8 +2114,8 @@ namespace WelbeVia
                 // the scale from reportControl1's design size of 832×292. With 1000 available,
                 // Scale = 979 / 832 ≈ 1.18 and the height becomes about 343.6.
                 ReportViewer.Width = ReportScrollViewer.ActualWidth - 21;
-                Scale = ReportViewer.Width / ((ReportControl)reportControl1).Width;
-                ReportViewer.Height = ((ReportControl)reportControl1).Height * Scale;
+                Scale = ReportViewer.Width / reportControl1.Width;
+                ReportViewer.Height = reportControl1.Height * Scale;
                 for (int i = 0; i < ReportContainer.Children.Count; i++)
                 {
                     ((ReportControl)ReportContainer.Children[i]).Zoom = Scale;
@@ -2125,8 +2125,8 @@ namespace WelbeVia
             {
                 // Fit height works the same way, starting from the available height.
                 ReportViewer.Height = ReportScrollViewer.ActualHeight - 21;
-                Scale = ReportViewer.Height / ((ReportControl)reportControl1).Height;
-                ReportViewer.Width = ((ReportControl)reportControl1).Width * Scale;
+                Scale = ReportViewer.Height / reportControl1.Height;
+                ReportViewer.Width = reportControl1.Width * Scale;
                 for (int i = 0; i < ReportContainer.Children.Count; i++)
                 {
                     ((ReportControl)ReportContainer.Children[i]).Zoom = Scale;

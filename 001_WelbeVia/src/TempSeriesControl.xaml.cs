@@ -36,8 +36,8 @@ namespace WelbeVia
         public void addData(string title,Point[] data,int tempUnit)
         {
             //得到最大值和最小值，然后重置Y轴，添加Series
-            (YAxis as LinearAxis).Maximum = null;
-            (YAxis as LinearAxis).Minimum = null;
+            YAxis.Maximum = null;
+            YAxis.Minimum = null;
             double maxIndex = 0;
             double maxY = double.MinValue;
             double minIndex = 0;
@@ -80,8 +80,8 @@ namespace WelbeVia
             this.series1.ItemsSource = datas;
             //重置Y轴
             double offset = (maxY - minY) * OffsetPercent;
-            (YAxis as LinearAxis).Maximum =(double?) UnitTransfer.TempTransferF((float)(maxY + offset),tempUnit);
-            (YAxis as LinearAxis).Minimum = (double?)UnitTransfer.TempTransferF((float)(minY - offset),tempUnit);
+            YAxis.Maximum =(double?) UnitTransfer.TempTransferF((float)(maxY + offset),tempUnit);
+            YAxis.Minimum = (double?)UnitTransfer.TempTransferF((float)(minY - offset),tempUnit);
         }
         /// <summary>
         /// 获得温度图中的温度数据
@@ -91,9 +91,9 @@ namespace WelbeVia
             get
             {
                 // Null until addData has assigned a list.
-                if ((this.series1 as LineSeries).ItemsSource is List<TempSeriesDataStruct>)
+                if (this.series1.ItemsSource is List<TempSeriesDataStruct>)
                 {
-                    return ((this.series1 as LineSeries).ItemsSource as List<TempSeriesDataStruct>);
+                    return (this.series1.ItemsSource as List<TempSeriesDataStruct>);
                 }
                 return null;
             }
