@@ -269,9 +269,7 @@ namespace WelbeVia
         private int CalcListControlsCount()
         {
             double height = this.ShowList.ActualHeight - 35;
-            int count = (int)(height / 25);
-
-            return count;
+            return (int)(height / 25);
         }
         /// <summary>
         /// System.Timers.Timer raises Elapsed on a worker thread, and this handler only stops the
@@ -1280,7 +1278,6 @@ namespace WelbeVia
             }
             else
             {
-                ImageFileDataTemplate fileData = _SelectionImage.DataContext as ImageFileDataTemplate;
                 if (_SelectionImage.Selection == Abbrev_Image.SelectionType.IRSelect)
                 {
                     ImageIfo.ShowImages(PictureIfoControl.ShowMode.IrOnly, false);

@@ -164,8 +164,7 @@ namespace WelbeVia
                     }
                 }
 
-                BitmapPalette newPallete = new BitmapPalette(colors);
-                return newPallete;
+                return new BitmapPalette(colors);
             }
         }
 

@@ -3281,7 +3281,6 @@ namespace WelbeVia
                 double itemWidth = (WordReportImagesContainer.Children[0] as WordReportImageControl).ActualWidth;
                 double itemHeight = (WordReportImagesContainer.Children[0] as WordReportImageControl).ActualHeight;
                 double width = WordReportImagesView.ActualWidth;
-                double height = WordReportImagesView.ActualHeight;
 
                 // Number of columns that fit with 10-unit gaps, at least one. With 700 available
                 // and items 160 wide, (700 − 10) / 170 gives 4 columns, so item 5 sits in row 1,
