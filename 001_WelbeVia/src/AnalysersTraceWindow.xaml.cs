@@ -293,7 +293,7 @@ namespace WelbeVia
                     if (iSeries >= 0)
                     {
                         LineSeries series = this.seriesLines.Series[iSeries] as LineSeries;
-                        ObservableCollection<LineSeriesDataStruct> values = (ObservableCollection<LineSeriesDataStruct>)(object)series.ItemsSource;
+                        ObservableCollection<LineSeriesDataStruct> values = (ObservableCollection<LineSeriesDataStruct>)series.ItemsSource;
 
                         LineSeriesInformationStruct infoStruct = (LineSeriesInformationStruct)series.Tag;
                         // Trimming happens before the append, so a series shows at most
@@ -337,12 +337,12 @@ namespace WelbeVia
                             else
                             {
                                 //搜索最小值
-                                Double fMix = Double.MaxValue;
+                                Double fMin = Double.MaxValue;
                                 for (Int32 j = 0; j < values.Count; j++)
                                 {
-                                    if (values[j].Y < fMix)
+                                    if (values[j].Y < fMin)
                                     {
-                                        fMix = values[j].Y;
+                                        fMin = values[j].Y;
                                         infoStruct.min_index = j;
                                     }
                                 }

@@ -249,17 +249,17 @@ namespace WelbeVia
         /// 23 images at 10 per page gives 3 pages, and 20 gives 2. The page size must be positive
         /// whenever there are images; 0 throws DivideByZeroException.
         /// </summary>
-        private int CalcListPagesCount(int _CurrPageImagesCount)
+        private int CalcListPagesCount(int imagesPerPage)
         {
             if (_CurrShowImages.Count == 0)
             {
                 return 1;
             }
-            else if (_CurrShowImages.Count % _CurrPageImagesCount == 0)
+            else if (_CurrShowImages.Count % imagesPerPage == 0)
             {
-                return _CurrShowImages.Count / _CurrPageImagesCount;
+                return _CurrShowImages.Count / imagesPerPage;
             }
-            return _CurrShowImages.Count / _CurrPageImagesCount + 1;
+            return _CurrShowImages.Count / imagesPerPage + 1;
         }
         /// <summary>
         /// 35 is the DataGrid ColumnHeaderHeight and 25 its RowHeight. A grid 535 high holds (535 -
@@ -269,9 +269,7 @@ namespace WelbeVia
         private int CalcListControlsCount()
         {
             double height = this.ShowList.ActualHeight - 35;
-            int count = (int)(height / 25);
-
-            return count;
+            return (int)(height / 25);
         }
         /// <summary>
         /// System.Timers.Timer raises Elapsed on a worker thread, and this handler only stops the
@@ -398,7 +396,7 @@ namespace WelbeVia
                                     // source the scale is 4 on both axes, so target pixel (x=10,
                                     // y=5) reads source pixel 4*5*640 + 40 = 12840, which is byte
                                     // 38520.
-                                    if (App._PictureAnalysis.imageParam.vlFormat == 0)
+                                    if (App._PictureAnalysis.imageParam.vlFormat == PictureAnalysisFactory.vlRGBDataFormat)
                                     {
                                         byte[] data = new byte[width * height * 3];
                                         float ScaleX = (float)App._PictureAnalysis.imageParam.vlWidth / width;
@@ -652,13 +650,13 @@ namespace WelbeVia
         /// </summary>
         private List<ImageFileDataTemplate> LoadImagesXML()
         {
-            if (File.Exists(AppDomain.CurrentDomain.BaseDirectory + "GImageFiles.xml"))
+            if (File.Exists(AppDomain.CurrentDomain.BaseDirectory + App._ImagesName))
             {
                 List<ImageFileDataTemplate> list = new List<ImageFileDataTemplate>();
                 XmlDocument xDoc = new XmlDocument();
                 // With no resolver, external DTDs and entities named in the file are not fetched.
                 xDoc.XmlResolver = null;
-                xDoc.Load(AppDomain.CurrentDomain.BaseDirectory + "GImageFiles.xml");
+                xDoc.Load(AppDomain.CurrentDomain.BaseDirectory + App._ImagesName);
                 XmlElement xRoot = xDoc.DocumentElement;
                 for (int i = 0; i < xRoot.ChildNodes.Count; i++)
                 {
@@ -773,9 +771,9 @@ namespace WelbeVia
         /// </summary>
         public void WriteImagesXML()
         {
-            if (File.Exists(AppDomain.CurrentDomain.BaseDirectory + "GImageFiles.xml"))
+            if (File.Exists(AppDomain.CurrentDomain.BaseDirectory + App._ImagesName))
             {
-                File.Delete(AppDomain.CurrentDomain.BaseDirectory + "GImageFiles.xml");
+                File.Delete(AppDomain.CurrentDomain.BaseDirectory + App._ImagesName);
             }
             if (App._ALLImages != null && App._ALLImages.Count > 0)
             {
@@ -862,7 +860,7 @@ namespace WelbeVia
                     // restored from the catalogue keep their defaults for them.
                     xRoot.AppendChild(node);
                 }
-                xDoc.Save(AppDomain.CurrentDomain.BaseDirectory + "GImageFiles.xml");
+                xDoc.Save(AppDomain.CurrentDomain.BaseDirectory + App._ImagesName);
             }
         }
         /// <summary>
@@ -1065,17 +1063,17 @@ namespace WelbeVia
         /// This is the same ceiling rule as CalcListPagesCount. 17 thumbnails at 16 per page gives
         /// 2 pages, and none gives 1.
         /// </summary>
-        private int CalcImagePagesCount(int _CurrPageImagesCount)
+        private int CalcImagePagesCount(int imagesPerPage)
         {
             if (_CurrShowImages.Count == 0)
             {
                 return 1;
             }
-            else if (_CurrShowImages.Count % _CurrPageImagesCount == 0)
+            else if (_CurrShowImages.Count % imagesPerPage == 0)
             {
-                return _CurrShowImages.Count / _CurrPageImagesCount;
+                return _CurrShowImages.Count / imagesPerPage;
             }
-            return _CurrShowImages.Count / _CurrPageImagesCount + 1;
+            return _CurrShowImages.Count / imagesPerPage + 1;
         }
         /// <summary>
         /// Each thumbnail cell takes 214 by 103. A panel 856 wide and 500 high, minus the two
@@ -1235,8 +1233,8 @@ namespace WelbeVia
         {
             if (this.OnSelectionChanged != null && e.AddedItems.Count > 0)
             {
-                ImageFileDataTemplate IFDT = e.AddedItems[0] as ImageFileDataTemplate;
-                OnSelectionChanged(IFDT, null);
+                ImageFileDataTemplate selectedImage = e.AddedItems[0] as ImageFileDataTemplate;
+                OnSelectionChanged(selectedImage, null);
                 // Selecting a row also opens the double-click window, so a following click on the
                 // row counts as the second click.
                 if (_doubleClickTimer.Enabled == false)
@@ -1280,7 +1278,6 @@ namespace WelbeVia
             }
             else
             {
-                ImageFileDataTemplate fileData = _SelectionImage.DataContext as ImageFileDataTemplate;
                 if (_SelectionImage.Selection == Abbrev_Image.SelectionType.IRSelect)
                 {
                     ImageIfo.ShowImages(PictureIfoControl.ShowMode.IrOnly, false);

@@ -617,12 +617,12 @@ namespace WelbeVia
                                         int height = 120;
                                         // vlFormat 0 is raw 24-bit BGR pixels. Any other value is
                                         // an encoded image that System.Drawing decodes.
-                                        if (App._PictureAnalysis.imageParam.vlFormat == 0)
+                                        if (App._PictureAnalysis.imageParam.vlFormat == PictureAnalysisFactory.vlRGBDataFormat)
                                         {
-                                            byte[] srcData = new byte[width * height * 3];
+                                            byte[] thumbData = new byte[width * height * 3];
                                             float stepX = (float)App._PictureAnalysis.imageParam.vlWidth / width;
                                             float stepY = (float)App._PictureAnalysis.imageParam.vlHeight / height;
-                                            byte[] post = App._PictureAnalysis.vlData;
+                                            byte[] sourceData = App._PictureAnalysis.vlData;
                                             int index, index0;
                                             for (int y = 0; y < height; y++)
                                             {
@@ -634,20 +634,20 @@ namespace WelbeVia
                                                     // source pixel (40,20) at offset (20×640 + 40)×3 =
                                                     // 38520.
                                                     index0 = ((int)(stepY * y * App._PictureAnalysis.imageParam.vlWidth) + (int)(x * stepX)) * 3;
-                                                    srcData[index] = post[index0];
-                                                    srcData[index + 1] = post[index0 + 1];
-                                                    srcData[index + 2] = post[index0 + 2];
+                                                    thumbData[index] = sourceData[index0];
+                                                    thumbData[index + 1] = sourceData[index0 + 1];
+                                                    thumbData[index + 2] = sourceData[index0 + 2];
                                                 }
                                             }
                                             WriteableBitmap wbm = new WriteableBitmap(BitmapSource.Create(width,
                                                         height,
                                                         96, 96, PixelFormats.Bgr24,
                                                         null,
-                                                        srcData,
+                                                        thumbData,
                                                         width * 3));
                                             data.vlImage = new ImageBrush(wbm);
                                             data.vlImage.Stretch = Stretch.Fill;
-                                            srcData = null;
+                                            thumbData = null;
                                         }
                                         else
                                         {
@@ -1633,7 +1633,7 @@ namespace WelbeVia
                 // MyMessageBox returns 0 when the user confirms.
                 if (MyMessageBox.Show(MsgWindow.WindowType.MsgConfirm,
                                  Application.Current.Resources.MergedDictionaries[2]["MyMessage_Title"].ToString(),
-                                 Application.Current.Resources.MergedDictionaries[2]["ReportLayout_DelReport_Msg"].ToString()) == 0)
+                                 Application.Current.Resources.MergedDictionaries[2]["ReportLayout_DelReport_Msg"].ToString()) == MsgWindow.WindowsState.Confirm)
                 {
                     ClearStatus();
 
@@ -2114,8 +2114,8 @@ namespace WelbeVia
                 // the scale from reportControl1's design size of 832×292. With 1000 available,
                 // Scale = 979 / 832 ≈ 1.18 and the height becomes about 343.6.
                 ReportViewer.Width = ReportScrollViewer.ActualWidth - 21;
-                Scale = ReportViewer.Width / ((ReportControl)reportControl1).Width;
-                ReportViewer.Height = ((ReportControl)reportControl1).Height * Scale;
+                Scale = ReportViewer.Width / reportControl1.Width;
+                ReportViewer.Height = reportControl1.Height * Scale;
                 for (int i = 0; i < ReportContainer.Children.Count; i++)
                 {
                     ((ReportControl)ReportContainer.Children[i]).Zoom = Scale;
@@ -2125,8 +2125,8 @@ namespace WelbeVia
             {
                 // Fit height works the same way, starting from the available height.
                 ReportViewer.Height = ReportScrollViewer.ActualHeight - 21;
-                Scale = ReportViewer.Height / ((ReportControl)reportControl1).Height;
-                ReportViewer.Width = ((ReportControl)reportControl1).Width * Scale;
+                Scale = ReportViewer.Height / reportControl1.Height;
+                ReportViewer.Width = reportControl1.Width * Scale;
                 for (int i = 0; i < ReportContainer.Children.Count; i++)
                 {
                     ((ReportControl)ReportContainer.Children[i]).Zoom = Scale;
@@ -2173,7 +2173,7 @@ namespace WelbeVia
                     {
                         // The visible image is kept at full size here. Only the browser list
                         // shrinks it.
-                        if (App._PictureAnalysis.imageParam.vlFormat == 0)
+                        if (App._PictureAnalysis.imageParam.vlFormat == PictureAnalysisFactory.vlRGBDataFormat)
                         {
                             byte[] srcData = App._PictureAnalysis.vlData;
                             vlImage = new ImageBrush(new WriteableBitmap(BitmapSource.Create(App._PictureAnalysis.imageParam.vlWidth,
@@ -2486,32 +2486,32 @@ namespace WelbeVia
                     analyserList.Add(analyser);
                 }
 
-                List<AnalyserFormat> analyers = new List<AnalyserFormat>();
+                List<AnalyserFormat> analyserFormats = new List<AnalyserFormat>();
                 for (int i = 0; i < analyserList.Count; i++)
                 {
-                    AnalyserFormat af = new AnalyserFormat();
+                    AnalyserFormat analyserFormat = new AnalyserFormat();
                     switch (analyserList[i].dwFormat)
                     {
-                        // Format 0 leaves af.type at its default value.
+                        // Format 0 leaves analyserFormat.type at its default value.
                         case 0:
                             break;
                         case 1:
-                            af.type = AnalyserType.Spot;
+                            analyserFormat.type = AnalyserType.Spot;
                             break;
                         case 2:
-                            af.type = AnalyserType.Rect;
+                            analyserFormat.type = AnalyserType.Rect;
                             break;
                         case 3:
-                            af.type = AnalyserType.Circle;
+                            analyserFormat.type = AnalyserType.Circle;
                             break;
                         case 4:
-                            af.type = AnalyserType.Line;
+                            analyserFormat.type = AnalyserType.Line;
                             break;
                         case 5:
-                            af.type = AnalyserType.Polygon;
+                            analyserFormat.type = AnalyserType.Polygon;
                             break;
                         case 6:
-                            af.type = AnalyserType.DeltaTwo;
+                            analyserFormat.type = AnalyserType.DeltaTwo;
                             break;
 
                     }
@@ -2522,13 +2522,13 @@ namespace WelbeVia
                         // control's coordinates.
                         ptList.Add(new Point(ratio * App._PictureAnalysis.Analysers[i].pointList[j].x, ratio * App._PictureAnalysis.Analysers[i].pointList[j].y));
                     }
-                    af.points = ptList;
-                    af.remark_direction = analyserList[i].RemarkDirection;
-                    af.description = analyserList[i].description;
-                    analyers.Add(af);
+                    analyserFormat.points = ptList;
+                    analyserFormat.remark_direction = analyserList[i].RemarkDirection;
+                    analyserFormat.description = analyserList[i].description;
+                    analyserFormats.Add(analyserFormat);
                 }
-                this.measureControl1.AddAnalysers(analyers);
-                this.remarkControl1.AddStaticLabels(analyers);
+                this.measureControl1.AddAnalysers(analyserFormats);
+                this.remarkControl1.AddStaticLabels(analyserFormats);
                 // Every analyser is measured before its label is written, since the label shows
                 // MaxT or, for isolines, the span.
                 for (int i = 0; i < analyserList.Count; i++)
@@ -3097,7 +3097,7 @@ namespace WelbeVia
                     ImageBrush vlImage = null;
                     if (App._PictureAnalysis.imageParam.vlBuffer > 0)
                     {
-                        if (App._PictureAnalysis.imageParam.vlFormat == 0)
+                        if (App._PictureAnalysis.imageParam.vlFormat == PictureAnalysisFactory.vlRGBDataFormat)
                         {
                             byte[] srcData = App._PictureAnalysis.vlData;
                             vlImage = new ImageBrush(new WriteableBitmap(BitmapSource.Create(App._PictureAnalysis.imageParam.vlWidth,
@@ -3281,7 +3281,6 @@ namespace WelbeVia
                 double itemWidth = (WordReportImagesContainer.Children[0] as WordReportImageControl).ActualWidth;
                 double itemHeight = (WordReportImagesContainer.Children[0] as WordReportImageControl).ActualHeight;
                 double width = WordReportImagesView.ActualWidth;
-                double height = WordReportImagesView.ActualHeight;
 
                 // Number of columns that fit with 10-unit gaps, at least one. With 700 available
                 // and items 160 wide, (700 − 10) / 170 gives 4 columns, so item 5 sits in row 1,

@@ -470,11 +470,11 @@ namespace WelbeVia
                 FileInfo fi = new FileInfo(file);
                 if (fi.Extension.ToLower() == ".jpg")
                 {
-                    DataTemplate DT = new DataTemplate();
-                    DT.Data = fi.FullName;
-                    DT.FileName = fi.Name; ;
-                    DT.Selected = false;
-                    _dataList.Add(DT);
+                    DataTemplate row = new DataTemplate();
+                    row.Data = fi.FullName;
+                    row.FileName = fi.Name; ;
+                    row.Selected = false;
+                    _dataList.Add(row);
                 }
 
             }
@@ -497,11 +497,11 @@ namespace WelbeVia
                         FileInfo fi = new FileInfo(file[i]);
                         if (fi.Extension.ToLower() == ".jpg")
                         {
-                            DataTemplate DT = new DataTemplate();
-                            DT.Data = fi.FullName;
-                            DT.FileName = fi.Name;
-                            DT.Selected = false;
-                            tempDataList.Add(DT);
+                            DataTemplate row = new DataTemplate();
+                            row.Data = fi.FullName;
+                            row.FileName = fi.Name;
+                            row.Selected = false;
+                            tempDataList.Add(row);
                         }
                     }
                 }
@@ -516,11 +516,11 @@ namespace WelbeVia
                     FileInfo fi = new FileInfo(file);
                     if (fi.Extension.ToLower() == ".jpg")
                     {
-                        DataTemplate DT = new DataTemplate();
-                        DT.Data = fi.FullName;
-                        DT.FileName = fi.Name; ;
-                        DT.Selected = false;
-                        tempDataList.Add(DT);
+                        DataTemplate row = new DataTemplate();
+                        row.Data = fi.FullName;
+                        row.FileName = fi.Name; ;
+                        row.Selected = false;
+                        tempDataList.Add(row);
                     }
                 }
             }
@@ -583,10 +583,10 @@ namespace WelbeVia
         private void DGR_Border_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             Border item = sender as Border;
-            DataTemplate DT = item.DataContext as DataTemplate;
-            if (DT != null)
+            DataTemplate row = item.DataContext as DataTemplate;
+            if (row != null)
             {
-                DT.Selected = !DT.Selected;
+                row.Selected = !row.Selected;
             }
         }
 
@@ -599,10 +599,10 @@ namespace WelbeVia
         {
             if (e.AddedItems.Count > 0)
             {
-                DataTemplate DT = e.AddedItems[0] as DataTemplate;
-                if (DT != null)
+                DataTemplate row = e.AddedItems[0] as DataTemplate;
+                if (row != null)
                 {
-                    DT.Selected = !DT.Selected;
+                    row.Selected = !row.Selected;
                 }
             }
         }
@@ -653,11 +653,11 @@ namespace WelbeVia
                     ObservableCollection<DataTemplate> dataList = new ObservableCollection<DataTemplate>();
                     for (int i = 0; i < fileList.Count; i++)
                     {
-                        DataTemplate DT = new DataTemplate();
-                        DT.FileName = fileList[i].FileName;
-                        DT.Data = fileList[i];
-                        DT.Selected = false;
-                        dataList.Add(DT);
+                        DataTemplate row = new DataTemplate();
+                        row.FileName = fileList[i].FileName;
+                        row.Data = fileList[i];
+                        row.Selected = false;
+                        dataList.Add(row);
                     }
 
                     Action act = new Action(()=>
@@ -835,14 +835,14 @@ namespace WelbeVia
                     ftp_select_index = ftp_tabControl.SelectedIndex;
                     if (ftp_select_index == 0)
                     {// FTP
-                        _ftpImport = new FTPImport("203.0.113.10", "<FTP_USER>", "<FTP_PASSWORD>");
+                        _ftpImport = new FTPImport(App.RemoteFTPServerIP, App.RemoteFTPUserName, App.RemoteFTPPassword);
                     }
                     else
                     {// Device FTP
                         if (string.IsNullOrEmpty(ftp_ipaddress_txt.Text))
-                            _ftpImport = new FTPImport("192.168.42.1:21210", "ftp", "ftp");
+                            _ftpImport = new FTPImport(App.C3FTPServerIP + ":" + App.C3FTPServerPort, App.C3FTPUserName, App.C3FTPPassword);
                         else
-                            _ftpImport = new FTPImport(ftp_ipaddress_txt.Text + ":21210", "ftp", "ftp");
+                            _ftpImport = new FTPImport(ftp_ipaddress_txt.Text + ":" + App.C3FTPServerPort, App.C3FTPUserName, App.C3FTPPassword);
                     }
                 });
                 Dispatcher.Invoke(act, DispatcherPriority.Normal);
@@ -850,34 +850,34 @@ namespace WelbeVia
                 {
                     for (int i = 0; i < App.RemoteFTPImageFileType.Length; i++)
                     {
-                        string sPath = "Images/" + App.RemoteFTPImageFileType[i];
+                        string sPath = App.RemoteFTPImageBaseDIR + "/" + App.RemoteFTPImageFileType[i];
                         string[] file = _ftpImport.GetFileList(sPath);
                         if (file != null)
                         {
                             for (int j = 0; j < file.Length; j++)
                             {
-                                DataTemplate DT = new DataTemplate();
-                                DT.FileName = file[j];
-                                DT.Data = sPath;
-                                DT.Selected = false;
-                                dataList.Add(DT);
+                                DataTemplate row = new DataTemplate();
+                                row.FileName = file[j];
+                                row.Data = sPath;
+                                row.Selected = false;
+                                dataList.Add(row);
                             }
                         }
                     }
                 }
                 else // Device FTP
                 {
-                    string sPath = "SourceImage";
+                    string sPath = App.C3FTPImageBaseDIR;
                     string[] file = _ftpImport.GetFileList(sPath);
                     if (file != null)
                     {
                         for (int j = 0; j < file.Length; j++)
                         {
-                            DataTemplate DT = new DataTemplate();
-                            DT.FileName = file[j];
-                            DT.Data = sPath;
-                            DT.Selected = false;
-                            dataList.Add(DT);
+                            DataTemplate row = new DataTemplate();
+                            row.FileName = file[j];
+                            row.Data = sPath;
+                            row.Selected = false;
+                            dataList.Add(row);
                         }
                     }
                 }
