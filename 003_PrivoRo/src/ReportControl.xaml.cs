@@ -45,10 +45,10 @@ namespace PrivoRo
 
         #endregion
 
-        #region RDCL需要用到的函数及变量定义
+        #region RDLC需要用到的函数及变量定义
 
         /// <summary>
-        /// RDCL导出类型
+        /// RDLC导出类型
         /// </summary>
         public enum ExportType
         {
@@ -58,7 +58,7 @@ namespace PrivoRo
         }
 
         /// <summary>
-        /// RDCL字号和X、Y的偏移
+        /// RDLC字号和X、Y的偏移
         /// </summary>
         private struct RDLCFontSize
         {
@@ -67,10 +67,10 @@ namespace PrivoRo
         };
         
         /// <summary>
-        /// 获取到RDCL字体大小和偏移
+        /// 获取到RDLC字体大小和偏移
         /// </summary>
         /// <param name="fontSize">字体大小</param>
-        /// <returns>RDCL字体和偏移配置内容</returns>
+        /// <returns>RDLC字体和偏移配置内容</returns>
         private static RDLCFontSize getRDLCFontSize(int fontSize)
         {
             RDLCFontSize ret = new RDLCFontSize();
@@ -95,11 +95,11 @@ namespace PrivoRo
         }
         
         /// <summary>
-        /// 生成报表的RDCL内容，用于后面的打印或者导出操作
+        /// 生成报表的RDLC内容，用于后面的打印或者导出操作
         /// </summary>
         /// <param name="reportsContainer">动态的报表容器，包含需要生成RCCL报表的内容</param>
-        /// <param name="Images">生成RDCL所需要用到的图片内容列表，打印和导出操作需要</param>
-        /// <returns>RDCL的内容</returns>
+        /// <param name="Images">生成RDLC所需要用到的图片内容列表，打印和导出操作需要</param>
+        /// <returns>RDLC的内容</returns>
         private static XmlDocument GenerateRDLC(StackPanel reportsContainer, out Dictionary<string, ReportImage> Images)
         {
             // Each child of the container must be a ReportControl whose Layout holds its page Grid
@@ -107,7 +107,7 @@ namespace PrivoRo
             int pages = reportsContainer.Children.Count;
             if (pages > 0)
             {
-                //生成RDCL的初步设置创建
+                //生成RDLC的初步设置创建
                 XmlDocument xmlDoc = new XmlDocument();
                 XmlDeclaration xmldecl = xmlDoc.CreateXmlDeclaration("1.0", "utf-8", null);
                 xmlDoc.AppendChild(xmldecl);
@@ -705,7 +705,7 @@ namespace PrivoRo
             return null;
         }
 
-        #region RDCL Printing
+        #region RDLC Printing
 
         private static bool rectItemsLoaded = false;    // 本次循环的箭头元素层是否已经加载过了
         /// <summary>
@@ -948,10 +948,10 @@ namespace PrivoRo
             return false;
         }
 
-        #region RDCL Treatment
+        #region RDLC Treatment
 
         /// <summary>
-        /// 处理文本RDCL相应生成
+        /// 处理文本RDLC相应生成
         /// </summary>
         /// <param name="doc">XML工具</param>
         /// <param name="CurrItemIndex">当前条目记数</param>
@@ -963,7 +963,7 @@ namespace PrivoRo
         /// <param name="fontSize">字体大小</param>
         /// <param name="isBold">是否加粗</param>
         /// <param name="alignCenter">对齐方式是否居中</param>
-        /// <returns>生成的文本RDCL内容</returns>
+        /// <returns>生成的文本RDLC内容</returns>
         private static XmlNode TreatRDLCTextBox(XmlDocument doc, int CurrItemIndex, double top, double left, double width, double height, string txt, double fontSize = 9, bool isBold = false, bool alignCenter = false)
         {
             // 创建文本控件元素
@@ -1061,7 +1061,7 @@ namespace PrivoRo
         }
 
         /// <summary>
-        /// 处理画线的RDCL生成
+        /// 处理画线的RDLC生成
         /// </summary>
         /// <param name="doc">XML工具</param>
         /// <param name="CurrItemIndex">当前条目记数</param>
@@ -1071,7 +1071,7 @@ namespace PrivoRo
         /// <param name="height">线条高度</param>
         /// <param name="thickness">线条粗细</param>
         /// <param name="color">线条颜色</param>
-        /// <returns>线条的RDCL内容</returns>
+        /// <returns>线条的RDLC内容</returns>
         private static XmlNode TreatRDLCLine(XmlDocument doc, int CurrItemIndex, double top, double left, double width, double height = 0, double thickness = 0, string color = "")
         {
             // 创建画线的条目
