@@ -452,19 +452,19 @@ namespace PrivoRo
         /// </summary>
         private void Layout_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            if ((Left_Top as Polyline).IsMouseOver == true)
+            if (Left_Top.IsMouseOver == true)
             {
                 _CurrMoveType = MoveType.Left_Top;
             }
-            else if ((Left_Bottom as Polyline).IsMouseOver == true)
+            else if (Left_Bottom.IsMouseOver == true)
             {
                 _CurrMoveType = MoveType.Left_Bottom;
             }
-            else if ((Right_Top as Polyline).IsMouseOver == true)
+            else if (Right_Top.IsMouseOver == true)
             {
                 _CurrMoveType = MoveType.Right_Top;
             }
-            else if ((Right_Bottom as Polyline).IsMouseOver == true)
+            else if (Right_Bottom.IsMouseOver == true)
             {
                 _CurrMoveType = MoveType.Right_Bottom;
             }
@@ -481,19 +481,19 @@ namespace PrivoRo
             // cursor that was set stays after deselection until the next change.
             if (Selected == true)
             {
-                if ((Left_Top as Polyline).IsMouseOver == true)
+                if (Left_Top.IsMouseOver == true)
                 {
                     this.Cursor = Cursors.SizeNWSE;
                 }
-                else if ((Left_Bottom as Polyline).IsMouseOver == true)
+                else if (Left_Bottom.IsMouseOver == true)
                 {
                     this.Cursor = Cursors.SizeNESW;
                 }
-                else if ((Right_Top as Polyline).IsMouseOver == true)
+                else if (Right_Top.IsMouseOver == true)
                 {
                     this.Cursor = Cursors.SizeNESW;
                 }
-                else if ((Right_Bottom as Polyline).IsMouseOver == true)
+                else if (Right_Bottom.IsMouseOver == true)
                 {
                     this.Cursor = Cursors.SizeNWSE;
                 }

@@ -302,7 +302,7 @@ namespace PrivoRo
                             // missing is passed by ref to COM calls, which may change it, so it is
                             // reset to Type.Missing before the insert.
                             missing = Type.Missing;
-                            Object filename = (Object)data[dataIndex].audioFilePath;
+                            Object filename = data[dataIndex].audioFilePath;
                             Object linkToFile = false;
                             Object displayAsIcon = false;
                             Object iconFileName = Type.Missing;
@@ -360,7 +360,7 @@ namespace PrivoRo
                         // and 3 pairs gives 2 deletions.
                         if (analysesolTable.Rows.Count != count)
                         {
-                            int uiDiff = System.Math.Abs((int)(analysesolTable.Rows.Count - count));
+                            int uiDiff = System.Math.Abs(analysesolTable.Rows.Count - count);
                             if (analysesolTable.Rows.Count > count)
                             {
                                 for (int i = 0; i<  uiDiff; i++)
