@@ -107,8 +107,7 @@ namespace PelmeVik.MeasureControlLib
 
         private void canvas_LeftMouseDown(object sender, MouseButtonEventArgs e)
         {
-            DrawType dtype = m_type;
-            switch (dtype)
+            switch (m_type)
             {
                 case DrawType.Spot:
                     Point p = e.GetPosition(canvas);

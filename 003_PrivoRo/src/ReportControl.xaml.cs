@@ -1437,8 +1437,7 @@ namespace PrivoRo
             {
                 VisualBrush vbrush = new VisualBrush(logic_layout);
                 vbrush.Stretch = Stretch.None;
-                VisualBrush brush = vbrush;
-                dc.DrawRectangle(brush, null, new Rect(0, 0, logic_layout.Width, logic_layout.Height));
+                dc.DrawRectangle(vbrush, null, new Rect(0, 0, logic_layout.Width, logic_layout.Height));
                 dc.Close();
             }
             finally

@@ -215,8 +215,6 @@ namespace PrivoRo
 
 		public List<KeyValuePair<string, string>> GetData()
 		{
-			int nColumn = Column;
-			int nLine = Row;
 			List<KeyValuePair<string, string>> data = new List<KeyValuePair<string,string>>();
 			for (int i = 0; i < ItemsPanel.Children.Count; i++)
 			{
@@ -289,8 +287,7 @@ namespace PrivoRo
 			get
 			{
 				int nColumn = Column;
-				double itemWidth = (DataPanel.ActualWidth - nColumn * 2 - 1) / 2 / nColumn;
-				return itemWidth;
+				return (DataPanel.ActualWidth - nColumn * 2 - 1) / 2 / nColumn;
 			}
 		}
 
