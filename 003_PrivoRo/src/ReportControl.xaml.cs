@@ -2917,7 +2917,7 @@ namespace PrivoRo
         {
             if (_objType == ObjType.None)
             {
-                FrameworkElement yildFramworkElementObject = null;
+                FrameworkElement hitElement = null;
                 int i;
                 // Search from the end so the most recently added element under the mouse wins over
                 // older overlapping ones.
@@ -2925,13 +2925,13 @@ namespace PrivoRo
                 {
                     if (EditableControlList[i].IsMouseOver)
                     {
-                        yildFramworkElementObject = EditableControlList[i];
+                        hitElement = EditableControlList[i];
                         break;
                     }
                 }
 
                 bool changed = false;
-                if(_SelectedControl != yildFramworkElementObject)
+                if(_SelectedControl != hitElement)
                 {
                     changed = true;
                 }
@@ -2941,11 +2941,11 @@ namespace PrivoRo
                     _SelectedControl.Selected = false;
                 }
 
-                if (yildFramworkElementObject != null)
+                if (hitElement != null)
                 {
-                    _SelectedControl = (baseControl)yildFramworkElementObject;
+                    _SelectedControl = (baseControl)hitElement;
                     _SelectedControl.Selected = true;
-                    _SelectedControlParent = yildFramworkElementObject.Parent as Grid;
+                    _SelectedControlParent = hitElement.Parent as Grid;
                     // Start of a move. Moves are applied as deltas from this point in Layout
                     // coordinates.
                     _InitialPos = e.GetPosition(Layout);
