@@ -169,25 +169,25 @@ namespace PelmeVik.MeasureControlLib
                     // Delta, rectangle and circle start over on every press; the second point is
                     // added in MouseMove.
                     plist = new List<Point>();
-                    Point pq = e.GetPosition(canvas);
-                    plist.Add(pq);
+                    Point deltaStart = e.GetPosition(canvas);
+                    plist.Add(deltaStart);
                     IsWrawing = true;
                     line = null;
                     canvas.Cursor = Cursors.Cross;
                     break;
 
                 case DrawType.Rect:
-                    Point p51 = e.GetPosition(canvas);
+                    Point rectStart = e.GetPosition(canvas);
                     plist = new List<Point>();
-                    plist.Add(p51);
+                    plist.Add(rectStart);
                     IsWrawing = true;
                     rect = null;
                     break;
 
                 case DrawType.Circle:
-                    Point p52 = e.GetPosition(canvas);
+                    Point circleStart = e.GetPosition(canvas);
                     plist = new List<Point>();
-                    plist.Add(p52);
+                    plist.Add(circleStart);
                     IsWrawing = true;
                     circle = null;
                     break;
@@ -197,19 +197,19 @@ namespace PelmeVik.MeasureControlLib
                     {
                         if (plist.Count > 1)
                         {
-                            Point end1 = e.GetPosition(canvas);
-                            if (end1 != plist[plist.Count - 1])
+                            Point vertex = e.GetPosition(canvas);
+                            if (vertex != plist[plist.Count - 1])
                             {
-                                plist.Add(end1);
+                                plist.Add(vertex);
                                 plistcount++;
                                 line = new Line();
                                 line.Stroke = Brushes.Purple;
                                 canvas.Children.Add(line);
                                 line.X1 = plist[plist.Count - 2].X;
                                 line.Y1 = plist[plist.Count - 2].Y;
-                                line.X2 = end1.X;
-                                line.Y2 = end1.Y;
-                                plist[plistcount - 1] = end1;
+                                line.X2 = vertex.X;
+                                line.Y2 = vertex.Y;
+                                plist[plistcount - 1] = vertex;
                             }
                         }
                     }
@@ -235,10 +235,10 @@ namespace PelmeVik.MeasureControlLib
                 case DrawType.DeltaTwo:
                     if ((e.LeftButton == MouseButtonState.Pressed) && IsWrawing)
                     {
-                        Point ps2 = e.GetPosition(canvas);
-                        if (plist.Count == 1 && ps2 != plist[0] && line == null)
+                        Point deltaEnd = e.GetPosition(canvas);
+                        if (plist.Count == 1 && deltaEnd != plist[0] && line == null)
                         {
-                            plist.Add(ps2);
+                            plist.Add(deltaEnd);
                             line = new Line();
                             line.Stroke = Brushes.Purple;
                             canvas.Children.Add(line);
@@ -253,12 +253,12 @@ namespace PelmeVik.MeasureControlLib
                         // cursor has not moved off the start point, line is still null here.
                         line.X1 = plist[plist.Count - 2].X;
                         line.Y1 = plist[plist.Count - 2].Y;
-                        line.X2 = ps2.X;
-                        line.Y2 = ps2.Y;
+                        line.X2 = deltaEnd.X;
+                        line.Y2 = deltaEnd.Y;
 
                         // Slot 1 always holds the current end point; the start point in slot 0
                         // never changes during the drag.
-                        plist[1] = ps2;
+                        plist[1] = deltaEnd;
                     }
                     break;
 
@@ -305,10 +305,10 @@ namespace PelmeVik.MeasureControlLib
                 case DrawType.Rect:
                     if ((e.LeftButton == MouseButtonState.Pressed) && IsWrawing)
                     {
-                        Point ps3 = e.GetPosition(canvas);
-                        if (plist.Count == 1 && ps3 != plist[0] && rect == null)
+                        Point rectCorner = e.GetPosition(canvas);
+                        if (plist.Count == 1 && rectCorner != plist[0] && rect == null)
                         {
-                            plist.Add(ps3);
+                            plist.Add(rectCorner);
                             rect = new Rectangle();
                             rect.Stroke = Brushes.Purple;
                             canvas.Children.Add(rect);
@@ -321,23 +321,23 @@ namespace PelmeVik.MeasureControlLib
                         // smaller coordinate, so the shape draws correctly in any drag direction.
                         // Example: start (50,40), cursor (20,70) gives left 20, top 40, width 30,
                         // height 30.
-                        rect.Width = Math.Abs(ps3.X - plist[0].X);
-                        rect.Height = Math.Abs(ps3.Y - plist[0].Y);
-                        Canvas.SetLeft(rect, Math.Min(ps3.X, plist[0].X));
-                        Canvas.SetTop(rect, Math.Min(ps3.Y, plist[0].Y));
+                        rect.Width = Math.Abs(rectCorner.X - plist[0].X);
+                        rect.Height = Math.Abs(rectCorner.Y - plist[0].Y);
+                        Canvas.SetLeft(rect, Math.Min(rectCorner.X, plist[0].X));
+                        Canvas.SetTop(rect, Math.Min(rectCorner.Y, plist[0].Y));
 
                         // The reported list is the two opposite corners, start first.
-                        plist[1] = ps3;
+                        plist[1] = rectCorner;
                     }
                     break;
 
                 case DrawType.Circle:
                     if (e.LeftButton == MouseButtonState.Pressed && IsWrawing)
                     {
-                        Point ps4 = e.GetPosition(canvas);
-                        if (plist.Count == 1 && ps4 != plist[0] && circle == null)
+                        Point circleCorner = e.GetPosition(canvas);
+                        if (plist.Count == 1 && circleCorner != plist[0] && circle == null)
                         {
-                            plist.Add(ps4);
+                            plist.Add(circleCorner);
                             circle = new Ellipse();
                             circle.Stroke = Brushes.Purple;
                             canvas.Children.Add(circle);
@@ -348,23 +348,23 @@ namespace PelmeVik.MeasureControlLib
                         }
                         // The ellipse fills the dragged bounding box, so it is a circle only when
                         // the drag is square; the two corner points are what get reported.
-                        circle.Width = Math.Abs(ps4.X - plist[0].X);
-                        circle.Height = Math.Abs(ps4.Y - plist[0].Y);
-                        Canvas.SetLeft(circle, Math.Min(ps4.X, plist[0].X));
-                        Canvas.SetTop(circle, Math.Min(ps4.Y, plist[0].Y));
-                        plist[1] = ps4;
+                        circle.Width = Math.Abs(circleCorner.X - plist[0].X);
+                        circle.Height = Math.Abs(circleCorner.Y - plist[0].Y);
+                        Canvas.SetLeft(circle, Math.Min(circleCorner.X, plist[0].X));
+                        Canvas.SetTop(circle, Math.Min(circleCorner.Y, plist[0].Y));
+                        plist[1] = circleCorner;
                     }
                 break;
 
                 case DrawType.Polygon:
                     if ((e.LeftButton == MouseButtonState.Pressed) && IsWrawing)
                     {
-                        Point ps1 = e.GetPosition(canvas);
+                        Point polygonEnd = e.GetPosition(canvas);
                         if (plist.Count == 1)
                         {
                             // Same as Line: a press with no movement abandons the polygon before
                             // any point is kept.
-                            if (ps1 == plist[plist.Count - 1])
+                            if (polygonEnd == plist[plist.Count - 1])
                             {
                                 m_type = DrawType.Normal;
                                 plist = new List<Point>();
@@ -373,9 +373,9 @@ namespace PelmeVik.MeasureControlLib
                                 canvas.Cursor = Cursors.Arrow;
                                 break;
                             }
-                            else if (ps1 != plist[plist.Count - 1] && line == null)
+                            else if (polygonEnd != plist[plist.Count - 1] && line == null)
                             {
-                                plist.Add(ps1);
+                                plist.Add(polygonEnd);
                                 plistcount++;
                                 line = new Line();
                                 line.Stroke = Brushes.Purple;
@@ -385,10 +385,10 @@ namespace PelmeVik.MeasureControlLib
 
                         line.X1 = plist[plist.Count - 2].X;
                         line.Y1 = plist[plist.Count - 2].Y;
-                        line.X2 = ps1.X;
-                        line.Y2 = ps1.Y;
+                        line.X2 = polygonEnd.X;
+                        line.Y2 = polygonEnd.Y;
 
-                        plist[plistcount - 1] = ps1;
+                        plist[plistcount - 1] = polygonEnd;
                     }
                 break;
             }
