@@ -51,7 +51,7 @@ namespace WelbeVia
                 // When dwFormat is 6, the passed value is ignored. The span MaxTShow minus
                 // MinTShow is stored instead and announced on every set, so MaxT and MinT must be
                 // set first.
-                if (dwFormat == 6) { _AvgT = MaxTShow - MinTShow; AvgTShow = _AvgT; NotifyPropertyChanged("AvgTShow"); }
+                if (dwFormat == (int)PictureAnalysisDLL.AnalyserType.Delta) { _AvgT = MaxTShow - MinTShow; AvgTShow = _AvgT; NotifyPropertyChanged("AvgTShow"); }
                 else
                 {
                     if (_AvgT != value) { _AvgT = value; AvgTShow = UnitTransfer.TempTransferF(_AvgT, _TempUnit); NotifyPropertyChanged("AvgTShow"); }
@@ -65,7 +65,7 @@ namespace WelbeVia
         /// Show values from them, then announces all three.
         /// </summary>
         public int TempUnit { get { return _TempUnit; } set { if (_TempUnit != value) { _TempUnit = value; MaxTShow = UnitTransfer.TempTransferF(_MaxT, _TempUnit); MinTShow = UnitTransfer.TempTransferF(_MinT, _TempUnit);//当前温度单位
-                    if (dwFormat == 6) { _AvgT = MaxTShow - MinTShow; AvgTShow = _AvgT; }
+                    if (dwFormat == (int)PictureAnalysisDLL.AnalyserType.Delta) { _AvgT = MaxTShow - MinTShow; AvgTShow = _AvgT; }
                     else { AvgTShow = UnitTransfer.TempTransferF(_AvgT, _TempUnit); }
                 NotifyPropertyChanged("MaxTShow");NotifyPropertyChanged("MinTShow");NotifyPropertyChanged("AvgTShow"); } } }
         public int AlarmType { get; set; }//报警类型(0:无报警；>0 高温报警；<0 低温报警)

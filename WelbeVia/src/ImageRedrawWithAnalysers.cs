@@ -117,7 +117,7 @@ namespace WelbeVia
             for (int i = 0; i < analysers.Length; i++)
             {
                 //分析文字
-                if (analysers[i].dwFormat != 6)
+                if (analysers[i].dwFormat != (int)PictureAnalysisDLL.AnalyserType.Delta)
                 {
                     switch (showType)
                     {
@@ -189,7 +189,7 @@ namespace WelbeVia
                 //分析线
                 switch (analysers[i].dwFormat)
                 {
-                    case 1:
+                    case (int)PictureAnalysisDLL.AnalyserType.Spot:
                         //点
                         Point p0 = new Point((int)analysers_points[i][0].X, (int)analysers_points[i][0].Y);
                         g.DrawLine(pen, new Point(p0.X - PositionInterval, p0.Y), new Point(p0.X + PositionInterval, p0.Y));
@@ -197,21 +197,21 @@ namespace WelbeVia
                         break;
                     // The two points are opposite corners, and Min and Abs accept them in either
                     // order. The casts truncate to whole pixels.
-                    case 2:
+                    case (int)PictureAnalysisDLL.AnalyserType.Rect:
                         //矩形
                         g.DrawRectangle(pen, (int)Math.Min(analysers_points[i][0].X,analysers_points[i][1].X),
                              (int)Math.Min(analysers_points[i][0].Y, analysers_points[i][1].Y),
                              (int)Math.Abs(analysers_points[i][0].X - analysers_points[i][1].X),
                              (int)Math.Abs(analysers_points[i][0].Y - analysers_points[i][1].Y));
                         break;
-                    case 3:
+                    case (int)PictureAnalysisDLL.AnalyserType.Circle:
                         //椭圆
                         g.DrawEllipse(pen, (int)Math.Min(analysers_points[i][0].X, analysers_points[i][1].X),
                             (int)Math.Min(analysers_points[i][0].Y, analysers_points[i][1].Y),
                             (int)Math.Abs(analysers_points[i][0].X - analysers_points[i][1].X),
                             (int)Math.Abs(analysers_points[i][0].Y - analysers_points[i][1].Y));
                         break;
-                    case 4:
+                    case (int)PictureAnalysisDLL.AnalyserType.Line:
                         //线
                         List<System.Windows.Point> linePointList = analysers_points[i];
                         // Needs at least two points; a single point draws nothing.
@@ -221,7 +221,7 @@ namespace WelbeVia
                                 new Point((int)(linePointList[j].X), (int)(linePointList[j].Y)));
                         }
                         break;
-                    case 6:
+                    case (int)PictureAnalysisDLL.AnalyserType.Delta:
                         //测平面
                         int halfInterval = PositionInterval / 2;
                         // The style is reset to Solid right after this line, because the shared
@@ -237,7 +237,7 @@ namespace WelbeVia
                         g.DrawEllipse(pen, (int)(analysers_points[i][1].X) - halfInterval, (int)(analysers_points[i][1].Y) - halfInterval,
                             PositionInterval, PositionInterval);
                         break;
-                    case 5:
+                    case (int)PictureAnalysisDLL.AnalyserType.Polygon:
                         //任意面
                         List<System.Windows.Point> polyLinePointList = analysers_points[i];
                         for (int j = 1; j < polyLinePointList.Count; j++)
@@ -260,7 +260,7 @@ namespace WelbeVia
                     Point contentPos;
                     switch (analysers[i].dwFormat)
                     {
-                        case 1:
+                        case (int)PictureAnalysisDLL.AnalyserType.Spot:
                             //点
                             Point p0 = new Point((int)analysers_points[i][0].X, (int)analysers_points[i][0].Y);
                             contentPos = SelectPosition(p0, contentSize, img.Width, img.Height);
@@ -268,14 +268,14 @@ namespace WelbeVia
                         // Centres the label in the bounding box. For corners (10,20),(110,80) and
                         // text 40×16: X = 10+(100−40)/2 = 40 and Y = 20+(60−16)/2 = 42. A label
                         // larger than the box starts left of it or above it.
-                        case 2:
+                        case (int)PictureAnalysisDLL.AnalyserType.Rect:
                             //矩形
                             contentPos = new Point((int)Math.Min(analysers_points[i][0].X, analysers_points[i][1].X) +
                                 ((int)(Math.Abs(analysers_points[i][0].X - analysers_points[i][1].X) - contentSize.Width) / 2),
                                 (int)Math.Min(analysers_points[i][0].Y, analysers_points[i][1].Y) +
                                 ((int)(Math.Abs(analysers_points[i][0].Y - analysers_points[i][1].Y) - contentSize.Height) / 2));
                             break;
-                        case 3:
+                        case (int)PictureAnalysisDLL.AnalyserType.Circle:
                             //椭圆
                             contentPos = new Point((int)Math.Min(analysers_points[i][0].X, analysers_points[i][1].X) +
                                 ((int)(Math.Abs(analysers_points[i][0].X - analysers_points[i][1].X) - contentSize.Width) / 2),
@@ -285,7 +285,7 @@ namespace WelbeVia
                         // Picks the segment whose ends differ most in Y, taking the first one on a
                         // tie, and centres the label on its midpoint. At least two points are
                         // needed.
-                        case 4:
+                        case (int)PictureAnalysisDLL.AnalyserType.Line:
                             //线:最长的直线中间
                             int maxDeltaXIdx = 0;
                             double maxDeltaX = Double.MinValue;
@@ -305,7 +305,7 @@ namespace WelbeVia
                             break;
                         // Centres the label on the line's midpoint. For (0,0),(100,50) and text
                         // 40×16 it lands at ((100−40)/2, (50−16)/2) = (30,17).
-                        case 6:
+                        case (int)PictureAnalysisDLL.AnalyserType.Delta:
                             //直线中央
                             contentPos = new Point((int)(analysers_points[i][0].X + analysers_points[i][1].X
                                 - contentSize.Width) / 2, (int)(analysers_points[i][0].Y + analysers_points[i][1].Y
@@ -313,7 +313,7 @@ namespace WelbeVia
                             break;
                         // Uses the centre of the points' bounding box, not the centroid of the
                         // area.
-                        case 5:
+                        case (int)PictureAnalysisDLL.AnalyserType.Polygon:
                             //区域中央
                             double pointX_Min = Double.MaxValue, pointX_Max = Double.MinValue, pointY_Min = Double.MaxValue, pointY_Max = Double.MinValue;
                             for (int j = 0; j < analysers_points[i].Count; j++)
