@@ -126,22 +126,22 @@ namespace WelbeVia
                     // dwFormat codes run from 1 to 6. Any other value leaves the default type.
                     switch (this.analyserList[i].dwFormat)
                     {
-                        case 1:
+                        case (int)AnalyserType.Spot:
                             temp.type = AnalyserType.Spot;
                             break;
-                        case 2:
+                        case (int)AnalyserType.Rect:
                             temp.type = AnalyserType.Rect;
                             break;
-                        case 3:
+                        case (int)AnalyserType.Circle:
                             temp.type = AnalyserType.Circle;
                             break;
-                        case 4:
+                        case (int)AnalyserType.Line:
                             temp.type = AnalyserType.Line;
                             break;
-                        case 5:
+                        case (int)AnalyserType.Polygon:
                             temp.type = AnalyserType.Polygon;
                             break;
-                        case 6:
+                        case (int)AnalyserType.DeltaTwo:
                             temp.type = AnalyserType.DeltaTwo;
                             break;
                     }
@@ -308,7 +308,7 @@ namespace WelbeVia
 
                 // For format 6, AvgT holds max minus min rather than an average, and the labels
                 // for that format show only this difference.
-                if (analyser.dwFormat == 6)
+                if (analyser.dwFormat == (int)AnalyserType.DeltaTwo)
                 {
                     analyser.AvgT = MaxTCollect - MinTCollect;
                 }
@@ -364,7 +364,7 @@ namespace WelbeVia
                 {
                     this._CurrSelectedAnalyserIndex = value;
                     //看看是哪种分析器
-                    if ((this._CurrSelectedAnalyserIndex != -1) && (analyserList[this._CurrSelectedAnalyserIndex].dwFormat == 4))
+                    if ((this._CurrSelectedAnalyserIndex != -1) && (analyserList[this._CurrSelectedAnalyserIndex].dwFormat == (int)AnalyserType.Line))
                     {
                         this.Menu_analyser_tempLine.Visibility = Visibility.Visible;
                     }
@@ -666,22 +666,22 @@ namespace WelbeVia
                                 AnalyserFormat temp = new AnalyserFormat();
                                 switch (this.analyserList[i].dwFormat)
                                 {
-                                    case 1:
+                                    case (int)AnalyserType.Spot:
                                         temp.type = AnalyserType.Spot;
                                         break;
-                                    case 2:
+                                    case (int)AnalyserType.Rect:
                                         temp.type = AnalyserType.Rect;
                                         break;
-                                    case 3:
+                                    case (int)AnalyserType.Circle:
                                         temp.type = AnalyserType.Circle;
                                         break;
-                                    case 4:
+                                    case (int)AnalyserType.Line:
                                         temp.type = AnalyserType.Line;
                                         break;
-                                    case 5:
+                                    case (int)AnalyserType.Polygon:
                                         temp.type = AnalyserType.Polygon;
                                         break;
-                                    case 6:
+                                    case (int)AnalyserType.DeltaTwo:
                                         temp.type = AnalyserType.DeltaTwo;
                                         break;
                                 }
@@ -713,7 +713,7 @@ namespace WelbeVia
         {
             // No marks are drawn for formats 1 and 6 or for display mode 3. Mode 0 shows both max
             // (red) and min (blue), mode 1 shows max only, and mode 2 shows min only.
-            if ((this._currAnalysersRemarkShowType != 3) && (analyserList[index].dwFormat != 6)&&(analyserList[index].dwFormat!=1))//point no mark points
+            if ((this._currAnalysersRemarkShowType != 3) && (analyserList[index].dwFormat != (int)AnalyserType.DeltaTwo)&&(analyserList[index].dwFormat!=(int)AnalyserType.Spot))//point no mark points
             {
                 // This call also recomputes and stores the analyser's temperatures.
                 Point[] collectPoints = this.MeasureAnalyserT(index);
@@ -826,7 +826,7 @@ namespace WelbeVia
                     }
                     else
                     {
-                        if (this.analyserList[index].dwFormat == 6)
+                        if (this.analyserList[index].dwFormat == (int)AnalyserType.DeltaTwo)
                         {
                             // Format 6 always shows max minus min, and includes the description
                             // only for indexes below 3.

@@ -354,7 +354,7 @@ namespace WelbeVia
 				
 				// Formats 1 and 6 are sampled at their vertices; every other format uses the
 				// points returned by GetAnalyserRegion(index, true).
-				if(analyser.dwFormat == 1 || analyser.dwFormat == 6)
+				if(analyser.dwFormat == (int)PictureAnalysisDLL.AnalyserType.Spot || analyser.dwFormat == (int)PictureAnalysisDLL.AnalyserType.Delta)
 				{
 					shapeVertex = measureControl1.GetAnalyserVertex(index).ToArray();
 				}
