@@ -2305,7 +2305,7 @@ namespace WelbeVia
                     {
                         switch (analyserList[i].dwFormat)
                         {
-                            case 1:
+                            case (int)AnalyserType.Spot:
                                 rd = new reportDataStruct();
                                 rd.paramIndex = 1;
                                 rd.menuIndex = analyserMenuIndex;
@@ -2317,7 +2317,7 @@ namespace WelbeVia
                                 analyserDataList.Add(paramData);
                                 analyserMenuIndex++;
                                 break;
-                            case 6:
+                            case (int)AnalyserType.DeltaTwo:
                                 rd = new reportDataStruct();
                                 rd.paramIndex = 1;
                                 rd.menuIndex = analyserMenuIndex;
@@ -2495,22 +2495,22 @@ namespace WelbeVia
                         // Format 0 leaves analyserFormat.type at its default value.
                         case 0:
                             break;
-                        case 1:
+                        case (int)AnalyserType.Spot:
                             analyserFormat.type = AnalyserType.Spot;
                             break;
-                        case 2:
+                        case (int)AnalyserType.Rect:
                             analyserFormat.type = AnalyserType.Rect;
                             break;
-                        case 3:
+                        case (int)AnalyserType.Circle:
                             analyserFormat.type = AnalyserType.Circle;
                             break;
-                        case 4:
+                        case (int)AnalyserType.Line:
                             analyserFormat.type = AnalyserType.Line;
                             break;
-                        case 5:
+                        case (int)AnalyserType.Polygon:
                             analyserFormat.type = AnalyserType.Polygon;
                             break;
-                        case 6:
+                        case (int)AnalyserType.DeltaTwo:
                             analyserFormat.type = AnalyserType.DeltaTwo;
                             break;
 
@@ -2534,7 +2534,7 @@ namespace WelbeVia
                 for (int i = 0; i < analyserList.Count; i++)
                 {
                     MeasureAnalyserT(i);
-                    if (analyserList[i].dwFormat == 6)
+                    if (analyserList[i].dwFormat == (int)AnalyserType.DeltaTwo)
                     {
                         // Both ends are truncated to tenths before subtracting, so 45.67 and 20.34
                         // give 45.6 − 20.3 = 25.3.
@@ -2550,7 +2550,7 @@ namespace WelbeVia
                     // Show type 3 hides all analyser marks, and spots and isolines never get
                     // marks. Type 0 marks the hottest (red) and coldest (blue) points, type 1 only
                     // the hottest, type 2 only the coldest.
-                    if (_currAnalysersRemarkShowType != 3 && analyserList[i].dwFormat != 6 && analyserList[i].dwFormat != 1)
+                    if (_currAnalysersRemarkShowType != 3 && analyserList[i].dwFormat != (int)AnalyserType.DeltaTwo && analyserList[i].dwFormat != (int)AnalyserType.Spot)
                     {
                         // Measured again to obtain the two mark positions.
                         Point[] pt = MeasureAnalyserT(i);
@@ -2741,7 +2741,7 @@ namespace WelbeVia
                 analyser.MaxT = maxT;
                 analyser.MinT = minT;
                 // For an isoline, the AvgT slot holds the span max − min instead of an average.
-                if (analyser.dwFormat == 6)
+                if (analyser.dwFormat == (int)AnalyserType.DeltaTwo)
                 {
                     analyser.AvgT = maxT - minT;
                 }
@@ -3158,14 +3158,14 @@ namespace WelbeVia
                     {
                         switch (analyserList[i].dwFormat)
                         {
-                            case 1:
+                            case (int)AnalyserType.Spot:
                                 KeyValuePair<string, string> analyserData = new KeyValuePair<string, string>(
                                         analyserList[i].description + Application.Current.Resources.MergedDictionaries[2]["ReportLayout_Report_Temp_Msg"].ToString(),
                                         UnitTransfer.TempTransferS(analyserList[i].MaxT, _currTempUnit));
                                 analyserDataList.Add(analyserData);
 
                                 break;
-                            case 6:
+                            case (int)AnalyserType.DeltaTwo:
                                 // Tenths truncation as in RefreshAnalysers, so 45.67 and 20.34
                                 // give 25.3.
                                 analyserData = new KeyValuePair<string, string>(
