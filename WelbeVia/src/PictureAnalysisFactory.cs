@@ -743,22 +743,22 @@ namespace WelbeVia
                         {
                             switch (temp.dwFormat)
                             {
-                                case 1:
+                                case (int)PictureAnalysisDLL.AnalyserType.Spot:
                                     temp.RemarkDirection = 1;
                                     break;
-                                case 2:
+                                case (int)PictureAnalysisDLL.AnalyserType.Rect:
                                     temp.RemarkDirection = 1;
                                     break;
-                                case 3:
+                                case (int)PictureAnalysisDLL.AnalyserType.Circle:
                                     temp.RemarkDirection = 1;
                                     break;
-                                case 4:
+                                case (int)PictureAnalysisDLL.AnalyserType.Line:
                                     temp.RemarkDirection = 0;
                                     break;
-                                case 5:
+                                case (int)PictureAnalysisDLL.AnalyserType.Polygon:
                                     temp.RemarkDirection = 1;
                                     break;
-                                case 6:
+                                case (int)PictureAnalysisDLL.AnalyserType.Delta:
                                     temp.RemarkDirection = 0;
                                     break;
                                 default:
