@@ -1142,37 +1142,37 @@ namespace WelbeVia
 
                 if (currCulture.Name.Contains("it"))
                 {
-                    languageIndex = 5;
+                    languageIndex = (int)LanguageHelper.LanguageType.it;
                     xn.InnerText = "5";
                 }
                 else if (currCulture.Name.Contains("es"))
                 {
-                    languageIndex = 4;
+                    languageIndex = (int)LanguageHelper.LanguageType.es;
                     xn.InnerText = "4";
                 }
                 else if (currCulture.Name.Contains("pl"))
                 {
-                    languageIndex = 3;
+                    languageIndex = (int)LanguageHelper.LanguageType.pl;
                     xn.InnerText = "3";
                 }
                 else if (currCulture.Name.Contains("de"))
                 {
-                    languageIndex = 2;
+                    languageIndex = (int)LanguageHelper.LanguageType.de;
                     xn.InnerText = "2";
                 }
                 else if (currCulture.Name == "zh-CN" || currCulture.Name == "zh-Hans" || currCulture.Name == "zh-SG")
                 {
-                    languageIndex = 1;
+                    languageIndex = (int)LanguageHelper.LanguageType.zh_CN;
                     xn.InnerText = "1";
                 }
                 else if (currCulture.Name == "zh-HK" || currCulture.Name == "zh-TW" || currCulture.Name == "zh-Hant")
                 {
-                    languageIndex = 6;
+                    languageIndex = (int)LanguageHelper.LanguageType.zh_Hant;
                     xn.InnerText = "6";
                 }
                 else
                 {
-                    languageIndex = 0;
+                    languageIndex = (int)LanguageHelper.LanguageType.en_US;
                     xn.InnerText = "0";
                 }
 
