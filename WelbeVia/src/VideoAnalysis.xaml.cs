@@ -353,15 +353,9 @@ namespace WelbeVia
                 _fileVideo.FileOpen = -1;
             }
             _realTimeVideo.CloseDevice();
-            // A camera still opening gets no answer once closed, so the pause it began ends here.
-            if (_cameraOpening)
-            {
-                _cameraOpening = false;
-                if (OnProgramResume != null)
-                {
-                    OnProgramResume(this, null);
-                }
-            }
+            // A camera still opening gets no answer once closed, so the pause it began ends here,
+            // without the failure message.
+            CameraOpened(true);
             _frameTemps = null;
             _bitmap = null;
             VideoImage.Source = null;
