@@ -1,4 +1,5 @@
 using System;
+using System.Windows;
 using System.Windows.Data;
 using System.Globalization;
 
@@ -16,9 +17,14 @@ namespace WelbeVia
         public object ConvertBack(object value,Type targetType ,object parameter,CultureInfo culture)
         {
             string str = value.ToString();
-            // Uses the current thread culture for the decimal separator; invalid text throws
-            // FormatException.
-            return float.Parse(str);
+            // Uses the current thread culture for the decimal separator. Empty or partial text
+            // gives UnsetValue, so the binding leaves the source alone and shows a validation error.
+            float result;
+            if (!float.TryParse(str, out result))
+            {
+                return DependencyProperty.UnsetValue;
+            }
+            return result;
         }
     }
 }
