@@ -751,12 +751,25 @@ namespace WelbeVia
         {
             // data and each element must not be null, because Length is read from each one.
             VLMark_DLL[] vlmarks = new VLMark_DLL[data.Count];
+            GCHandle[] pins = new GCHandle[data.Count];
             for (int i = 0; i < data.Count; ++i)
             {
                 vlmarks[i].mark_length = data[i].Length;
-                vlmarks[i].mark_data = Marshal.UnsafeAddrOfPinnedArrayElement(data[i], 0);
+                // Pinned for the call, as in setFileAnalysersInfo.
+                pins[i] = GCHandle.Alloc(data[i], GCHandleType.Pinned);
+                vlmarks[i].mark_data = pins[i].AddrOfPinnedObject();
             }
-            return setFileVLMarksInfo_DLL(vlmarks, data.Count);
+            try
+            {
+                return setFileVLMarksInfo_DLL(vlmarks, data.Count);
+            }
+            finally
+            {
+                foreach (GCHandle pin in pins)
+                {
+                    pin.Free();
+                }
+            }
         }
 
         // 获取音频信息的长度
@@ -959,17 +972,30 @@ namespace WelbeVia
             if (null != data && data.Length > 0)
             {
                 Doodle_DLL[] doodles_dll = new Doodle_DLL[data.Length];
+                GCHandle[] pins = new GCHandle[data.Length];
                 for (int i = 0; i < data.Length; ++i)
                 {
                     doodles_dll[i].color = data[i].color;
                     doodles_dll[i].isErase = data[i].isErase;
                     // Each doodle's points must not be null.
                     doodles_dll[i].point_num = data[i].points.Length;
-                    // As for analysers, only the address of the first point and the count reach
-                    // the library. The Point layout is the wire format.
-                    doodles_dll[i].points = Marshal.UnsafeAddrOfPinnedArrayElement(data[i].points, 0);
+                    // As for analysers, the points are pinned for the call and only the address of
+                    // the first point and the count reach the library. The Point layout is the wire
+                    // format.
+                    pins[i] = GCHandle.Alloc(data[i].points, GCHandleType.Pinned);
+                    doodles_dll[i].points = pins[i].AddrOfPinnedObject();
                 }
-                return setFileDoodlesInfo_DLL(doodles_dll, doodles_dll.Length);
+                try
+                {
+                    return setFileDoodlesInfo_DLL(doodles_dll, doodles_dll.Length);
+                }
+                finally
+                {
+                    foreach (GCHandle pin in pins)
+                    {
+                        pin.Free();
+                    }
+                }
             }
             return setFileDoodlesInfo_DLL(null, 0);
         }
