@@ -277,21 +277,22 @@ namespace WelbeVia
 
         /// <summary>
         /// Sequential layout of eleven 32-bit fields, matching the native GPS record in order.
+        /// GetGPS fills it through a ref, and the caller reads the public fields.
         /// </summary>
         [StructLayout(LayoutKind.Sequential)]
         public struct VIDEO_FRAME_GPS_DLL
         {
-            private Int32 GPS_On;
-            private Int32 GPSLatitudeRef;
-            private Int32 GPSLatitudeD;
-            private Int32 GPSLatitudeM;
-            private Int32 GPSLatitudeS;
-            private Int32 GPSLongitudeRef;
-            private Int32 GPSLongitudeD;
-            private Int32 GPSLongitudeM;
-            private Int32 GPSLongitudeS;
-            private Int32 GPSAltitudeRef;
-            private Int32 GPSAltitude;
+            public Int32 GPS_On;
+            public Int32 GPSLatitudeRef;
+            public Int32 GPSLatitudeD;
+            public Int32 GPSLatitudeM;
+            public Int32 GPSLatitudeS;
+            public Int32 GPSLongitudeRef;
+            public Int32 GPSLongitudeD;
+            public Int32 GPSLongitudeM;
+            public Int32 GPSLongitudeS;
+            public Int32 GPSAltitudeRef;
+            public Int32 GPSAltitude;
         }
 
         public struct ExifParameter
@@ -717,7 +718,7 @@ namespace WelbeVia
             return setCurrentLocalParam_DLL(param);
         }
 
-        public int GetGPS(VIDEO_FRAME_GPS_DLL gps)
+        public int GetGPS(ref VIDEO_FRAME_GPS_DLL gps)
         {
             return GetGPS_DLL(ref gps);
         }
