@@ -417,9 +417,15 @@ namespace WelbeVia
         public void ClosePanel()
         {
             // Read by the worker and by the queued load delegates, so no further pictures are
-            // decoded.
-            Aborted = true;
-            if (_openFileList.Count == 0)
+            // decoded. Set under the queue's lock, where the worker takes each file, so the worker
+            // ends in the abort path exactly when files were still queued here.
+            bool idle;
+            lock (_openFileList)
+            {
+                Aborted = true;
+                idle = _openFileList.Count == 0;
+            }
+            if (idle)
             {
                 DisposeResource();
             }
@@ -581,7 +587,15 @@ namespace WelbeVia
             Action Finish = null;
             while (_openFileList.Count > 0)
             {
-                ImageFileDataTemplate fileData = _openFileList.Dequeue();
+                ImageFileDataTemplate fileData;
+                // Whether ClosePanel had already run when this file was taken. Then ClosePanel saw
+                // it queued and waits, so the loop must end in the abort path.
+                bool abortedAtTake;
+                lock (_openFileList)
+                {
+                    fileData = _openFileList.Dequeue();
+                    abortedAtTake = Aborted;
+                }
                 if (!Aborted)
                 {
                     if (LoadImages == null)
@@ -688,7 +702,7 @@ namespace WelbeVia
                 // The loop ends here when the queue is drained or the panel is closing.
                 if (_openFileList.Count == 0 || Aborted)
                 {
-                    if (_openFileList.Count == 0)
+                    if (_openFileList.Count == 0 && !abortedAtTake)
                     {
                         if (Finish == null)
                         {
@@ -766,12 +780,16 @@ namespace WelbeVia
                     ImageFileDataTemplate data = scrollList.GetItem(startIndex + i) as ImageFileDataTemplate;
 
                     // Keeps the pending queue to about one window. The oldest entries are dropped
-                    // so the worker spends its time on items near the view.
-                    if (_openFileList.Count > scrollList.LoadCount)
+                    // so the worker spends its time on items near the view. Locked, because the
+                    // worker dequeues from the same queue.
+                    lock (_openFileList)
                     {
-                        _openFileList.Dequeue();
+                        if (_openFileList.Count > scrollList.LoadCount)
+                        {
+                            _openFileList.Dequeue();
+                        }
+                        _openFileList.Enqueue(data);
                     }
-                    _openFileList.Enqueue(data);
                 }
 
                 // Full reload: a dimmed overlay with spinner and percent covers the whole left
