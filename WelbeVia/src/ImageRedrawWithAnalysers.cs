@@ -347,9 +347,9 @@ namespace WelbeVia
 
         /// <summary>
         /// Returns the label's top-left corner, placed PositionInterval right of and below the
-        /// point. On an axis where the label would pass the image edge, it goes PositionInterval
-        /// left or above instead. For example, with width 320, X=300 and a label 40 wide, 300+4+40
-        /// &gt; 320, so X becomes 296.
+        /// point. On an axis where the label would pass the image edge, it ends PositionInterval
+        /// left of or above the point instead. For example, with width 320, X=300 and a label 40
+        /// wide, 300+4+40 &gt; 320, so X becomes 300-4-40 = 256.
         /// </summary>
         private static Point SelectPosition(Point contentPos, SizeF contentSize, int imageWidth, int imageHeight)
         {
@@ -361,18 +361,18 @@ namespace WelbeVia
                 }
                 else
                 {
-                    return new Point(contentPos.X + PositionInterval, contentPos.Y - PositionInterval);
+                    return new Point(contentPos.X + PositionInterval, (int)(contentPos.Y - PositionInterval - contentSize.Height));
                 }
             }
             else
             {
                 if (contentPos.Y + PositionInterval + contentSize.Height <= imageHeight)
                 {
-                    return new Point(contentPos.X - PositionInterval, contentPos.Y + PositionInterval);
+                    return new Point((int)(contentPos.X - PositionInterval - contentSize.Width), contentPos.Y + PositionInterval);
                 }
                 else
                 {
-                    return new Point(contentPos.X - PositionInterval, contentPos.Y - PositionInterval);
+                    return new Point((int)(contentPos.X - PositionInterval - contentSize.Width), (int)(contentPos.Y - PositionInterval - contentSize.Height));
                 }
             }
         }
