@@ -140,6 +140,9 @@ namespace WelbeVia
             else if (OpenPicOK == 2)
             {
                 mExifJpgFile.closeFile();
+                // The file is closed, so it no longer counts as open, and its audio goes with it.
+                audioData = null;
+                OpenPicOK = 0;
             }
             if (mExifJpgFile.openFile(file) == 2)
             {
@@ -163,6 +166,8 @@ namespace WelbeVia
             else if (OpenPicOK == 2)
             {
                 mExifJpgFile.closeFile();
+                // This open reads no audio, so GetAudioData must not return the old file's.
+                audioData = null;
             }
             if (mExifJpgFile.openFile(file) == 2)
             {
@@ -335,6 +340,8 @@ namespace WelbeVia
             else if (OpenPicOK == 2)
             {
                 mExifJpgFile.closeFile();
+                // This open reads no audio, so GetAudioData must not return the old file's.
+                audioData = null;
             }
             if (mExifJpgFile.openFile(file) == 2)
             {
