@@ -428,8 +428,17 @@ namespace WelbeVia
                     {
                         Action<int> act_pro = (int index) => { progressTxt.Text = (index * 100 / (totalCount)) + "%"; };
                         Dispatcher.Invoke(act_pro, DispatcherPriority.Send, new object[] { i });
-                        File.Copy(dataList[i].Data.ToString(), CurrDIR + "\\" + dataList[i].FileName, true);
-                        _outFileName.Add(CurrDIR + "\\" + dataList[i].FileName);
+                        // A removed card or a locked target fails this file only. It is left out
+                        // of the downloaded list, as a failed folder read is in the search.
+                        try
+                        {
+                            File.Copy(dataList[i].Data.ToString(), CurrDIR + "\\" + dataList[i].FileName, true);
+                            _outFileName.Add(CurrDIR + "\\" + dataList[i].FileName);
+                        }
+                        catch (IOException)
+                        {
+                            Console.WriteLine(dataList[i].Data + ":copy error...");
+                        }
                     }
                 }
             }
